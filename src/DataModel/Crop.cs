@@ -1,0 +1,42 @@
+using System;
+using System.Data;
+using System.Runtime.Serialization;
+using SQLite;
+using Zennorio.Common.Model.V1;
+
+namespace DataModel
+{
+	[DataContract(Name="Crop",Namespace="https://zennorio.example/v1/Crop")]
+	public class Crop : BaseEntity, ICropV1
+	{
+		[Collation("nocase")]
+		[DataMember]
+		public string name { get; set; }
+
+		/// <summary>
+		/// Order 2 and 3 place these members after the members that have no order, in this
+		/// sequence.
+		/// </summary>
+		[DataMember(Order=2)]
+		public string color_hex { get; set; }
+		
+		[DataMember(Order=3)]
+		public double? pounds_per_bushel { get; set; }
+
+		[Ignore]
+		public bool Hydrate(DataRow drow) {
+			id = drow["id"].ToString();
+			account_id = drow["account_id"].ToString();
+			name = drow["name"].ToString();
+			date_added = DateTime.Parse(drow["date_added"].ToString());			
+			is_deleted = bool.Parse(drow["is_deleted"].ToString());	
+			last_modified = DateTime.Parse(drow["last_modified"].ToString());	
+			sync_status = int.Parse(drow["sync_status"].ToString());	
+
+			return true;
+		}
+
+		public Crop() { }
+	}
+
+}
