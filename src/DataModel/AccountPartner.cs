@@ -1,6 +1,5 @@
 using System;
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Data.SqlClient;
 using Common.Misc;
 
@@ -11,10 +10,8 @@ namespace DataModel
 	[DataContract(Name="AccountPartner",Namespace="https://zennorio.example/v1/AccountPartner")]
 	public class AccountPartner : BaseEntity, IAccountPartnerV1
 	{
-		[Ignore]
 		public AccountPartner () { }
 
-		[Ignore]
 		public AccountPartner (SqlDataReader dr) {
 			this.Hydrate(dr);
 		}
@@ -22,7 +19,6 @@ namespace DataModel
 		/// <summary>
 		/// base.Hydrate runs first to fill id, the dates, is_deleted and account_id.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow) 
 		{
 			base.Hydrate(drow);

@@ -1,6 +1,5 @@
 using System;
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Runtime.Serialization;
 
 namespace DataModel

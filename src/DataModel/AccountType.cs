@@ -1,5 +1,4 @@
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Runtime.Serialization;
 
 namespace DataModel

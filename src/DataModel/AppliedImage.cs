@@ -32,11 +32,9 @@ namespace DataModel
 		public float? area { get; set; }
 
 		#region .ctor
-		[Ignore]
 		public AppliedImage()
 		{ }
 
-		[Ignore]
 		public AppliedImage(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -84,7 +82,6 @@ namespace DataModel
 			}
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

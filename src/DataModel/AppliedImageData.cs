@@ -14,7 +14,6 @@ namespace DataModel
 		{
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			// Base columns are read first, then this type's own columns.

@@ -1,6 +1,5 @@
 using System;
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Data.SqlClient;
 using Common.Misc;
 using System.Runtime.Serialization;
@@ -14,7 +13,6 @@ namespace DataModel
 		/// Reads the columns that every table shares. sync_status is always set to 0, whatever the
 		/// row holds.
 		/// </summary>
-		[Ignore]
 		public virtual bool Hydrate(SqlDataReader drow) {
 			id = drow["id"].ToString();
 			is_deleted = drow["is_deleted"].ToBool();

@@ -53,11 +53,9 @@ namespace DataModel
 		#endregion
 
 		#region .ctor
-		[Ignore]
 		public Building()
 		{ }
 
-		[Ignore]
 		public Building(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -102,7 +100,6 @@ namespace DataModel
 		}
 		#endregion
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,5 +1,4 @@
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Data.SqlClient;
 using Common.Misc;
 using System.Runtime.Serialization;
@@ -9,15 +8,12 @@ namespace DataModel
 	[DataContract(Name="BusinessCatetory",Namespace="https://zennorio.example/v1/BusinessCategory")]
 	public class BusinessCatetory : BaseEntity, IBusinessCatetoryV1
 	{
-		[Ignore]
 		public BusinessCatetory () { }
 
-		[Ignore]
 		public BusinessCatetory (SqlDataReader dr) {
 			this.Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow) 
 		{
 			base.Hydrate(drow);

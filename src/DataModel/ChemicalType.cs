@@ -23,7 +23,6 @@ namespace DataModel
 		public string name { get; set; }
 		#endregion
 		#region Hydrate
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

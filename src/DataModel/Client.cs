@@ -15,11 +15,9 @@ namespace DataModel
 		public string name { get; set; }
 
 		#region .ctor
-		[Ignore]
 		public Client()
 		{ }
 
-		[Ignore]
 		public Client(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -58,7 +56,6 @@ namespace DataModel
 			}
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -840,16 +840,6 @@ namespace DataModel
 		string user_type { get; set; }
 	}
 
-	internal interface IVehicleV1
-	{
-		string description { get; set; }
-		string machine_model_id { get; set; }
-		string machine_type_id { get; set; }
-		double? total_capacity { get; set; }
-		string total_capacity_uom_id { get; set; }
-		string vehicle_type_id { get; set; }
-	}
-
 	/// <summary>
 	/// The contract Name and Namespace are part of what both ends match on when serializing.
 	/// Changing either one stops an existing peer from reading the value, even if the C# names stay

@@ -1,5 +1,4 @@
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Data.SqlClient;
 using Common.Misc;
 using System.Runtime.Serialization;
@@ -13,14 +12,11 @@ namespace DataModel
 	public class ContactDetails : BaseEntity, IContactDetailsV1
 	{
 		
-		[Ignore]
 		public ContactDetails () { }
-		[Ignore]
 		public ContactDetails (SqlDataReader dr) {
 			this.Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow) 
 		{
 			base.Hydrate(drow);

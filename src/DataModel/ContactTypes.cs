@@ -17,11 +17,9 @@ namespace DataModel
 		public int sort_order { get; set; }
 
 		#region .ctor
-		[Ignore]
 		public ContactTypes()
 		{ }
 
-		[Ignore]
 		public ContactTypes(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -58,7 +56,6 @@ namespace DataModel
 			}
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,5 +1,4 @@
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Data.SqlClient;
 using Common.Misc;
 using System.Runtime.Serialization;
@@ -12,15 +11,12 @@ namespace DataModel
 	[DataContract(Name="Country",Namespace="https://zennorio.example/v1/Country")]
 	public class Country : BaseEntity, ICountryV1
 	{
-		[Ignore]
 		public Country () { }
 
-		[Ignore]
 		public Country (SqlDataReader dr) {
 			this.Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow) 
 		{
 			base.Hydrate(drow);

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Runtime.Serialization;
 using SQLite;
-using Zennorio.Common.Model.V1;
 
 namespace DataModel
 {
@@ -23,7 +22,6 @@ namespace DataModel
 		[DataMember(Order=3)]
 		public double? pounds_per_bushel { get; set; }
 
-		[Ignore]
 		public bool Hydrate(DataRow drow) {
 			id = drow["id"].ToString();
 			account_id = drow["account_id"].ToString();

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using Zennorio.Common.Model.V1;
 
 namespace DataModel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using SQLite;
-using Zennorio.Common.Model.V1;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -24,7 +23,6 @@ namespace DataModel
 		public double rate { get; set; }
 		[DataMember]
 		public int type { get; set; }
-		[Ignore]
 		public bool Hydrate(DataRow drow) {
 			id = drow["id"].ToString();
 			account_id = drow["account_id"].ToString();

@@ -33,11 +33,9 @@ namespace DataModel
 		public int units { get; set; }
 
 		#region .ctor
-		[Ignore]
 		public ExportData()
 		{ }
 
-		[Ignore]
 		public ExportData(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -81,7 +79,6 @@ namespace DataModel
 			}
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

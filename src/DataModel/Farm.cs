@@ -11,11 +11,9 @@ namespace DataModel
 	public class Farm : BaseEntity, IFarmV1
 	{
 		#region .ctor
-		[Ignore]
 		public Farm()
 		{ }
 
-		[Ignore]
 		public Farm(SqlDataReader dr)
 		{
 			// Hydrate is virtual, so a subclass override runs here before that subclass's own
@@ -64,7 +62,6 @@ namespace DataModel
 		}
 		#endregion
 		#region OnHydrate
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

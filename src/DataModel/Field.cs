@@ -11,12 +11,10 @@ namespace DataModel
 	[DataContract(Namespace="https://zennorio.example/v1/Field", Name="Field")]
 	public class Field : BaseEntity, IFieldV1
 	{
-		[Ignore]
 		public Field ()
 		{
 		}
 
-		[Ignore]
 		public Field (SqlDataReader dr)
 		{
 			Hydrate (dr);
@@ -43,7 +41,6 @@ namespace DataModel
 		/// <summary>
 		/// sync_status is always set to 0 here and is never read from the row.
 		/// </summary>
-		[Ignore]
 		public bool Hydrate (System.Data.DataRow drow)
 		{
 			id = drow ["id"].ToGuidString ();
@@ -62,7 +59,6 @@ namespace DataModel
 
 		#region IEntity implementation
 
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

@@ -16,7 +16,6 @@ namespace DataModel
 	[DataContract(Namespace="https://zennorio.example/v1/FieldPosition", Name="FieldPosition")]
 	public class FieldPosition : BaseEntity, IFieldPositionV1
 	{		
-		[Ignore]
 		public FieldPosition ()
 		{
 		}
@@ -25,7 +24,6 @@ namespace DataModel
 		/// The reader must already be on a row (Read returned true) before this runs, because
 		/// Hydrate indexes columns straight away.
 		/// </summary>
-		[Ignore]
 		public FieldPosition (SqlDataReader dr)
 		{
 			Hydrate (dr);
@@ -51,7 +49,6 @@ namespace DataModel
 		/// Every column here is parsed from its text form, so each one must be present and
 		/// non-null. A DBNull gives empty text and makes Parse throw.
 		/// </summary>
-		[Ignore]
 		public bool Hydrate (System.Data.DataRow drow)
 		{
 			this.id = drow ["id"].ToString ();
@@ -75,7 +72,6 @@ namespace DataModel
 		/// <summary>
 		/// base.Hydrate runs first. After it, this fills only account_id and the position columns.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

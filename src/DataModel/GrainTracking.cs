@@ -72,11 +72,9 @@ namespace DataModel
 		#endregion
 
 		#region .ctor
-		[Ignore]
 		public GrainTracking()
 		{ }
 
-		[Ignore]
 		public GrainTracking(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -131,7 +129,6 @@ namespace DataModel
 		}
 		#endregion
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

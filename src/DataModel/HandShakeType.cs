@@ -17,7 +17,6 @@ namespace DataModel
 		}
 
 		#region IEntity implementation
-		[Ignore]
 		public HandShakeType (SqlDataReader dr)
 		{
 			this.Hydrate (dr);
@@ -29,7 +28,6 @@ namespace DataModel
 		/// <summary>
 		/// Reads name after base.Hydrate. A DBNull name comes through as an empty string.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

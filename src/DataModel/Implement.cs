@@ -36,7 +36,6 @@ namespace DataModel
 		/// <summary>
 		/// The scalar columns are parsed from text and must be non-null, or Parse throws.
 		/// </summary>
-		[Ignore]
 		public bool Hydrate (System.Data.DataRow drow)
 		{
 			this.id = drow ["id"].ToString ();

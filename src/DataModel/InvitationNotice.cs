@@ -15,12 +15,10 @@ namespace DataModel
 	[DataContract(Namespace="https://zennorio.example/v1/InvitationNotice", Name="InvitationNotice")]
 	public class InvitationNotice : IInvitationNoticeV1
 	{
-		[Ignore]
 		public InvitationNotice ()
 		{
 		}
 		
-		[Ignore]
 		public InvitationNotice(SqlDataReader drow)
 		{
 			Hydrate(drow);
@@ -46,7 +44,6 @@ namespace DataModel
 		/// Column names are case-specific: the query must return account_name together with the
 		/// Invite* names exactly. A DBNull column becomes an empty string.
 		/// </summary>
-		[Ignore]
 		public bool Hydrate (SqlDataReader drow)
 		{
 			AccountName = drow["account_name"].ToString ();

@@ -12,11 +12,9 @@ namespace DataModel
 	public class Invoice : BaseEntity, IInvoiceV1
 	{
 		#region .ctor
-		[Ignore]
 		public Invoice()
 		{ }
 
-		[Ignore]
 		public Invoice(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -83,7 +81,6 @@ namespace DataModel
 		}
 		#endregion
 		#region OnHydrate
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -32,12 +32,10 @@ namespace DataModel
 			Pending
 		}
 
-		[Ignore]
 		public Job ()
 		{
 		}
 		
-		[Ignore]
 		public Job (SqlDataReader dr)
 		{
 			Hydrate (dr);
@@ -107,7 +105,6 @@ namespace DataModel
 		/// Every id column is optional here, and so is last_modified. date_added, sync_status and
 		/// is_deleted must be non-null.
 		/// </summary>
-		[Ignore]
 		public bool Hydrate (DataRow drow)
 		{
 			this.id = drow ["id"].ToString ();
@@ -154,7 +151,6 @@ namespace DataModel
 		/// Columns checked against DBNull keep their current values when null. All other columns go
 		/// through the conversion helpers unchecked.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

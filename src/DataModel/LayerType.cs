@@ -15,11 +15,9 @@ namespace DataModel
 		public string description { get; set; }
 
 		#region .ctor
-		[Ignore]
 		public LayerType()
 		{ }
 
-		[Ignore]
 		public LayerType(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -57,7 +55,6 @@ namespace DataModel
 			}
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -11,7 +11,6 @@ namespace DataModel
 	[DataContract(Namespace="https://zennorio.example/v1/Log", Name="Log")]
 	public class Log : BaseEntity, ILogV1
 	{
-		[Ignore]
 		public Log ()
 		{
 		}
@@ -19,7 +18,6 @@ namespace DataModel
 		/// <summary>
 		/// Hydrate is the override below, which runs base.Hydrate before reading the log columns.
 		/// </summary>
-		[Ignore]
 		public Log (SqlDataReader dr)
 		{
 			Hydrate (dr);
@@ -44,7 +42,6 @@ namespace DataModel
 		/// Each column goes through ToString, so a DBNull column becomes an empty string rather
 		/// than null.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

@@ -16,7 +16,6 @@ namespace DataModel
 		[Collation("nocase")]
 		public string name { get; set; }
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -42,7 +42,6 @@ namespace DataModel
 		[DataMember]
         public Section[] Sections { get; set; }
 
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

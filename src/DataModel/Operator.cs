@@ -30,7 +30,6 @@ namespace DataModel
 		/// Reads first_name and last_name into the camelCase properties. The other columns must be
 		/// non-null for Parse to succeed.
 		/// </summary>
-		[Ignore]
 		public  bool Hydrate (DataRow drow)
 		{
 			this.id = drow ["id"].ToString ();

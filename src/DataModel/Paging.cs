@@ -1,7 +1,5 @@
 using SQLite;
-using Zennorio.Common.Model.V1;
 using Common.Misc;
-using Zennorio.DataAccess;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -25,15 +23,12 @@ namespace DataModel
 		[DataMember]
 		public string[][] Records { get; set; }
 
-		[Ignore]
 		public Paging () {	}
 
-		[Ignore]
 		public Paging (System.Data.SqlClient.SqlDataReader dr) {
 			this.Hydrate(dr);
 		}
 
-		[Ignore]
 		public bool Hydrate(System.Data.SqlClient.SqlDataReader drow) 
 		{
 			CurentPage = drow["CurentPage"].ToInt();

@@ -11,7 +11,6 @@ namespace DataModel
 		public PartnerCategory ()
 		{
 		}
-		[Ignore]
 		public PartnerCategory(SqlDataReader dr){
 			this.Hydrate(dr);
 		}
@@ -21,7 +20,6 @@ namespace DataModel
 		/// <summary>
 		/// Reads name after base.Hydrate. A DBNull name becomes an empty string.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

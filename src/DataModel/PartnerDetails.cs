@@ -43,12 +43,10 @@ namespace DataModel
 		}
 		#endregion
 		
-		[Ignore]
 		public PartnerDetails ()
 		{
 		}
 
-		[Ignore]
 		public PartnerDetails (SqlDataReader dr)
 		{
 			Hydrate (dr);
@@ -78,7 +76,6 @@ namespace DataModel
 		/// Both type ids go through ToGuidString. The text and flag columns are read after
 		/// base.Hydrate.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

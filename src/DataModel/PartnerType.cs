@@ -12,11 +12,9 @@ namespace DataModel
 	[DataContract(Namespace="https://zennorio.example/v1/PartnerType", Name="PartnerType")]
 	public class PartnerType : BaseEntity, IPartnerTypeV1
 	{
-		[Ignore]
 		public PartnerType ()
 		{
 		}
-		[Ignore]
 		public PartnerType (SqlDataReader dr)
 		{
 			this.Hydrate (dr);
@@ -34,7 +32,6 @@ namespace DataModel
 		/// Reads partner_category_id and name after base.Hydrate. The reader must be on a row that
 		/// holds both columns.
 		/// </summary>
-		[Ignore]
 		public override bool Hydrate (System.Data.SqlClient.SqlDataReader drow)
 		{
 			base.Hydrate (drow);

@@ -61,7 +61,6 @@ namespace DataModel
         /// <summary>
         /// Default constructor
         /// </summary>
-        [Ignore]
         public PartnerUserInfo()
         {
         }
@@ -70,7 +69,6 @@ namespace DataModel
         /// Constructor accepting a SqlDataReader object
         /// </summary>
         /// <param name="dr">SqlDataReader object</param>
-        [Ignore]
         public PartnerUserInfo(System.Data.SqlClient.SqlDataReader dr)
         {
             this.Hydrate(dr);
@@ -106,7 +104,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">Input datarow</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             // Shared entity columns are read first, then the columns this type adds.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zennorio.DataAccess;
 using Common.Misc;
 
 namespace DataModel

@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using SQLite;
 using Common.Misc;
-using Common.Misc.Database;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -59,16 +58,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public PctFarm() { }
 
-		[Ignore]
 		public PctFarm(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using SQLite;
 using Common.Misc;
-using Common.Misc.Database;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -68,16 +67,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public PctField() { }
 
-		[Ignore]
 		public PctField(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using SQLite;
 using Common.Misc;
-using Common.Misc.Database;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -52,16 +51,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public PctGrower() { }
 
-		[Ignore]
 		public PctGrower(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using SQLite;
-using Common.Misc.Database;
 using Common.Misc;
 using System.Runtime.Serialization;
 
@@ -168,16 +167,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public PctLayer() { }
 
-		[Ignore]
 		public PctLayer(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Data;
 using Common.Misc;
-using Common.Misc.Database;
 
 namespace DataModel
 {

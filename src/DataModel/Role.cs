@@ -23,7 +23,6 @@ namespace DataModel
         /// Constructor accepting a SqlDataReader object
         /// </summary>
         /// <param name="dr">SqlDataReader object</param>
-        [Ignore]
         public Role(System.Data.SqlClient.SqlDataReader dr)
         {
             // Calls the overridable Hydrate, so a subclass override runs from this constructor.
@@ -41,7 +40,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">Input datarow</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             // Base columns are read first; name is the only column this type adds.

@@ -15,7 +15,6 @@ namespace DataModel
         /// <summary>
         /// Constructor
         /// </summary>
-        [Ignore]
         public ScoutingInfoWeb()
         {
         }
@@ -24,7 +23,6 @@ namespace DataModel
         /// Constructor accepting a SqlDataReader object
         /// </summary>
         /// <param name="dr">SqlDataReader object</param>
-        [Ignore]
         public ScoutingInfoWeb(System.Data.SqlClient.SqlDataReader dr)
         {
             // Calls the overridable Hydrate, so the reader must already be on a row.
@@ -109,7 +107,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">Input datarow</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

@@ -28,7 +28,6 @@ namespace DataModel
 		[DataMember]
 		public double right_offset { get; set; }
         
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

@@ -50,7 +50,6 @@ namespace DataModel
 					WHERE id = @id";
             }
         }
-        [Ignore]
         public SecurityTemp()
         {
         }
@@ -59,7 +58,6 @@ namespace DataModel
         /// Constructor accepting a SqlDataReader object
         /// </summary>
         /// <param name="dr">SqlDataReader object</param>
-        [Ignore]
         public SecurityTemp(System.Data.SqlClient.SqlDataReader dr)
         {
             this.Hydrate(dr);
@@ -73,7 +71,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">Input datarow</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

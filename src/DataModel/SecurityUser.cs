@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using SQLite;
 using System.Runtime.Serialization;
-using Common.Misc.Database;
 using Common.Misc;
 
 namespace DataModel
@@ -71,16 +70,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public SecurityUser() { }
 
-		[Ignore]
 		public SecurityUser(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using SQLite;
-using Common.Misc.Database;
 using Common.Misc;
 using System.Runtime.Serialization;
 
@@ -102,16 +101,13 @@ namespace DataModel
 			set;
 		}
 
-		[Ignore]
 		public SecurityWebsite() { }
 
-		[Ignore]
 		public SecurityWebsite(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-		[Ignore]
 		public override bool Hydrate(SqlDataReader drow)
 		{
 			base.Hydrate(drow);

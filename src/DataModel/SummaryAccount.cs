@@ -1,6 +1,5 @@
 using System.Data;
 using SQLite;
-using Zennorio.Common.Model.V1;
 
 namespace DataModel
 {

@@ -14,9 +14,8 @@ namespace DataModel
     [DataContract(Name = "SummaryMonthly", Namespace = "https://zennorio.com/v1/SummaryMonthly")]
 	public class SummaryMonthly : ISummaryMonthlyV1
     {
-        [Ignore]public SummaryMonthly(){}
+        public SummaryMonthly(){}
         
-        [Ignore]
         public SummaryMonthly(System.Data.SqlClient.SqlDataReader dr){this.Hydrate(dr);}
        [DataMember] public string CropName {get;set;}
        [DataMember] public string ActivityName {get;set;}
@@ -28,7 +27,6 @@ namespace DataModel
         /// <summary>
         /// Same mapping as the SqlDataReader overload, so change both together.
         /// </summary>
-        [Ignore]
         public bool Hydrate(System.Data.DataRow drow)
         {
             CropName = drow["CropName"].ToString();
@@ -45,7 +43,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">SqlDataReader of database result row</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public bool Hydrate(System.Data.SqlClient.SqlDataReader drow)
         {
             CropName = drow["CropName"].ToString();

@@ -25,7 +25,6 @@ namespace DataModel
 		/// </summary>
 		[DataMember] public int Debug {get;set;}
 
-        [Ignore]
 		public bool Hydrate(System.Data.DataRow drow)
 		{
 			// Only DatabaseName is loaded, so Debug stays 0 after either Hydrate.
@@ -38,7 +37,6 @@ namespace DataModel
 		/// </summary>
 		/// <param name="drow">SqlDataReader of database result row</param>
 		/// <returns>true if successful</returns>
-        [Ignore]
 		public bool Hydrate(System.Data.SqlClient.SqlDataReader drow)
 		{
 			DatabaseName = drow["DatabaseName"].ToString();

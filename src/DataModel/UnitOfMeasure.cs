@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using SQLite;
 using Common.Misc;
-using Common.Misc.Database;
 using System.Runtime.Serialization;
 
 namespace DataModel
@@ -76,16 +75,13 @@ namespace DataModel
 		[DataMember(Order = 2)]
 		public bool? is_metric_nullable { get; set; }
         
-		[Ignore]
 		public UnitOfMeasure() { }
 
-		[Ignore]
 		public UnitOfMeasure(SqlDataReader dr)
 		{
 			Hydrate(dr);
 		}
 
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

@@ -12,10 +12,8 @@ namespace DataModel
     [DataContract(Namespace="https://zennorio.com/v1/UserInfo", Name="UserInfo")] 
     public class UserInfo : BaseEntity, IUserInfoV1
     {
-        [Ignore]
         public UserInfo(){}
 
-        [Ignore]
         public UserInfo(System.Data.SqlClient.SqlDataReader dr)
         {
             this.Hydrate(dr);
@@ -78,7 +76,6 @@ namespace DataModel
         /// <summary>
         /// Reads id, the dates, is_deleted and account_id itself and does not call base.
         /// </summary>
-        [Ignore]
 		/// <param name="drow">SqlDataReader of database result row</param>
 		/// <returns>true if successful</returns>
 		public bool Hydrate(System.Data.DataRow drow)
@@ -113,7 +110,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow"></param>
         /// <returns></returns>
-		[Ignore]
         public override bool Hydrate(System.Data.SqlClient.SqlDataReader drow)
         {
             // id, the dates, is_deleted and sync_status are not set in this method; they are left

@@ -55,7 +55,6 @@ namespace DataModel
         /// <summary>
         /// Default constructor
         /// </summary>
-        [Ignore]
         public UserType()
         {
         }
@@ -64,7 +63,6 @@ namespace DataModel
         /// Constructor accepting a SqlDataReader object
         /// </summary>
         /// <param name="dr">SqlDataReader object</param>
-        [Ignore]
         public UserType(System.Data.SqlClient.SqlDataReader dr)
         {
             this.Hydrate(dr);
@@ -80,7 +78,6 @@ namespace DataModel
         /// </summary>
         /// <param name="drow">Input datarow</param>
         /// <returns>true if successful</returns>
-        [Ignore]
         public override bool Hydrate(SqlDataReader drow)
         {
             base.Hydrate(drow);

@@ -10,7 +10,7 @@ namespace DataModel
 	/// Shared column contract for vehicles; Vehicle implements it for both SQLite storage and the
 	/// data contract.
 	/// </summary>
-	public interface IVehicleV1 : IDbEntity
+	public interface IVehicleV1
 	{
 		string description { get; set; }
 		string machine_model_id { get; set; }
@@ -71,12 +71,10 @@ namespace DataModel
 		/// <summary>
 		/// Serialization constructor
 		/// </summary>
-		[Ignore]
 		public Vehicle()
 		{
 		}
 
-		[Ignore]
 		public Vehicle(SqlDataReader dr)
 		{
 			Hydrate(dr);
@@ -117,7 +115,6 @@ namespace DataModel
 
 		#region Hydration
 
-		[Ignore]
 		public override Boolean Hydrate(SqlDataReader drow)
 		{
 			// The base fills the shared columns first. This method adds only the vehicle-specific
