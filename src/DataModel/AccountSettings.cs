@@ -31,8 +31,46 @@ namespace DataModel
 		[DataMember]
 		public bool screen_tips { get; set; }
 		[DataMember]
-		public bool map_type { get; set; }
+		public int map_type { get; set; }
+
+		// One row per user signed in on this device, keyed by the user's email.
+		[PrimaryKey]
+		public string user_id { get; set; }
+		public string Username { get; set; }
+		public string Password { get; set; }
+		public bool IsDefaultLogIn { get; set; }
+		public string CurrentAppVersion { get; set; }
+		public string SelectedClientId { get; set; }
+		public string SelectedFarmId { get; set; }
+		// The defaults of a new grain tracking entry, each "id~name".
+		public string DefaultCrop { get; set; }
+		public string DefaultField { get; set; }
+		public string DefaultOperator { get; set; }
+		public string DefaultVehicle { get; set; }
+		// Times of the last refresh of each tab; each is written under its lock.
+		public DateTime SetupUpdateTime { get; set; }
+		public DateTime InboxUpdateTime { get; set; }
+		public DateTime HistoryUpdateTime { get; set; }
+		public DateTime ScoutingUpdateTime { get; set; }
+		public DateTime GrainTrackingUpdateTime { get; set; }
+		public static readonly object SetupUpdateTimeObj = new object();
+		public static readonly object InboxUpdateTimeObj = new object();
+		public static readonly object HistoryUpdateTimeObj = new object();
+		public static readonly object ScoutingUpdateTimeObj = new object();
+		public static readonly object GrainTrackingUpdateTimeObj = new object();
+		public string faceBookAccessToken { get; set; }
+		public DateTime? faceBookExpirationDate { get; set; }
+		public bool post_facebook { get; set; }
+		public bool world_view_public { get; set; }
 
 		public AccountSettings() { }
+
+		public AccountSettings(string userid, string username, string password)
+		{
+			this.user_id = userid;
+			this.Username = username;
+			this.Password = password;
+			this.IsDefaultLogIn = true;
+		}
 	}
 }

@@ -61,6 +61,10 @@ namespace DataModel
 		}
 
 		public BaseEntity() {}
+
+		/// <summary>The sync_status values under the names SyncMgr gives them.</summary>
+		public class SyncType : DataModel.SyncStatus {}
+		public class SyncStatus : DataModel.SyncStatus {}
 	}
 
 }

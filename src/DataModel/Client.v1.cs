@@ -56,11 +56,7 @@ namespace DataModel
 		bool metric_units { get; set; }
 		bool screen_power { get; set; }
 		bool screen_tips { get; set; }
-		/// <summary>
-		/// A bool, so only two map types can be represented. Adding a third would change the type
-		/// on both ends.
-		/// </summary>
-		bool map_type { get; set; }
+		int map_type { get; set; }
 	}
 
 	internal interface IAccountTypeV1

@@ -7,11 +7,12 @@ namespace DataModel
 	{
 		/// <summary>
 		/// message_type stores these as int. AccountMessage is 0, which is also the value of an
-		/// unset message_type.
+		/// unset message_type; 1 is ArchivableMessage.MessageType.AccountPermissionsChanged.
 		/// </summary>
 		public enum MessageType
 		{
-			AccountMessage
+			AccountMessage,
+			AccountInvite = 2
 		}
 		
 		public Message ()

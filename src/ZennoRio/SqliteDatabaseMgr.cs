@@ -53,6 +53,9 @@ namespace ZennoRio
         /// </summary>
         public static int Database { get { return (int)dbFlag; } }
 
+        /// <summary>The sync_status values under the name SyncMgr.19 gives them.</summary>
+        public class SyncStatus : DataModel.SyncStatus {}
+
         /// <summary>
         /// Static with a public setter, but LoadDatabase overwrites it with the computed file path.
         /// A value assigned before the first Instance access is replaced and never used to open the
