@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZennoRio.AccountManagement;
-using ZennoRio.DataModel;
+using DataModel;
 using SQLite;
 
 namespace ZennoRio
@@ -74,6 +74,9 @@ namespace ZennoRio
         {
             get;set;
         }
+
+        public Dictionary<string, InboxMsg> CurrentAccountInboxMessages = new Dictionary<string, InboxMsg>();
+        public Dictionary<string, InboxMsg> CurrentAccountInboxArchivedMessages = new Dictionary<string, InboxMsg>();
 		
         #endregion
 
@@ -323,12 +326,13 @@ namespace ZennoRio
             rc.StorageCapacity = 5;
             rc.Transactions = 15;
 
+            DateTime yearAgo = DateTime.UtcNow.AddYears(-1);
             lock (this.sqliteMgr.Conn)
             {
-                if (this.sqliteMgr.Conn.Table<PurchasedProduct>().Any(u => u.account_id == accountId && u.is_deleted == false && u.date_added > DateTime.UtcNow.AddYears(-1)))
+                if (this.sqliteMgr.Conn.Table<PurchasedProduct>().Any(u => u.account_id == accountId && u.is_deleted == false && u.date_added > yearAgo))
                 {
                     // Get details of the last purchase
-                    PurchasedProduct pp = this.sqliteMgr.Conn.Table<PurchasedProduct>().Where(u => u.account_id == accountId && u.is_deleted == false && u.date_added > DateTime.UtcNow.AddYears(-1)).OrderByDescending(l => l.date_added).ElementAt(0);
+                    PurchasedProduct pp = this.sqliteMgr.Conn.Table<PurchasedProduct>().Where(u => u.account_id == accountId && u.is_deleted == false && u.date_added > yearAgo).OrderByDescending(l => l.date_added).ElementAt(0);
 
                     string prodID = pp.product_id;
                     if (this.sqliteMgr.Conn.Table<Product>().Any(u => u.id == prodID && u.is_deleted == false))

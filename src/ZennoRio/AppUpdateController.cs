@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
+using DataModel;
 
 namespace ZennoRio
 {

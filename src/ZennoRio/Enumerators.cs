@@ -226,4 +226,15 @@ namespace ZennoRio
         Half,
         One_Quarter
     }
+
+    /// <summary>
+    /// ScoutingInfo.severity: the severity list (ScoutingSeverityListView) gives 0, 1 and 2.
+    /// </summary>
+    public enum Severity
+    {
+        None = 0,
+        Low = 1,
+        High = 2,
+        Medium = 3
+    }
 }

@@ -590,7 +590,7 @@ namespace ZennoRio
             // The result is always sent and the progress is always closed, whatever happened
             // above.
             SendIntitialSyncFromServer(status);
-            SetProgress(0, "", status == LoginSyncStatus.SUCCESS ? enumProgressStages.Complete : enumProgressStages.Fail);
+            SetProgress(0, "", status == LoginSyncStatus.SUCCESS ? enumProgressStages.Complete : enumProgressStages.Failed);
 
 
         }

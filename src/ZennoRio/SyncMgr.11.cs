@@ -56,7 +56,7 @@ namespace ZennoRio
 
                         if (oldestUnsyncedJob != null && oldestUnsyncedSession == null)
                         {
-                            long job_id = oldestUnsyncedJob.id;
+                            string job_id = oldestUnsyncedJob.id;
 
                             lock (sqliteMgr.Conn)
                             {
@@ -67,7 +67,7 @@ namespace ZennoRio
 
                         if (oldestUnsyncedSession != null && oldestUnsyncedSessionWork == null)
                         {
-                            long session_id = oldestUnsyncedSession.id;
+                            string session_id = oldestUnsyncedSession.id;
 
                             lock (sqliteMgr.Conn)
                             {
@@ -82,7 +82,7 @@ namespace ZennoRio
                         {
                             lock (sqliteMgr.Conn)
                             {
-                                long jobID = oldestUnsyncedJob.id;
+                                string jobID = oldestUnsyncedJob.id;
 
                                 if (sqliteMgr.Conn.Table<Job>().Any(u => u.id == jobID) == false)
                                     oldestUnsyncedJob = null;
@@ -112,7 +112,7 @@ namespace ZennoRio
 
                                         lock (sqliteMgr.Conn)
                                         {
-                                            long jobId = oldestUnsyncedJob.id;
+                                            string jobId = oldestUnsyncedJob.id;
 
                                             if (sqliteMgr.Conn.Table<JobSession>().Any(u => u.job_id == jobId && u.sync_status == 1))
                                                 last_modified = sqliteMgr.Conn.Table<JobSession>().Where(u => u.job_id == jobId && u.sync_status == 1).OrderByDescending(u => u.last_modified).First().last_modified;
@@ -127,7 +127,7 @@ namespace ZennoRio
 
                                         lock (sqliteMgr.Conn)
                                         {
-                                            long jobID = oldestUnsyncedJob.id;
+                                            string jobID = oldestUnsyncedJob.id;
 
                                             if (sqliteMgr.Conn.Table<CropInpJobComp>().Any(u => u.job_id == jobID) == true)
                                                 lst_jc = sqliteMgr.Conn.Table<CropInpJobComp>().Where(u => u.job_id == jobID).OrderBy(d => d.date_added).ToList();
@@ -191,7 +191,7 @@ namespace ZennoRio
                                     {
                                         // The session row is read again by id before upload. If it
                                         // is gone, nothing is sent and the session is dropped.
-                                        long sessionID = oldestUnsyncedSession.id;
+                                        string sessionID = oldestUnsyncedSession.id;
 
                                         lock (sqliteMgr.Conn)
                                         {
@@ -225,7 +225,7 @@ namespace ZennoRio
                             // being run.
                             if (oldestUnsyncedSessionWork != null)
                             {
-                                long sessionWorkId = oldestUnsyncedSessionWork.id;
+                                string sessionWorkId = oldestUnsyncedSessionWork.id;
 
                                 bool bAssetSnapShots = false;
 

@@ -9,7 +9,7 @@ using System.Timers;
 using SQLite;
 using DorteTro;
 using System.ServiceModel;
-using ZennoRio.DataModel;
+using DataModel;
 
 namespace ZennoRio
 {
@@ -24,10 +24,10 @@ namespace ZennoRio
                 // waits until every push below has finished or failed.
                 lock (sqliteMgr.Conn)
                 {
-                    int? cropID = job.crop_id;
-                    Guid activityID = job.account_id;
-                    Guid fieldID = job.field_id;
-                    Guid implementID = job.implement_id;
+                    string cropID = job.crop_id;
+                    string activityID = job.activity_id;
+                    string fieldID = job.field_id;
+                    string implementID = job.implement_id;
 
                     IZennoRioDataCloudService client = SyncServiceConnectionFactory.GetConnection();
 
@@ -54,9 +54,9 @@ namespace ZennoRio
                         }
                     }
 
-                    if (sqliteMgr.Conn.Table<Activity>().Count(u => u.id == activityID && u.sync_status == 0) > 0)
+                    if (sqliteMgr.Conn.Table<DataModel.Activity>().Count(u => u.id == activityID && u.sync_status == 0) > 0)
                     {
-                        Activity activityToCloud = sqliteMgr.Conn.Table<Activity>().Where(u => u.id == activityID && u.sync_status == 0).First();
+                        DataModel.Activity activityToCloud = sqliteMgr.Conn.Table<DataModel.Activity>().Where(u => u.id == activityID && u.sync_status == 0).First();
 
                         if (client.AddActivity(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database,
                             activityToCloud).Success)
@@ -120,8 +120,8 @@ namespace ZennoRio
             {
                 lock (sqliteMgr.Conn)
                 {
-                    int? opID = jobSession.operator_id;
-                    int? vehicleID = jobSession.vehicle_id;
+                    string opID = jobSession.operator_id;
+                    string vehicleID = jobSession.vehicle_id;
                     IZennoRioDataCloudService client = SyncServiceConnectionFactory.GetConnection();
 
                     if (sqliteMgr.Conn.Table<Vehicle>().Count(u => u.id == vehicleID && u.sync_status == 0) > 0)

@@ -60,7 +60,7 @@ namespace ZennoRio
                 {
                     // When the host is unreachable, purchased products are skipped and the status
                     // stays SUCCESS.
-                    SyncPurchasedProductsFromServer();
+                    SyncPurchasedProductsFromServer(false);
                 }
             }
             catch (NetworkUnavailableException)
@@ -185,7 +185,7 @@ namespace ZennoRio
                 {
                     var scoutInfo = new DataModel.ScoutingInfo(scout);
                     // Records from the server are stored as already synced.
-                    scoutInfo.sync_status = (int)SyncService.SyncStatus.SYNCED_WITH_SERVER;
+                    scoutInfo.sync_status = (int)SyncStatus.SYNCED_WITH_SERVER;
                     lock (sqliteMgr.Conn)
                     {
                         // Upsert by id: an existing row is updated, otherwise a new one is
@@ -423,7 +423,7 @@ namespace ZennoRio
                 {
                     // The record from the service is stored directly, marked as synced with the
                     // server.
-                    grainTrackingItem.sync_status = (int)SyncService.SyncStatus.SYNCED_WITH_SERVER;
+                    grainTrackingItem.sync_status = (int)SyncStatus.SYNCED_WITH_SERVER;
                     lock (sqliteMgr.Conn)
                     {
                         if (sqliteMgr.Conn.Table<DataModel.GrainTracking>().Where(u => u.id == grainTrackingItem.id).Any())
@@ -774,7 +774,7 @@ namespace ZennoRio
                 if (Reachability.IsHostReachable())
                 {
                     // Deleted jobs are pushed last, after all other pending changes.
-                    SyncAllDeletedJobs();
+                    SyncAllDeletedJobs(asynchronous);
                 }
             }
             catch (System.Exception exc)

@@ -95,7 +95,7 @@ namespace ZennoRio
 		{
 			// The account is read once, so only that account's pending records are sent. An empty
 			// list sends nothing.
-			long accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 			List<Vehicle> vehicles = new List<Vehicle>();
 			lock(sqliteMgr.Conn)
 			{
@@ -183,7 +183,7 @@ namespace ZennoRio
 
 		private void SyncAllPendingFarmsToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			long accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 			List<Farm> farms = new List<Farm>();
 			lock(sqliteMgr.Conn)
 			{
@@ -266,7 +266,7 @@ namespace ZennoRio
 
 		private void SyncAllPendingClientsToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			long accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 			List<Client> clients = new List<Client>();
 			lock(sqliteMgr.Conn)
 			{
@@ -352,7 +352,7 @@ namespace ZennoRio
 
 		private void SyncAllPendingImplementsToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			long accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 			List<Implement> implements = new List<Implement>();
 			lock(sqliteMgr.Conn)
 			{

@@ -46,7 +46,7 @@ namespace ZennoRio {
         /// if the account changes meanwhile.
         /// </summary>
         private void SyncAllPendingCropInputsToCloud(bool asynchronous, DorteTro.IZennoRioDataCloudService serv = null) {
-            int accountId = accountMgr.CurrentAccountId;
+            string accountId = accountMgr.CurrentAccountId;
 
             List<CropInput> list = new List<CropInput>();
             lock (sqliteMgr.Conn) { 
@@ -135,7 +135,7 @@ namespace ZennoRio {
             }
         }
         private void SyncAllPendingBoundariesToCloud(bool asynchronous, DorteTro.IZennoRioDataCloudService serv = null) {
-            int accountId = accountMgr.CurrentAccountId;
+            string accountId = accountMgr.CurrentAccountId;
 
             List<Field> list = new List<Field>();
             lock (sqliteMgr.Conn) { 
@@ -152,7 +152,7 @@ namespace ZennoRio {
         /// Unlike the pending-boundary pass, this one picks unsent fields of every account.
         /// </summary>
         public void SyncAllBoundariesToCloud(bool asynchronous, DorteTro.IZennoRioDataCloudService serv = null) {
-            int accountId = accountMgr.CurrentAccountId;
+            string accountId = accountMgr.CurrentAccountId;
             List<Field> list = new List<Field>();
             lock (sqliteMgr.Conn) {
                 list = sqliteMgr.Conn.Table<Field>().Where(u => u.sync_status == 0).OrderBy(t => t.last_modified).ToList();
@@ -308,7 +308,7 @@ namespace ZennoRio {
                         ArchivableMessage arch = new ArchivableMessage(updatedInviteData.Msg);
                         arch.sync_status = 1;
                         sqliteMgr.Conn.Update(arch);
-                        int actInviteId = updatedInviteData.ActInvite.id;
+                        string actInviteId = updatedInviteData.ActInvite.id;
                         if(sqliteMgr.Conn.Table<AccountInvite>().Where(u => u.id == actInviteId).Any()) {
                             updatedInviteData.ActInvite.sync_status = 1;
                             sqliteMgr.Conn.Update(updatedInviteData.ActInvite);
@@ -316,7 +316,7 @@ namespace ZennoRio {
                     }
                     // The returned user data is applied only when the invite was approved and data
                     // came back. A declined invite still reports true.
-                    if(updatedInviteData.ActInvite.account_status == (int)EnumAccountInviteAccountStatus.Approved) {
+                    if(updatedInviteData.ActInvite.account_status == (int)AccountInvite.InviteStatus.Accepted) {
                         if(updatedInviteData.RegUserData != null)
                             accountMgr.ProcessUserData(updatedInviteData.RegUserData);
                     }

@@ -136,7 +136,7 @@ namespace ZennoRio
 
 				// The inbox is pulled back only after a successful send. A failed send leaves the
 				// message at sync_status 0 for the next pending pass.
-				this.SyncInboxFromServer(true);
+				this.SyncInboxFromServer(true, false);
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace ZennoRio
 		/// <param name="serv">Serv.</param>
 		private void SyncAllPendingMessagesToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			int accountId = accountMgr.User.id;
+			string accountId = accountMgr.User.id;
 			// retrieve all archive-able messages that have not been synced before
 			List<ArchivableMessage> lstMessages = new List<ArchivableMessage>();
 
@@ -310,7 +310,7 @@ namespace ZennoRio
 		/// <param name="serv">Serv.</param>
 		private void SyncAllPendingScoutingToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			int accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 			List<ScoutingInfo> lstScoutingInf = new List<ScoutingInfo>();
 
 			lock (sqliteMgr.Conn)
@@ -447,7 +447,7 @@ namespace ZennoRio
 		/// <param name="serv">Serv.</param>
 		private void SyncAllPendingGrainTrackingToCloud(bool asynchronous, IZennoRioDataCloudService serv = null)
 		{
-			int accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 
 			List<GrainTracking> lstGrainTrackInf = new List<GrainTracking>();
 

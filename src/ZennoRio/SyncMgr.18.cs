@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Support.V4.Content;
 using SQLite;
-using Xamarin;
 
 namespace ZennoRio
 {

@@ -22,7 +22,7 @@ namespace ZennoRio
             {
                 // Rows are stamped as synced before they are stored, so records that came from the
                 // server are not treated as pending local changes.
-                purchProd.sync_status = (int)eSyncStatus.synced;
+                purchProd.sync_status = (int)SyncStatus.Synced;
                 lock (sqliteMgr.Conn)
                 {
                     // The existence check and the Update or Insert run under one lock, so no other
@@ -581,7 +581,7 @@ namespace ZennoRio
         {
             foreach (var prod in products)
             {
-                prod.sync_status = (int)eSyncStatus.synced;
+                prod.sync_status = (int)SyncStatus.Synced;
                 lock (sqliteMgr.Conn)
                 {
                     if (sqliteMgr.Conn.Table<DataModel.Product>().Where(u => u.id == prod.id).Any())

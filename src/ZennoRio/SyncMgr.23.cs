@@ -7,7 +7,7 @@ using System.ServiceModel;
 using System.IO;
 using System.Data.Common;
 using System.Linq;
-using ZennoRio.DataModel;
+using DataModel;
 
 using DorteTro;
 
@@ -60,7 +60,7 @@ namespace ZennoRio
                             }
                         }
 
-                        if (msg.message_type == Message.MessageType.INVITE_TO_ACCOUNT)
+                        if (msg.message_type == (int)Message.MessageType.AccountInvite)
                         {
                             AccountInvite invite = msg.AccountInvite;
                             // Marked NEW before the checks, so both insert and update store it as

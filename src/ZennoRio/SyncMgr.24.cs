@@ -3,7 +3,6 @@ using System.Linq;
 using SQLite;
 using System.Linq.Expressions;
 using ZennoRio.AccountManagement;
-using Xamarin.Geolocation;
 using DorteTro;
 
 namespace ZennoRio
@@ -30,7 +29,7 @@ namespace ZennoRio
 					if (sqliteMgr.Conn.Table<DataModel.Job>().Where(u => u.id == serverJob.id).Any() == false) {
 						// A new job that is neither completed nor tied to a task is stored as
 						// added-but-attempted rather than synced.
-						if (serverJob.status != (int)DataModel.JobStatus.Completed && string.IsNullOrEmpty(serverJob.task_id)) {
+						if (serverJob.status != (int)DataModel.Job.JobStatus.Completed && string.IsNullOrEmpty(serverJob.task_id)) {
 							//in the past, sync status ignored jobs and jobs without a task id.  if they are in state ignored or the user deleted the task, then delete it
 							serverJob.sync_status = (int)DataModel.SyncStatus.AddedAttemptedSync;
 						} else {
@@ -93,7 +92,7 @@ namespace ZennoRio
 							}
 						} else {
 							//deal with a situation where the user may have completed the job but the sync didn't happen or user marked as complete later
-							if (serverJob.status == (int)DataModel.JobStatus.Completed) {
+							if (serverJob.status == (int)DataModel.Job.JobStatus.Completed) {
 								// A completed server job replaces the whole local row, including
 								// any local edits, and is marked synced.
 								serverJob.sync_status = (int)DataModel.SyncStatus.Synced;

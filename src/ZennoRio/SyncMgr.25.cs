@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
-using ZennoRio.ComplexMessages.DataMessages;
 using SQLite;
 using Android.Content;
 using Android.App;
 using Android.Runtime;
 using DataModel;
+using JobStatus = DataModel.Job.JobStatus;
 using ZennoRio.AccountManagement;
 using DorteTro;
 using System.Linq;
-using ZennoRio.App;
-using ZennoRio.Notifications;
-using ZennoRio.FileTrans;
-using ZennoRio.Metafile;
 
 namespace ZennoRio
 {
@@ -43,7 +39,7 @@ namespace ZennoRio
                                 where u.is_deleted == false
                                       && (u.account_id == accountId)
                                       && (u.partner_id == null || u.partner_id == "")
-                                select new tempVar(u)
+                                select GetJobWithLastSession(u)
                   ).OrderByDescending(a => a.Job.last_worked_date).ToList();
 
                 // The array has exactly one slot per selected job. The loop fills each index once,

@@ -196,7 +196,7 @@ namespace ZennoRio
             return service.ValidateUser(usrname, pass, SqliteDatabaseMgr.Database);
         }
 
-        public RegisteredUserData SyncRegisteredUserDataFromServer(String user, string pass, bool asynchronous, IZennoRioDataCloudService serv = null)
+        public RegisteredUserData SyncRegisteredUserDataFromServer(String user, string pass, bool asynchronous = false, IZennoRioDataCloudService serv = null)
         {
             RegisteredUserData dat = null;
             if (serv == null)

@@ -9,6 +9,7 @@ using System.Collections.Concurrent;
 using System.Threading;
 
 using DorteTro;
+using DataModel;
 
 using SQLite;
 using ZennoRio.AccountManagement;
@@ -18,7 +19,6 @@ namespace ZennoRio
 {
 	public partial class SyncMgr
 	{		
-		private static SyncMgr				_instance = null;
 		public static Thread				BackGroundMgrThread = null;
 		private static int					secondsToSyncFromServer = 180;
 		private static int					secondsToSyncToServer = 300;
@@ -402,8 +402,6 @@ namespace ZennoRio
 				throw;
 			}
 		}
-
-		public delegate bool EndAsyncNamedObj<T>( IAsyncResult result);
 
 		private class NamedAsyncHelper<T> where T : DataModel.BaseEntity, new()
 		{

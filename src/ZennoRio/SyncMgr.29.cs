@@ -4,13 +4,10 @@ using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Android.Telephony;
 using DataModel;
-using System.Web.Script.Serialization;
 using Android.OS;
 using Android.Provider;
 using SQLite;
 using System.Xml.Serialization;
-using GooglePlayServices;
-using Agdnav.Protobuf;
 namespace ZennoRio
 {
     /// <summary>
@@ -19,44 +16,19 @@ namespace ZennoRio
     public partial class SyncMgr
     {
         /// <summary>
-        /// Shared by the four login and sync delegates below, so a handler can tell a network
-        /// failure apart from any other failure.
+        /// Shared by the four login and sync delegates of SyncMgr.13, so a handler can tell a
+        /// network failure apart from any other failure.
         /// </summary>
         public enum LoginSyncStatus{FAILURE, SUCCESS, NETWORK_FAILURE};
 
-        public delegate void StaticSyncFromServDelegate(LoginSyncStatus status);
-        public delegate void InitialSyncFromServDelegate(LoginSyncStatus status);
-        public delegate void LoginSyncDelegate(LoginSyncStatus status);
-        public delegate void SwitchAccountsSyncDelegate(LoginSyncStatus status);
-        public delegate void AccountAccessChanged();
-        public delegate void AccountAccessRefreshed();
         public delegate void DoneLoadingJobs();
-        public delegate void AccountInviteAdded(bool status);
-        public delegate void AccountInviteAccepted(bool status);
-        public delegate void AccountInviteAcceptDecline(bool status);
-        public delegate void LiveViewRefreshed();
-        public delegate void InboxRefreshed();
-        public delegate void BizViewAdded(bool status);
-        public delegate void BizViewRefreshed();
+        public delegate void InboxRefreshed(InboxRefreshedArgs args);
         /// <summary>
         /// The date is nullable, so handlers must accept null.
         /// </summary>
         public delegate void SetUpDateUpdateDel(DateTime? date);
-        public delegate void SyncingUserDataStatus(bool status);
         public delegate void SyncingHistoryStatus(bool status);
-        public delegate void SyncingScoutingStatus(bool status);
-        public delegate void SyncingGrainTrackingStatus(bool status);
-        public delegate void BlobDownloaded(BlobFile blob);
-        public delegate void AppliedImageDownloaded(AppliedImageData appliedImage);
         public delegate void ScoutingSyncComplete(ScoutingInfo[] scouting);
-        public delegate void GrainTrackingSyncComplete(GrainTracking[] item);
-        /// <summary>
-        /// Untyped results; handlers cast to the expected type.
-        /// </summary>
-        public delegate void ObjectSyncDelegate(object obj);
-        public delegate void ObjectsSyncFromDelegate(object[] obj);
-        public delegate void DealerConnectDelegate(bool success, string message);
-        public delegate void GetAvailableUsers(UserInfo[] users);
 
         /// <summary>
         /// The Begin half of the .NET Begin/End async pattern: the same arguments as the

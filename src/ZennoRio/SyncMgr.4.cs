@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using DorteTro;
 using DataModel;
+using JobStatus = DataModel.Job.JobStatus;
 using SQLite;
 
 namespace ZennoRio
@@ -107,7 +108,7 @@ namespace ZennoRio
 
 		public void LoadScouting()
 		{
-			int accountId = accountMgr.CurrentAccountId;
+			string accountId = accountMgr.CurrentAccountId;
 
 			List<ScoutDetail> scoutList = new List<ScoutDetail>();
 
@@ -179,7 +180,7 @@ namespace ZennoRio
 		/// </summary>
 		public void ReloadWorkHistory()
 		{
-			int accountId = this.accountMgr.CurrentAccountId;
+			string accountId = this.accountMgr.CurrentAccountId;
 
 			Dictionary<string, int> tempContainer = new Dictionary<string, int>();
 			HistoryDetails[] histories = null;
@@ -201,7 +202,7 @@ namespace ZennoRio
                 // last_worked_date go last.
                 result = sqliteMgr.Conn.Table<Job>()
                     .Where(u => u.is_deleted == false && u.account_id == accountId)
-                    .Select<Job, tempVar>(ToTempVar)
+                    .Select<Job, tempVar>(GetJobWithLastSession)
                     .OrderByDescending(a => a.Job.last_worked_date)
                     .ToList();
 

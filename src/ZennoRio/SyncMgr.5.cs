@@ -1,13 +1,12 @@
 using ZennoRio;
-using ZennoRio.Model;
 using Android.Content;
 using Android.Widget;
 using DataModel;
+using JobStatus = DataModel.Job.JobStatus;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorteTro;
-using ZennoRio.Services;
 using SQLite;
 using System.Threading;
 

@@ -18,7 +18,7 @@ namespace ZennoRio
             // Read once, so every table below is filtered by the same account even if the current
             // account changes during the sync. Purchased products are the one exception, since
             // they are keyed by the home account.
-            int currentAccountId = accountMgr.CurrentAccountId;
+            string currentAccountId = accountMgr.CurrentAccountId;
 
             List<Vehicle> lstVehicles = new List<Vehicle>();
 
@@ -331,7 +331,7 @@ namespace ZennoRio
             List<PurchasedProduct> lstPurchasedProducts = new List<PurchasedProduct>();
             // Purchased products belong to the home account, so they are filtered by this id and
             // not by currentAccountId.
-            int currentHomeAccountId = accountMgr.CurrentHomeAccountId;
+            string currentHomeAccountId = accountMgr.CurrentHomeAccountId;
             
             lock (sqliteMgr.Conn)
             {

@@ -16,11 +16,6 @@ namespace ZennoRio
     public partial class SyncMgr
     {
         /// <summary>
-        /// Handler signature for setup-refresh notifications; shaped like EventHandler, so
-        /// subscribers receive the raising sender and event args.
-        /// </summary>
-        public delegate void SetUpDateUpdateDel(object sender, EventArgs args);
-        /// <summary>
         /// Null until a subscriber attaches; raise it through a null check.
         /// </summary>
         public event SetUpDateUpdateDel OnSetupRefreshed;

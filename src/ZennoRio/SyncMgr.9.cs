@@ -6,20 +6,16 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using System.Json;
 using SQLite;
 using Android.Graphics;
 using System.Net.Http;
 using Android.Provider;
-using GooglePlayAPI.Utils;
 using Android.Graphics.Drawables;
 using DataModel;
-using GooglePlayAPI.TransferData;
 using System.Net.NetworkInformation;
 using Android.Media;
 using Java.IO;
 using DorteTro;
-using ModelLibrary;
 
 namespace ZennoRio
 {
