@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using System.Json;
 
 using Android.App;
 using Android.Content;
@@ -22,7 +21,7 @@ namespace ZennoRio
 	/// Base activity: applies the orientation, shows the home-up action bar, handles the refresh
 	/// menu item, and listens for CLOSE_ALL only while resumed.
 	/// </summary>
-	public class ActivityBase : Activity
+	public class ActivityBase : Android.App.Activity
 	{
 		private IMenuItem refreshItem;
 		private ActivityBroadcast broadcastReceiver;

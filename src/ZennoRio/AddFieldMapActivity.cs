@@ -315,11 +315,11 @@ namespace ZennoRio
 
             switch (AccountMgr.Instance.CurrentAccountSettings.map_type)
             {
-                case (int)enumMapType.Normal:
+                case (int)enumMapType.Standard:
                     this.map.MapType = GoogleMap.MapTypeNormal;
                     break;
 
-                case (int)enumMapType.Terrain:
+                case (int)enumMapType.Hybrid:
                     this.map.MapType = GoogleMap.MapTypeHybrid;
                     break;
 

@@ -397,7 +397,7 @@ namespace ZennoRio
                 case enumMapType.Satellite:
                     map.MapType = GoogleMap.MapTypeSatellite;
                     break;
-                case enumMapType.SatelliteWStreets:
+                case enumMapType.Hybrid:
                     map.MapType = GoogleMap.MapTypeHybrid;
                     break;
             }

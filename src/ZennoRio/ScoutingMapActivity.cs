@@ -232,7 +232,7 @@ namespace ZennoRio
                 case (int)enumMapType.Satellite:
                     map.MapType = GoogleMap.MapTypeSatellite;
                     break;
-                case (int)enumMapType.Terrain:
+                case (int)enumMapType.Hybrid:
                     map.MapType = GoogleMap.MapTypeHybrid;
                     break;
             }

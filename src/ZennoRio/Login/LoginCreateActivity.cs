@@ -101,10 +101,10 @@ namespace ZennoRio.Login
             // A blank user is set before the static load starts.
             AccountMgr.Instance.User = new UserInfo();
             OnComplete onComplete = new OnComplete(SyncMgr.Instance.AsynchStaticLoad);
-            // BeginInvoke runs AsynchStaticLoad on a thread-pool thread, and AsyncInitComplete
-            // runs on that same background thread. That is why the dismiss is posted back with
+            // AsynchStaticLoad runs on a thread-pool thread, and AsyncInitComplete runs after it
+            // on a background thread too. That is why the dismiss is posted back with
             // RunOnUiThread.
-            onComplete.BeginInvoke(new AsyncCallback(AsyncInitComplete), onComplete);
+            System.Threading.Tasks.Task.Run(() => onComplete()).ContinueWith(AsyncInitComplete);
             
         }
     }
