@@ -1,0 +1,54 @@
+using Android.App;
+using Android.OS;
+using Android.Views;
+using ZennoRio.SetupTab;
+
+namespace ZennoRio
+{
+    /// <summary>
+    /// Lists the account's implements. Tapping a row edits it.
+    /// </summary>
+    [Activity(Label = "Implements")]
+    public class ImplementListActivity : ListActivityBase<DataModel.Implement>
+    {
+        ImplementListView listView;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.ImplementListActivity);
+
+            listView = FindViewById<ImplementListView>(Resource.Id.ImplementList);
+            listView.SetEmptyView(listView.Parent, Resource.String.press__button_to_add_new_items);
+            listView.Initialize();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            Refresh(null);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            base.OnOptionsItemSelected(item);
+            if (item.ItemId == Resource.Id.mnuAdd)
+            {
+                listView.Add();
+            }
+            return true;
+        }
+
+        public override void RefreshComplete()
+        {
+            base.RefreshComplete();
+            listView.Refresh();
+        }
+
+        public override void ThreadRunSync()
+        {
+            var service = SyncServiceConnectionFactory.GetConnection();
+            SyncMgr.Instance.SyncImplementsFromServer(true, service);
+        }
+    }
+}
