@@ -28,6 +28,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f040000
 			public const int Refresh = 2130968576;
 			
+			// aapt resource value: 0x7f040001
+			public const int Rotate = 2130968577;
+			
 			static Animation() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -241,6 +244,27 @@ namespace ZennoRio {
 		}
 		
 		public partial class Drawable {
+			
+			// aapt resource value: 0x7f02009c
+			public const int GPS64_2 = 2130837660;
+			
+			// aapt resource value: 0x7f02009d
+			public const int GPS64_2g = 2130837661;
+			
+			// aapt resource value: 0x7f02009e
+			public const int GPS64_2nav = 2130837662;
+			
+			// aapt resource value: 0x7f02009f
+			public const int GPS64_3 = 2130837663;
+			
+			// aapt resource value: 0x7f0200a0
+			public const int GPS64nav0 = 2130837664;
+			
+			// aapt resource value: 0x7f0200a1
+			public const int GPS64nav90 = 2130837665;
+			
+			// aapt resource value: 0x7f0200a2
+			public const int TabHistory = 2130837666;
 			
 			// aapt resource value: 0x7f020000
 			public const int ab_background_textured_zennorio = 2130837504;
@@ -521,6 +545,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f02005c
 			public const int ic_layers = 2130837596;
 			
+			// aapt resource value: 0x7f0200a3
+			public const int ic_menu_edit = 2130837667;
+			
 			// aapt resource value: 0x7f02005d
 			public const int ic_overdue = 2130837597;
 			
@@ -599,6 +626,18 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f020076
 			public const int ic_worldview = 2130837622;
 			
+			// aapt resource value: 0x7f0200a4
+			public const int iconType_job = 2130837668;
+			
+			// aapt resource value: 0x7f0200a5
+			public const int iconType_prescription = 2130837669;
+			
+			// aapt resource value: 0x7f0200a6
+			public const int iconType_scout = 2130837670;
+			
+			// aapt resource value: 0x7f0200a7
+			public const int icon_search_white = 2130837671;
+			
 			// aapt resource value: 0x7f020077
 			public const int img_background = 2130837623;
 			
@@ -622,6 +661,45 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f02007e
 			public const int listview_gradient = 2130837630;
+			
+			// aapt resource value: 0x7f0200a8
+			public const int location_found_one = 2130837672;
+			
+			// aapt resource value: 0x7f0200a9
+			public const int location_found_three = 2130837673;
+			
+			// aapt resource value: 0x7f0200aa
+			public const int location_found_two = 2130837674;
+			
+			// aapt resource value: 0x7f0200ab
+			public const int location_invalid = 2130837675;
+			
+			// aapt resource value: 0x7f0200ac
+			public const int location_off = 2130837676;
+			
+			// aapt resource value: 0x7f0200ad
+			public const int location_on = 2130837677;
+			
+			// aapt resource value: 0x7f0200ae
+			public const int location_searching = 2130837678;
+			
+			// aapt resource value: 0x7f0200af
+			public const int location_valid = 2130837679;
+			
+			// aapt resource value: 0x7f0200b0
+			public const int location_weak = 2130837680;
+			
+			// aapt resource value: 0x7f0200b1
+			public const int main_FieldInfoBackground = 2130837681;
+			
+			// aapt resource value: 0x7f0200b2
+			public const int main_FieldInfoNone = 2130837682;
+			
+			// aapt resource value: 0x7f0200b3
+			public const int main_Icon_Position_Follow = 2130837683;
+			
+			// aapt resource value: 0x7f0200b4
+			public const int main_Icon_Position_NoFollow = 2130837684;
 			
 			// aapt resource value: 0x7f02007f
 			public const int menu_dropdown_panel_zennorio = 2130837631;
@@ -674,6 +752,18 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f02008f
 			public const int spinner_background_ab_zennorio = 2130837647;
 			
+			// aapt resource value: 0x7f0200b5
+			public const int stats_reading_bad = 2130837685;
+			
+			// aapt resource value: 0x7f0200b6
+			public const int stats_reading_good = 2130837686;
+			
+			// aapt resource value: 0x7f0200b7
+			public const int stats_reading_off = 2130837687;
+			
+			// aapt resource value: 0x7f0200b8
+			public const int stats_reading_ok = 2130837688;
+			
 			// aapt resource value: 0x7f020090
 			public const int tab_focus = 2130837648;
 			
@@ -710,6 +800,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f02009b
 			public const int tab_unselected_pressed_zennorio = 2130837659;
 			
+			// aapt resource value: 0x7f0200b9
+			public const int white_circle = 2130837689;
+			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -726,6 +819,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b000b
 			public const int AccountTypeList = 2131427339;
 			
+			// aapt resource value: 0x7f0b00b6
+			public const int ActiveList = 2131427510;
+			
 			// aapt resource value: 0x7f0b0011
 			public const int ActivityList = 2131427345;
 			
@@ -734,6 +830,9 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b0027
 			public const int ClientList = 2131427367;
+			
+			// aapt resource value: 0x7f0b00b7
+			public const int ClientListView = 2131427511;
 			
 			// aapt resource value: 0x7f0b002a
 			public const int CountryList = 2131427370;
@@ -761,6 +860,12 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b005b
 			public const int ImplementList = 2131427419;
+			
+			// aapt resource value: 0x7f0b00b8
+			public const int InboxMenu_Search = 2131427512;
+			
+			// aapt resource value: 0x7f0b00b9
+			public const int ItemAdd = 2131427513;
 			
 			// aapt resource value: 0x7f0b0066
 			public const int JobStatusList = 2131427430;
@@ -798,6 +903,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b00a7
 			public const int VehicleList = 2131427495;
 			
+			// aapt resource value: 0x7f0b00ba
+			public const int action_gps = 2131427514;
+			
 			// aapt resource value: 0x7f0b0016
 			public const int btnAddPin = 2131427350;
 			
@@ -818,6 +926,9 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b0072
 			public const int btnCreate = 2131427442;
+			
+			// aapt resource value: 0x7f0b00bb
+			public const int btnCreateAccount = 2131427515;
 			
 			// aapt resource value: 0x7f0b0087
 			public const int btnDashboard = 2131427463;
@@ -846,20 +957,44 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0093
 			public const int btnGallery = 2131427475;
 			
+			// aapt resource value: 0x7f0b00bc
+			public const int btnGps = 2131427516;
+			
+			// aapt resource value: 0x7f0b00bd
+			public const int btnGrainTracking = 2131427517;
+			
 			// aapt resource value: 0x7f0b001f
 			public const int btnGrainTrackingRecord = 2131427359;
 			
 			// aapt resource value: 0x7f0b00a3
 			public const int btnInvite = 2131427491;
 			
+			// aapt resource value: 0x7f0b00be
+			public const int btnLabel = 2131427518;
+			
+			// aapt resource value: 0x7f0b00bf
+			public const int btnLiveView = 2131427519;
+			
 			// aapt resource value: 0x7f0b006a
 			public const int btnLogin = 2131427434;
+			
+			// aapt resource value: 0x7f0b00c0
+			public const int btnManual = 2131427520;
 			
 			// aapt resource value: 0x7f0b001c
 			public const int btnManualRecord = 2131427356;
 			
+			// aapt resource value: 0x7f0b00c1
+			public const int btnMy = 2131427521;
+			
 			// aapt resource value: 0x7f0b006c
 			public const int btnNext = 2131427436;
+			
+			// aapt resource value: 0x7f0b00c2
+			public const int btnOk = 2131427522;
+			
+			// aapt resource value: 0x7f0b00c3
+			public const int btnPin = 2131427523;
 			
 			// aapt resource value: 0x7f0b0019
 			public const int btnPinBoundary = 2131427353;
@@ -869,6 +1004,9 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b0071
 			public const int btnRegister = 2131427441;
+			
+			// aapt resource value: 0x7f0b00c4
+			public const int btnScouting = 2131427524;
 			
 			// aapt resource value: 0x7f0b001e
 			public const int btnScoutingRecord = 2131427358;
@@ -891,6 +1029,15 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0053
 			public const int btnSupport = 2131427411;
 			
+			// aapt resource value: 0x7f0b00c5
+			public const int btnTxtCancel = 2131427525;
+			
+			// aapt resource value: 0x7f0b00c6
+			public const int btnTxtEdit = 2131427526;
+			
+			// aapt resource value: 0x7f0b00c7
+			public const int btnTxtSelect = 2131427527;
+			
 			// aapt resource value: 0x7f0b0089
 			public const int btnView = 2131427465;
 			
@@ -903,11 +1050,47 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0094
 			public const int btnZoom = 2131427476;
 			
+			// aapt resource value: 0x7f0b00c8
+			public const int btn_boundary_clearscreen = 2131427528;
+			
+			// aapt resource value: 0x7f0b00c9
+			public const int btn_boundary_viewBoundary = 2131427529;
+			
+			// aapt resource value: 0x7f0b00ca
+			public const int btn_boundary_viewField = 2131427530;
+			
+			// aapt resource value: 0x7f0b00cb
+			public const int btn_cancel = 2131427531;
+			
 			// aapt resource value: 0x7f0b000e
 			public const int chat_icon = 2131427342;
 			
+			// aapt resource value: 0x7f0b00cc
+			public const int cropInputName_lbl = 2131427532;
+			
+			// aapt resource value: 0x7f0b00cd
+			public const int cropInputName_value = 2131427533;
+			
+			// aapt resource value: 0x7f0b00ce
+			public const int cropInputRate_lbl = 2131427534;
+			
+			// aapt resource value: 0x7f0b00cf
+			public const int cropInputRate_value = 2131427535;
+			
+			// aapt resource value: 0x7f0b00d0
+			public const int cropInputTypePKG_rdo = 2131427536;
+			
+			// aapt resource value: 0x7f0b00d1
+			public const int cropInputTypePL_rdo = 2131427537;
+			
 			// aapt resource value: 0x7f0b0035
 			public const int dapDate = 2131427381;
+			
+			// aapt resource value: 0x7f0b00d2
+			public const int editBoxLayoutInput = 2131427538;
+			
+			// aapt resource value: 0x7f0b00d3
+			public const int editMenuButtonCancel = 2131427539;
 			
 			// aapt resource value: 0x7f0b0074
 			public const int fragment_container = 2131427444;
@@ -915,8 +1098,14 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0000
 			public const int hybrid = 2131427328;
 			
+			// aapt resource value: 0x7f0b00d4
+			public const int ic_edit = 2131427540;
+			
 			// aapt resource value: 0x7f0b000c
 			public const int icon = 2131427340;
+			
+			// aapt resource value: 0x7f0b00d5
+			public const int id = 2131427541;
 			
 			// aapt resource value: 0x7f0b0079
 			public const int imgActivity = 2131427449;
@@ -1044,6 +1233,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b007d
 			public const int lblStatus = 2131427453;
 			
+			// aapt resource value: 0x7f0b00d6
+			public const int lblTankCapacityName = 2131427542;
+			
 			// aapt resource value: 0x7f0b004e
 			public const int lblTicketNumber = 2131427406;
 			
@@ -1080,11 +1272,26 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b003f
 			public const int linearLayout1 = 2131427391;
 			
+			// aapt resource value: 0x7f0b00d7
+			public const int listClientName = 2131427543;
+			
+			// aapt resource value: 0x7f0b00d8
+			public const int listView = 2131427544;
+			
+			// aapt resource value: 0x7f0b00d9
+			public const int listview_history = 2131427545;
+			
+			// aapt resource value: 0x7f0b00da
+			public const int listview_subscription = 2131427546;
+			
 			// aapt resource value: 0x7f0b0020
 			public const int lloRow = 2131427360;
 			
 			// aapt resource value: 0x7f0b0070
 			public const int lstCountry = 2131427440;
+			
+			// aapt resource value: 0x7f0b00db
+			public const int lstDashboard = 2131427547;
 			
 			// aapt resource value: 0x7f0b0064
 			public const int lstEmail = 2131427428;
@@ -1125,8 +1332,23 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0076
 			public const int lstVehicle = 2131427446;
 			
+			// aapt resource value: 0x7f0b00dc
+			public const int lvwInbox = 2131427548;
+			
 			// aapt resource value: 0x7f0b0013
 			public const int map = 2131427347;
+			
+			// aapt resource value: 0x7f0b00dd
+			public const int mapFragment = 2131427549;
+			
+			// aapt resource value: 0x7f0b00de
+			public const int maps = 2131427550;
+			
+			// aapt resource value: 0x7f0b00df
+			public const int menuAdd = 2131427551;
+			
+			// aapt resource value: 0x7f0b00e0
+			public const int menuDetails = 2131427552;
 			
 			// aapt resource value: 0x7f0b00ac
 			public const int mnuAdd = 2131427500;
@@ -1182,6 +1404,12 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0049
 			public const int scrollView1 = 2131427401;
 			
+			// aapt resource value: 0x7f0b00e1
+			public const int settingsMenuAdd = 2131427553;
+			
+			// aapt resource value: 0x7f0b00e2
+			public const int tb_Refresh = 2131427554;
+			
 			// aapt resource value: 0x7f0b007f
 			public const int tblInfo = 2131427455;
 			
@@ -1193,6 +1421,18 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b000f
 			public const int title = 2131427343;
+			
+			// aapt resource value: 0x7f0b00e3
+			public const int tvTitle1 = 2131427555;
+			
+			// aapt resource value: 0x7f0b00e4
+			public const int tvTitle2 = 2131427556;
+			
+			// aapt resource value: 0x7f0b00e5
+			public const int tvTitle3 = 2131427557;
+			
+			// aapt resource value: 0x7f0b00e6
+			public const int tvTitle4 = 2131427558;
 			
 			// aapt resource value: 0x7f0b006d
 			public const int txtAgreement = 2131427437;
@@ -1266,6 +1506,12 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b00a6
 			public const int txtVehicleName = 2131427494;
 			
+			// aapt resource value: 0x7f0b00e7
+			public const int txt_rowName = 2131427559;
+			
+			// aapt resource value: 0x7f0b00e8
+			public const int upperLevel = 2131427560;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1305,6 +1551,78 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f030009
 			public const int AddJobMenuActivity = 2130903049;
+			
+			// aapt resource value: 0x7f030055
+			public const int BuildingRow = 2130903125;
+			
+			// aapt resource value: 0x7f030056
+			public const int ClientListInput = 2130903126;
+			
+			// aapt resource value: 0x7f030057
+			public const int ClientListView = 2130903127;
+			
+			// aapt resource value: 0x7f030058
+			public const int EstimatedWeightRow = 2130903128;
+			
+			// aapt resource value: 0x7f030059
+			public const int FarmListInput = 2130903129;
+			
+			// aapt resource value: 0x7f03005a
+			public const int FieldRow = 2130903130;
+			
+			// aapt resource value: 0x7f03005b
+			public const int ImplementRow = 2130903131;
+			
+			// aapt resource value: 0x7f03005c
+			public const int InboxMainLayout = 2130903132;
+			
+			// aapt resource value: 0x7f03005d
+			public const int ListItem = 2130903133;
+			
+			// aapt resource value: 0x7f03005e
+			public const int ListViewActivityDetails = 2130903134;
+			
+			// aapt resource value: 0x7f03005f
+			public const int ListViewCountryDetails = 2130903135;
+			
+			// aapt resource value: 0x7f030060
+			public const int ListViewFieldJobsDetails = 2130903136;
+			
+			// aapt resource value: 0x7f030061
+			public const int ListViewInputControl_cropInput = 2130903137;
+			
+			// aapt resource value: 0x7f030062
+			public const int ListViewInputControl_vehicle = 2130903138;
+			
+			// aapt resource value: 0x7f030063
+			public const int ListViewRowLayout = 2130903139;
+			
+			// aapt resource value: 0x7f030064
+			public const int LoginCreateLayout = 2130903140;
+			
+			// aapt resource value: 0x7f030065
+			public const int NewFieldInputLayout = 2130903141;
+			
+			// aapt resource value: 0x7f030066
+			public const int NewImplementInputLayout = 2130903142;
+			
+			// aapt resource value: 0x7f030067
+			public const int ScoutingListView_OneRowLayout = 2130903143;
+			
+			// aapt resource value: 0x7f030068
+			public const int SelectAddFieldMenu = 2130903144;
+			
+			// aapt resource value: 0x7f030069
+			public const int SelectEditMenu = 2130903145;
+			
+			// aapt resource value: 0x7f03006a
+			public const int SettingsPageLayout_Blank = 2130903146;
+			
+			// aapt resource value: 0x7f03006b
+			public const int Setup_Fragment = 2130903147;
+			
+			// aapt resource value: 0x7f03006c
+			public const int UnitOfMeasureRow = 2130903148;
 			
 			// aapt resource value: 0x7f03000a
 			public const int ZennoRioListViewRow = 2130903050;
@@ -1531,6 +1849,54 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f030054
 			public const int ViewBoundariesActivity = 2130903124;
 			
+			// aapt resource value: 0x7f03006d
+			public const int activity_add_job_menu = 2130903149;
+			
+			// aapt resource value: 0x7f03006e
+			public const int activity_dt_select = 2130903150;
+			
+			// aapt resource value: 0x7f03006f
+			public const int activity_scouting_image_menu = 2130903151;
+			
+			// aapt resource value: 0x7f030070
+			public const int activity_scouting_map = 2130903152;
+			
+			// aapt resource value: 0x7f030071
+			public const int dialog_viewboundary = 2130903153;
+			
+			// aapt resource value: 0x7f030072
+			public const int dlg_help = 2130903154;
+			
+			// aapt resource value: 0x7f030073
+			public const int iv_refresh = 2130903155;
+			
+			// aapt resource value: 0x7f030074
+			public const int job_status_record_row = 2130903156;
+			
+			// aapt resource value: 0x7f030075
+			public const int list_account_type = 2130903157;
+			
+			// aapt resource value: 0x7f030076
+			public const int list_grain_tracking = 2130903158;
+			
+			// aapt resource value: 0x7f030077
+			public const int list_row_user_type = 2130903159;
+			
+			// aapt resource value: 0x7f030078
+			public const int manual_job_record_row = 2130903160;
+			
+			// aapt resource value: 0x7f030079
+			public const int operator_record_row = 2130903161;
+			
+			// aapt resource value: 0x7f03007a
+			public const int progress_bar_sync = 2130903162;
+			
+			// aapt resource value: 0x7f03007b
+			public const int scouting_category_record_row = 2130903163;
+			
+			// aapt resource value: 0x7f03007c
+			public const int scouting_severity_record_row = 2130903164;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1572,8 +1938,116 @@ namespace ZennoRio {
 		
 		public partial class String {
 			
+			// aapt resource value: 0x7f0700e9
+			public const int Client = 2131165417;
+			
+			// aapt resource value: 0x7f0700ea
+			public const int DuplicateMessage = 2131165418;
+			
+			// aapt resource value: 0x7f0700eb
+			public const int DuplicateTitle = 2131165419;
+			
+			// aapt resource value: 0x7f0700ec
+			public const int EditBlankMessage = 2131165420;
+			
+			// aapt resource value: 0x7f0700ed
+			public const int EditBlankTitle = 2131165421;
+			
+			// aapt resource value: 0x7f0700ee
+			public const int EmptyCropInputListMsg = 2131165422;
+			
+			// aapt resource value: 0x7f0700ef
+			public const int EmptyList = 2131165423;
+			
+			// aapt resource value: 0x7f0700f0
+			public const int Farm = 2131165424;
+			
+			// aapt resource value: 0x7f0700f1
+			public const int FarmNotAllowMsg = 2131165425;
+			
+			// aapt resource value: 0x7f0700f2
+			public const int FarmNotAllowTitle = 2131165426;
+			
+			// aapt resource value: 0x7f0700f3
+			public const int Farms = 2131165427;
+			
+			// aapt resource value: 0x7f0700f4
+			public const int Fields = 2131165428;
+			
+			// aapt resource value: 0x7f0700f5
+			public const int Implements = 2131165429;
+			
+			// aapt resource value: 0x7f0700f6
+			public const int Inbox_JustNow = 2131165430;
+			
+			// aapt resource value: 0x7f0700f7
+			public const int InformationHeader = 2131165431;
+			
+			// aapt resource value: 0x7f0700f8
+			public const int Inputs = 2131165432;
+			
+			// aapt resource value: 0x7f0700f9
+			public const int Job_Status_Completed = 2131165433;
+			
+			// aapt resource value: 0x7f0700fa
+			public const int Job_Status_Not_Completed = 2131165434;
+			
+			// aapt resource value: 0x7f0700fb
+			public const int LastUpdated = 2131165435;
+			
+			// aapt resource value: 0x7f0700fc
+			public const int ListAlreadyHasThisEntry = 2131165436;
+			
+			// aapt resource value: 0x7f0700fd
+			public const int LoginCreate_SyncRequiredDesc = 2131165437;
+			
+			// aapt resource value: 0x7f0700fe
+			public const int LoginCreate_SyncRetry = 2131165438;
+			
+			// aapt resource value: 0x7f0700ff
+			public const int My_Account = 2131165439;
+			
+			// aapt resource value: 0x7f070100
+			public const int NameCannotBeEmpty = 2131165440;
+			
+			// aapt resource value: 0x7f070101
+			public const int No_Farms = 2131165441;
+			
+			// aapt resource value: 0x7f070102
+			public const int No_Fields = 2131165442;
+			
+			// aapt resource value: 0x7f070103
+			public const int No_Implements = 2131165443;
+			
+			// aapt resource value: 0x7f070104
+			public const int No_Inputs = 2131165444;
+			
+			// aapt resource value: 0x7f070105
+			public const int No_Vehicles = 2131165445;
+			
+			// aapt resource value: 0x7f070106
+			public const int RateCannotBeEmpty = 2131165446;
+			
+			// aapt resource value: 0x7f070107
+			public const int RateCannotBeZero = 2131165447;
+			
 			// aapt resource value: 0x7f07004e
 			public const int Record_uploads_remaining_will_reset_to_your_monthly_subscription_limit_on_the_1st_of_each_month = 2131165262;
+			
+			// aapt resource value: 0x7f070108
+			public const int Severity_High = 2131165448;
+			
+			// aapt resource value: 0x7f070109
+			public const int Severity_Low = 2131165449;
+			
+			// aapt resource value: 0x7f07010a
+			public const int Severity_None = 2131165450;
+			
+			// aapt resource value: 0x7f07010b
+			public const int ValidationHeader = 2131165451;
+			
+			// aapt resource value: 0x7f07010c
+			public const int Vehicles = 2131165452;
 			
 			// aapt resource value: 0x7f070051
 			public const int about = 2131165265;
@@ -1604,6 +2078,120 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f070086
 			public const int add_vehicle = 2131165318;
+			
+			// aapt resource value: 0x7f07010d
+			public const int duplicate = 2131165453;
+			
+			// aapt resource value: 0x7f07010e
+			public const int error = 2131165454;
+			
+			// aapt resource value: 0x7f07010f
+			public const int feature_requires_internet = 2131165455;
+			
+			// aapt resource value: 0x7f070110
+			public const int grain_tracking = 2131165456;
+			
+			// aapt resource value: 0x7f070111
+			public const int implement_default_width_must_be_positive = 2131165457;
+			
+			// aapt resource value: 0x7f070112
+			public const int implement_default_width_required = 2131165458;
+			
+			// aapt resource value: 0x7f070113
+			public const int implement_name_is_required = 2131165459;
+			
+			// aapt resource value: 0x7f070114
+			public const int lblAccountDetails = 2131165460;
+			
+			// aapt resource value: 0x7f070115
+			public const int lblLinkedAccounts = 2131165461;
+			
+			// aapt resource value: 0x7f070116
+			public const int margin_1 = 2131165462;
+			
+			// aapt resource value: 0x7f070117
+			public const int margin_2 = 2131165463;
+			
+			// aapt resource value: 0x7f070118
+			public const int margin_3 = 2131165464;
+			
+			// aapt resource value: 0x7f070119
+			public const int margin_4 = 2131165465;
+			
+			// aapt resource value: 0x7f07011a
+			public const int maunal_jobs = 2131165466;
+			
+			// aapt resource value: 0x7f07011b
+			public const int msgAccountListEmpty = 2131165467;
+			
+			// aapt resource value: 0x7f07011c
+			public const int msgClientNameMissing = 2131165468;
+			
+			// aapt resource value: 0x7f07011d
+			public const int msgDuplicateClientName = 2131165469;
+			
+			// aapt resource value: 0x7f07011e
+			public const int msg_play_services_error1 = 2131165470;
+			
+			// aapt resource value: 0x7f07011f
+			public const int msg_play_services_error2 = 2131165471;
+			
+			// aapt resource value: 0x7f070120
+			public const int msg_play_services_error3 = 2131165472;
+			
+			// aapt resource value: 0x7f070121
+			public const int msg_play_services_error4 = 2131165473;
+			
+			// aapt resource value: 0x7f070122
+			public const int no_internet_connection = 2131165474;
+			
+			// aapt resource value: 0x7f070123
+			public const int number_of_SD_cards_can_import_from = 2131165475;
+			
+			// aapt resource value: 0x7f070124
+			public const int phActivityGroupMajor = 2131165476;
+			
+			// aapt resource value: 0x7f070125
+			public const int phActivityGroupMinor = 2131165477;
+			
+			// aapt resource value: 0x7f070126
+			public const int preBuildNumber = 2131165478;
+			
+			// aapt resource value: 0x7f070127
+			public const int preLevelNumber = 2131165479;
+			
+			// aapt resource value: 0x7f070128
+			public const int preRenewalDate = 2131165480;
+			
+			// aapt resource value: 0x7f070129
+			public const int scouting_results = 2131165481;
+			
+			// aapt resource value: 0x7f07012a
+			public const int support_subject = 2131165482;
+			
+			// aapt resource value: 0x7f07012b
+			public const int this_name_already_exists = 2131165483;
+			
+			// aapt resource value: 0x7f07012c
+			public const int titleDuplicateClientName = 2131165484;
+			
+			// aapt resource value: 0x7f07012d
+			public const int titleIncompleteInput = 2131165485;
+			
+			// aapt resource value: 0x7f07012e
+			public const int title_play_services_error = 2131165486;
+			
+			// aapt resource value: 0x7f07012f
+			public const int valid_description = 2131165487;
+			
+			// aapt resource value: 0x7f070130
+			public const int valid_description_exists = 2131165488;
+			
+			// aapt resource value: 0x7f070131
+			public const int valid_description_exists_title = 2131165489;
+			
+			// aapt resource value: 0x7f070132
+			public const int valid_description_title = 2131165490;
 			
 			// aapt resource value: 0x7f07008e
 			public const int zennorio_support = 2131165326;
@@ -2365,6 +2953,9 @@ namespace ZennoRio {
 		}
 		
 		public partial class Xml {
+			
+			// aapt resource value: 0x7f050001
+			public const int Settings = 2131034113;
 			
 			// aapt resource value: 0x7f050000
 			public const int preferences = 2131034112;
