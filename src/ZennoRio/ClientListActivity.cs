@@ -53,7 +53,7 @@ namespace ZennoRio
       int buttonId = item.ItemId;
       switch (buttonId)
       { 
-        case Resource.Id.ItemAdd:
+        case Resource.Id.menuAdd:
           listView.Add();
           break;
       }

@@ -40,7 +40,7 @@ namespace ZennoRio
         {
             base.OnOptionsItemSelected(item);
             var id = item.ItemId;
-            if (id == Resource.Id.settingsMenuAdd)
+            if (id == Resource.Id.menuAdd)
             {
                 listView.Add();
             }

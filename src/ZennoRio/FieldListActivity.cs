@@ -41,7 +41,7 @@ namespace ZennoRio
         {
             base.OnOptionsItemSelected(item);
 
-            if (item.ItemId == Resource.Id.mnuAdd)
+            if (item.ItemId == Resource.Id.menuAdd)
             {
                 // New fields belong to the current farm, so adding is refused when there is none.
                 if (AccountMgr.Instance.CurrentFarm == null)

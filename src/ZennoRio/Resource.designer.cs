@@ -864,9 +864,6 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b00b8
 			public const int InboxMenu_Search = 2131427512;
 			
-			// aapt resource value: 0x7f0b00b9
-			public const int ItemAdd = 2131427513;
-			
 			// aapt resource value: 0x7f0b0066
 			public const int JobStatusList = 2131427430;
 			
@@ -1403,9 +1400,6 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f0b0049
 			public const int scrollView1 = 2131427401;
-			
-			// aapt resource value: 0x7f0b00e1
-			public const int settingsMenuAdd = 2131427553;
 			
 			// aapt resource value: 0x7f0b00e2
 			public const int tb_Refresh = 2131427554;

@@ -32,7 +32,7 @@ namespace ZennoRio
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             base.OnOptionsItemSelected(item);
-            if (item.ItemId == Resource.Id.mnuAdd)
+            if (item.ItemId == Resource.Id.menuAdd)
             {
                 listView.Add();
             }
