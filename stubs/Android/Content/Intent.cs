@@ -1,0 +1,94 @@
+// Stand-in for the Android platform: Android.Content.Intent, IntentFilter, ActivityFlags.
+using System;
+using System.Collections.Generic;
+using Android.OS;
+
+namespace Android.Content
+{
+	[Flags]
+	public enum ActivityFlags
+	{
+		ClearTask = 0x8000,
+		NewTask = 0x10000000,
+		SingleTop = 0x20000000,
+		ClearTop = 0x4000000,
+	}
+
+	public class Intent : Java.Lang.Object
+	{
+		public const string ActionView = "android.intent.action.VIEW";
+		public const string ActionSend = "android.intent.action.SEND";
+		public const string ActionChooser = "android.intent.action.CHOOSER";
+		public const string ExtraEmail = "android.intent.extra.EMAIL";
+		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+		public const string ExtraIntent = "android.intent.extra.INTENT";
+
+		readonly Bundle extras = new Bundle();
+
+		public Intent() { }
+		public Intent(string action) { Action = action; }
+		public Intent(Context context, Type type) { ComponentType = type; }
+
+		// The activity class this intent starts (set by Intent(Context, Type)).
+		public Type ComponentType { get; set; }
+		public string Action { get; set; }
+		public ActivityFlags Flags { get; set; }
+		public Android.Net.Uri Data { get; set; }
+		public string Type { get; set; }
+		public Bundle Extras { get { return extras; } }
+
+		public Intent SetAction(string action) { Action = action; return this; }
+		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
+		public Intent SetType(string type) { Type = type; return this; }
+		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+
+		public static Intent CreateChooser(Intent target, string title)
+		{
+			var i = new Intent(ActionChooser);
+			i.PutExtra(ExtraIntent, target);
+			return i;
+		}
+
+		public bool HasExtra(string name) { return extras.ContainsKey(name); }
+
+		public Intent PutExtra(string name, string value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, string[] value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, int value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, long value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, bool value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, double value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, float value) { extras.Values[name] = value; return this; }
+		public Intent PutExtra(string name, Intent value) { extras.Values[name] = value; return this; }
+		public Intent PutExtras(Bundle bundle) { foreach (var kv in bundle.Values) extras.Values[kv.Key] = kv.Value; return this; }
+
+		public string GetStringExtra(string name) { return extras.Get(name) as string; }
+		public string[] GetStringArrayExtra(string name) { return extras.Get(name) as string[]; }
+		public int GetIntExtra(string name, int defaultValue) { return extras.Get(name, defaultValue); }
+		public long GetLongExtra(string name, long defaultValue) { return extras.Get(name, defaultValue); }
+		public bool GetBooleanExtra(string name, bool defaultValue) { return extras.Get(name, defaultValue); }
+		public double GetDoubleExtra(string name, double defaultValue) { return extras.Get(name, defaultValue); }
+		public float GetFloatExtra(string name, float defaultValue) { return extras.Get(name, defaultValue); }
+
+		public override string ToString()
+		{
+			return "Intent { " + (Action != null ? "act=" + Action + " " : "") + (ComponentType != null ? "cmp=" + ComponentType.Name + " " : "") + (Data != null ? "dat=" + Data + " " : "") + "}";
+		}
+	}
+
+	public class IntentFilter : Java.Lang.Object
+	{
+		internal readonly List<string> Actions = new List<string>();
+
+		public IntentFilter() { }
+		public IntentFilter(string action) { AddAction(action); }
+
+		public void AddAction(string action) { Actions.Add(action); }
+		public void AddCategory(string category) { }
+	}
+
+	public abstract class BroadcastReceiver : Java.Lang.Object
+	{
+		public abstract void OnReceive(Context context, Intent intent);
+	}
+}

@@ -1,0 +1,82 @@
+// Stand-in for the Android platform: Android.Content.PM (the app's package info) and the content resolver.
+using System.Collections.Generic;
+using System.IO;
+
+namespace Android.Content.PM
+{
+	public enum PackageInfoFlags
+	{
+		MatchDefaultOnly = 0x10000,
+	}
+
+	public enum ScreenOrientation
+	{
+		Unspecified = -1,
+		Landscape = 0,
+		Portrait = 1,
+		Sensor = 4,
+	}
+
+	public class PackageInfo : Java.Lang.Object
+	{
+		public string PackageName { get; set; }
+		public string VersionName { get; set; }
+		public int VersionCode { get; set; }
+	}
+
+	public class ResolveInfo : Java.Lang.Object
+	{
+	}
+
+	public class PackageManager : Java.Lang.Object
+	{
+		internal static readonly PackageManager Instance = new PackageManager();
+
+		// The app's version comes from the app assembly's version.
+		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+		{
+			var v = StandIn.Device.AppVersion;
+			return new PackageInfo { PackageName = packageName, VersionName = v.ToString(3), VersionCode = v.Major * 10000 + v.Minor * 100 + v.Build };
+		}
+
+		// No other apps (camera, mail) are installed on the stand-in device.
+		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) { return new List<ResolveInfo>(); }
+	}
+}
+
+namespace Android.Content
+{
+	public class ContentResolver : Java.Lang.Object
+	{
+		internal static readonly ContentResolver Instance = new ContentResolver();
+
+		// No content provider answers on the stand-in device: a null cursor.
+		public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) { return null; }
+		public Stream OpenInputStream(Android.Net.Uri uri) { return File.OpenRead(uri.Path); }
+	}
+}
+
+namespace Android.Database
+{
+	public interface ICursor : System.IDisposable
+	{
+		bool MoveToFirst();
+		int GetColumnIndex(string name);
+		string GetString(int column);
+		void Close();
+	}
+}
+
+namespace Android.Provider
+{
+	public static class MediaStore
+	{
+		public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
+		public const string ExtraOutput = "output";
+
+		public static class MediaColumns
+		{
+			public const string Data = "_data";
+		}
+	}
+}
