@@ -20,24 +20,18 @@ namespace Android.App
 		internal ActionBar(Activity activity) { this.activity = activity; }
 
 		public string Title { get { return activity.Title; } set { activity.Title = value; } }
-		public string Subtitle { get; set; }
 		public ActionBarNavigationMode NavigationMode { get; set; }
 		public View CustomView { get; private set; }
 		public Tab SelectedTab { get; private set; }
 		public int SelectedNavigationIndex { get { return SelectedTab == null ? -1 : Tabs.IndexOf(SelectedTab); } }
-		public int TabCount { get { return Tabs.Count; } }
 
 		public void SetDisplayHomeAsUpEnabled(bool value) { }
 		public void SetDisplayShowTitleEnabled(bool value) { }
 		public void SetDisplayShowHomeEnabled(bool value) { }
-		public void SetDisplayShowCustomEnabled(bool value) { }
-		public void SetHomeButtonEnabled(bool value) { }
-		public void SetIcon(int resId) { }
 		public void SetCustomView(int resId) { CustomView = activity.LayoutInflater.Inflate(resId, null); }
 		public void SetCustomView(View view) { CustomView = view; }
 
 		public Tab NewTab() { return new Tab(this); }
-		public Tab GetTabAt(int index) { return Tabs[index]; }
 		public void AddTab(Tab tab) { AddTab(tab, Tabs.Count == 0); }
 		public void AddTab(Tab tab, bool setSelected)
 		{
@@ -45,7 +39,6 @@ namespace Android.App
 			if (setSelected)
 				SelectTab(tab);
 		}
-		public void RemoveAllTabs() { Tabs.Clear(); SelectedTab = null; }
 
 		public void SetSelectedNavigationItem(int position) { SelectTab(Tabs[position]); }
 
@@ -100,7 +93,6 @@ namespace Android.App
 			public Tab SetIcon(int resId) { Icon = resId; return this; }
 			public Tab SetCustomView(int resId) { CustomView = bar.activity.LayoutInflater.Inflate(resId, null); return this; }
 			public Tab SetCustomView(View view) { CustomView = view; return this; }
-			public Tab SetTag(Java.Lang.Object tag) { Tag = tag; return this; }
 			public void Select() { bar.SelectTab(this); }
 		}
 	}

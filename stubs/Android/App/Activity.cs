@@ -43,7 +43,6 @@ namespace Android.App
 		public string Title { get; set; }
 		public ScreenOrientation RequestedOrientation { get; set; }
 		public bool IsFinishing { get { return Finishing; } }
-		public Application Application { get { return Application.Instance; } }
 		public virtual ActionBar ActionBar { get { return actionBar ?? (actionBar = new ActionBar(this)); } }
 		public FragmentManager FragmentManager { get { return fragmentManager ?? (fragmentManager = new FragmentManager(this)); } }
 		public LayoutInflater LayoutInflater { get { return new LayoutInflater(this); } }
@@ -63,7 +62,6 @@ namespace Android.App
 		public virtual bool OnPrepareOptionsMenu(IMenu menu) { return true; }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
 		public virtual void OnBackPressed() { Finish(); }
-		public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) { return false; }
 
 		internal void PerformCreate() { OnCreate(null); }
 		internal void PerformStart(bool restart) { if (restart) OnRestart(); OnStart(); }

@@ -20,9 +20,7 @@ namespace Android.App
 		public string Theme { get; set; }
 		public string Icon { get; set; }
 		public LaunchMode LaunchMode { get; set; }
-		public bool NoHistory { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
-		public ConfigChanges ConfigurationChanges { get; set; }
 	}
 }
 
@@ -39,18 +37,5 @@ namespace Android.Content
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class BroadcastReceiverAttribute : Attribute
 	{
-		public bool Enabled { get; set; }
-		public bool Exported { get; set; }
-	}
-}
-
-namespace Android.Content.PM
-{
-	[Flags]
-	public enum ConfigChanges
-	{
-		Orientation = 0x80,
-		KeyboardHidden = 0x20,
-		ScreenSize = 0x400,
 	}
 }

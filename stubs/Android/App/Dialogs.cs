@@ -59,7 +59,7 @@ namespace Android.App
 			{
 				if (IsShowing) return;
 				IsShowing = true;
-				StandIn.Device.Dialogs.Add(this);
+				lock (StandIn.Device.Dialogs) StandIn.Device.Dialogs.Add(this);
 			});
 		}
 
@@ -69,12 +69,10 @@ namespace Android.App
 			{
 				if (!IsShowing) return;
 				IsShowing = false;
-				StandIn.Device.Dialogs.Remove(this);
+				lock (StandIn.Device.Dialogs) StandIn.Device.Dialogs.Remove(this);
 				if (DismissEvent != null) DismissEvent(this, EventArgs.Empty);
 			});
 		}
-
-		public void Hide() { Dismiss(); }
 
 		public void Cancel()
 		{
@@ -84,13 +82,6 @@ namespace Android.App
 				Dismiss();
 			});
 		}
-	}
-
-	public enum DialogButtonType
-	{
-		Positive = -1,
-		Negative = -2,
-		Neutral = -3,
 	}
 
 	public class AlertDialog : Dialog
@@ -106,8 +97,6 @@ namespace Android.App
 		public void SetMessage(string message) { MessageText = message; }
 		public void SetView(View view) { ContentView = view; }
 		public void SetIcon(int resId) { }
-
-		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) { SetButtonCore(whichButton, text, handler); }
 
 		internal void SetButtonCore(int which, string text, EventHandler<DialogClickEventArgs> handler)
 		{
@@ -162,22 +151,11 @@ namespace Android.App
 		}
 	}
 
-	public enum ProgressDialogStyle
-	{
-		Spinner = 0,
-		Horizontal = 1,
-	}
-
 	public class ProgressDialog : AlertDialog
 	{
 		public ProgressDialog(Context context) : base(context) { }
 
 		public bool Indeterminate { get; set; }
-		public int Max { get; set; } = 100;
-		public int Progress { get; set; }
-
-		public void SetProgressStyle(ProgressDialogStyle style) { }
-		public void IncrementProgressBy(int diff) { Progress += diff; }
 
 		public static ProgressDialog Show(Context context, string title, string message) { return Show(context, title, message, true, false); }
 		public static ProgressDialog Show(Context context, string title, string message, bool indeterminate) { return Show(context, title, message, indeterminate, false); }

@@ -21,10 +21,7 @@ namespace Android.App
 		public View View { get; internal set; }
 		public int Id { get; internal set; }
 		public string Tag { get; internal set; }
-		public Bundle Arguments { get; set; }
 		public bool IsAdded { get { return Activity != null; } }
-		public bool IsHidden { get; internal set; }
-		public bool IsVisible { get { return IsAdded && !IsHidden && View != null; } }
 		public Resources Resources { get { return StandIn.Device.Resources; } }
 		public FragmentManager FragmentManager { get { return Activity == null ? null : Activity.FragmentManager; } }
 
@@ -50,7 +47,6 @@ namespace Android.App
 				Activity.InvalidateOptionsMenu();
 		}
 
-		public string GetString(int resId) { return Resources.GetString(resId); }
 		public void StartActivity(Intent intent) { StandIn.Activities.Start(Activity, intent, null, -1); }
 		public void StartActivityForResult(Intent intent, int requestCode) { StandIn.Activities.Start(Activity, intent, this, requestCode); }
 	}
@@ -152,9 +148,8 @@ namespace Android.App
 			return this;
 		}
 		public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => fm.Remove(fragment)); return this; }
-		public FragmentTransaction Show(Fragment fragment) { ops.Add(() => { fragment.IsHidden = false; if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; }); return this; }
-		public FragmentTransaction Hide(Fragment fragment) { ops.Add(() => { fragment.IsHidden = true; if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; }); return this; }
-		public FragmentTransaction AddToBackStack(string name) { return this; }
+		public FragmentTransaction Show(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; }); return this; }
+		public FragmentTransaction Hide(Fragment fragment) { ops.Add(() => { if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; }); return this; }
 
 		public int Commit()
 		{
@@ -163,7 +158,5 @@ namespace Android.App
 			StandIn.UiThread.Run(() => { foreach (var op in todo) op(); });
 			return 0;
 		}
-
-		public int CommitAllowingStateLoss() { return Commit(); }
 	}
 }

@@ -6,11 +6,6 @@ using Android.OS;
 
 namespace Android.Content
 {
-	public enum FileCreationMode
-	{
-		Private = 0,
-	}
-
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string LayoutInflaterService = "layout_inflater";
@@ -34,8 +29,6 @@ namespace Android.Content
 		public virtual void UnregisterReceiver(BroadcastReceiver receiver) { StandIn.Broadcasts.Unregister(receiver); }
 
 		public virtual Java.Lang.Object GetSystemService(string name) { return StandIn.Device.SystemService(this, name); }
-
-		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) { return StandIn.SharedPrefs.Get(name); }
 	}
 
 	public class ContextWrapper : Context

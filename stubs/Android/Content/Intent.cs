@@ -18,10 +18,8 @@ namespace Android.Content
 	{
 		public const string ActionView = "android.intent.action.VIEW";
 		public const string ActionSend = "android.intent.action.SEND";
-		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string ExtraEmail = "android.intent.extra.EMAIL";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
-		public const string ExtraIntent = "android.intent.extra.INTENT";
 
 		readonly Bundle extras = new Bundle();
 
@@ -35,22 +33,17 @@ namespace Android.Content
 		public ActivityFlags Flags { get; set; }
 		public Android.Net.Uri Data { get; set; }
 		public string Type { get; set; }
-		public Bundle Extras { get { return extras; } }
 
-		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 
 		public static Intent CreateChooser(Intent target, string title)
 		{
-			var i = new Intent(ActionChooser);
-			i.PutExtra(ExtraIntent, target);
+			var i = new Intent("android.intent.action.CHOOSER");
+			i.extras.Values["android.intent.extra.INTENT"] = target;
 			return i;
 		}
-
-		public bool HasExtra(string name) { return extras.ContainsKey(name); }
 
 		public Intent PutExtra(string name, string value) { extras.Values[name] = value; return this; }
 		public Intent PutExtra(string name, string[] value) { extras.Values[name] = value; return this; }
@@ -59,13 +52,10 @@ namespace Android.Content
 		public Intent PutExtra(string name, bool value) { extras.Values[name] = value; return this; }
 		public Intent PutExtra(string name, double value) { extras.Values[name] = value; return this; }
 		public Intent PutExtra(string name, float value) { extras.Values[name] = value; return this; }
-		public Intent PutExtra(string name, Intent value) { extras.Values[name] = value; return this; }
-		public Intent PutExtras(Bundle bundle) { foreach (var kv in bundle.Values) extras.Values[kv.Key] = kv.Value; return this; }
 
 		public string GetStringExtra(string name) { return extras.Get(name) as string; }
 		public string[] GetStringArrayExtra(string name) { return extras.Get(name) as string[]; }
 		public int GetIntExtra(string name, int defaultValue) { return extras.Get(name, defaultValue); }
-		public long GetLongExtra(string name, long defaultValue) { return extras.Get(name, defaultValue); }
 		public bool GetBooleanExtra(string name, bool defaultValue) { return extras.Get(name, defaultValue); }
 		public double GetDoubleExtra(string name, double defaultValue) { return extras.Get(name, defaultValue); }
 		public float GetFloatExtra(string name, float defaultValue) { return extras.Get(name, defaultValue); }

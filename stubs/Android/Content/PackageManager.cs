@@ -21,7 +21,6 @@ namespace Android.Content.PM
 	{
 		public string PackageName { get; set; }
 		public string VersionName { get; set; }
-		public int VersionCode { get; set; }
 	}
 
 	public class ResolveInfo : Java.Lang.Object
@@ -36,7 +35,7 @@ namespace Android.Content.PM
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
 			var v = StandIn.Device.AppVersion;
-			return new PackageInfo { PackageName = packageName, VersionName = v.ToString(3), VersionCode = v.Major * 10000 + v.Minor * 100 + v.Build };
+			return new PackageInfo { PackageName = packageName, VersionName = v.ToString(3) };
 		}
 
 		// No other apps (camera, mail) are installed on the stand-in device.

@@ -4,7 +4,6 @@ namespace Android.Content.Res
 	public class Resources : Java.Lang.Object
 	{
 		public string GetString(int id) { return StandIn.ResourceTable.String(id); }
-		public string GetString(int id, params object[] args) { return string.Format(StandIn.ResourceTable.String(id), args); }
 		public string GetText(int id) { return StandIn.ResourceTable.String(id); }
 		public string[] GetStringArray(int id) { return StandIn.ResourceTable.StringArray(id); }
 

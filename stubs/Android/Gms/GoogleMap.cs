@@ -111,17 +111,10 @@ namespace Android.Gms.Maps
 
 		public GoogleMap Map { get { return view == null ? null : view.Map; } }
 
-		public static MapFragment NewInstance() { return new MapFragment(); }
-
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			return view ?? (view = new MapView(inflater.Context));
 		}
-	}
-
-	public static class MapsInitializer
-	{
-		public static void Initialize(Context context) { }
 	}
 }
 

@@ -50,7 +50,6 @@ namespace Android.Gms.Maps.Model
 	public static class BitmapDescriptorFactory
 	{
 		public static BitmapDescriptor FromResource(int resourceId) { return new BitmapDescriptor(resourceId); }
-		public static BitmapDescriptor DefaultMarker() { return new BitmapDescriptor(0); }
 	}
 
 	public class MarkerOptions : Java.Lang.Object
@@ -89,9 +88,7 @@ namespace Android.Gms.Maps.Model
 		public string Snippet { get; set; }
 		public bool Visible { get; set; }
 
-		public void SetIcon(BitmapDescriptor icon) { Icon = icon.ResourceId; }
 		public void ShowInfoWindow() { InfoWindowShown = true; }
-		public void HideInfoWindow() { InfoWindowShown = false; }
 		public void Remove() { map.Forget(this); }
 	}
 
@@ -206,8 +203,6 @@ namespace Android.Gms.Maps
 	{
 		public static CameraUpdate NewLatLng(LatLng target) { return new CameraUpdate(c => new CameraPosition(target, c.Zoom, c.Tilt, c.Bearing)); }
 		public static CameraUpdate NewLatLngZoom(LatLng target, float zoom) { return new CameraUpdate(c => new CameraPosition(target, zoom, c.Tilt, c.Bearing)); }
-		public static CameraUpdate ZoomTo(float zoom) { return new CameraUpdate(c => new CameraPosition(c.Target, zoom, c.Tilt, c.Bearing)); }
-		public static CameraUpdate NewCameraPosition(CameraPosition position) { return new CameraUpdate(c => position); }
 
 		// Centres the bounds and picks the zoom at which their larger span fills a 256-pixel tile less the padding.
 		public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding)

@@ -5,7 +5,6 @@ namespace Java.Lang
 {
 	public class Object : IDisposable
 	{
-		public IntPtr Handle { get { return IntPtr.Zero; } }
 		public void Dispose() { Dispose(true); }
 		protected virtual void Dispose(bool disposing) { }
 	}
@@ -26,20 +25,8 @@ namespace Java.Lang
 	{
 		readonly int value;
 		public Integer(int value) { this.value = value; }
-		public int IntValue() { return value; }
 		public static explicit operator Integer(int value) { return new Integer(value); }
 		public static explicit operator int(Integer value) { return value.value; }
 		public override string ToString() { return value.ToString(); }
-	}
-}
-
-namespace StandIn
-{
-	// A .NET value handed out where the platform gives a Java object.
-	internal sealed class Boxed : Java.Lang.Object
-	{
-		internal Boxed(object value) { Value = value; }
-		internal object Value { get; private set; }
-		public override string ToString() { return System.Convert.ToString(Value); }
 	}
 }

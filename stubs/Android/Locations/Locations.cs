@@ -75,7 +75,6 @@ namespace Android.Locations
 	public class LocationManager : Java.Lang.Object
 	{
 		public const string GpsProvider = "gps";
-		public const string NetworkProvider = "network";
 		public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
 
 		internal static readonly LocationManager Instance = new LocationManager();
@@ -83,7 +82,6 @@ namespace Android.Locations
 		internal Location LastKnown;
 
 		public string GetBestProvider(Criteria criteria, bool enabledOnly) { return GpsProvider; }
-		public bool IsProviderEnabled(string provider) { return provider == GpsProvider; }
 		public Location GetLastKnownLocation(string provider) { return provider == GpsProvider ? LastKnown : null; }
 
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)

@@ -10,8 +10,6 @@ namespace Android.Graphics
 		public int ToArgb() { return argb; }
 
 		public static Color Black { get { return new Color(unchecked((int)0xFF000000)); } }
-		public static Color White { get { return new Color(unchecked((int)0xFFFFFFFF)); } }
-		public static Color Transparent { get { return new Color(0); } }
 	}
 
 	public class Bitmap : Java.Lang.Object

@@ -23,8 +23,6 @@ namespace Android.Net
 	public class NetworkInfo : Java.Lang.Object
 	{
 		public bool IsConnected { get { return true; } }
-		public bool IsConnectedOrConnecting { get { return true; } }
-		public bool IsAvailable { get { return true; } }
 	}
 
 	public class ConnectivityManager : Java.Lang.Object

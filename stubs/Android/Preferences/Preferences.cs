@@ -47,9 +47,12 @@ namespace Android.Preferences
 			}
 		}
 
+		// As on the device, a default is saved the first time the preference is loaded.
 		internal override void Load()
 		{
-			if (Key != null) isChecked = SharedPreferences.GetBoolean(Key, DefaultValue is bool ? (bool)DefaultValue : false);
+			if (Key == null) return;
+			if (!SharedPreferences.Contains(Key) && DefaultValue is bool) Checked = (bool)DefaultValue;
+			isChecked = SharedPreferences.GetBoolean(Key, false);
 		}
 
 		internal override string Shown { get { return isChecked ? "[x]" : "[ ]"; } }
@@ -61,8 +64,6 @@ namespace Android.Preferences
 
 		public ListPreference(Context context) : base(context) { }
 
-		public string[] GetEntries() { return Entries; }
-		public string[] GetEntryValues() { return EntryValues; }
 		internal string[] Entries = new string[0], EntryValues = new string[0];
 
 		public string Value
@@ -81,7 +82,9 @@ namespace Android.Preferences
 
 		internal override void Load()
 		{
-			if (Key != null) value = SharedPreferences.GetString(Key, DefaultValue == null ? null : Convert.ToString(DefaultValue));
+			if (Key == null) return;
+			if (!SharedPreferences.Contains(Key) && DefaultValue != null) Value = Convert.ToString(DefaultValue);
+			value = SharedPreferences.GetString(Key, null);
 		}
 
 		internal override string Shown { get { return "= " + (Entry ?? value ?? "(none)"); } }
@@ -93,9 +96,7 @@ namespace Android.Preferences
 
 		public PreferenceGroup(Context context) : base(context) { }
 
-		public int PreferenceCount { get { return Children.Count; } }
-		public Preference GetPreference(int index) { return Children[index]; }
-		public bool AddPreference(Preference preference) { Children.Add(preference); return true; }
+		internal void AddPreference(Preference preference) { Children.Add(preference); }
 
 		public Preference FindPreference(string key)
 		{

@@ -7,14 +7,6 @@ namespace Android
 		{
 			public const int Content = 16908290;
 			public const int Home = 16908332;
-			public const int Text1 = 16908308;
-		}
-
-		public sealed class Layout
-		{
-			public const int SimpleListItem1 = 17367043;
-			public const int SimpleSpinnerItem = 17367048;
-			public const int SimpleSpinnerDropDownItem = 17367049;
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace Android.Runtime
 		public RegisterAttribute(string name) { Name = name; }
 		public RegisterAttribute(string name, string signature, string connector) { Name = name; }
 		public string Name { get; private set; }
-		public bool DoNotGenerateAcw { get; set; }
 	}
 
 	// The app's Resource class calls this from its static constructors; ids here are fixed constants.

@@ -104,8 +104,8 @@ namespace StandIn
 			});
 		}
 
-		// Clicks a row: in an ExpandableListView the group (child &lt; 0) or the child of an expanded group; in a
-		// ListView the row; in a Spinner it selects the item.
+		// Clicks a row: in an ExpandableListView the group (child < 0) or the child of an expanded group; in a
+		// ListView the row.
 		public static void Row(string idName, int group, int child = -1)
 		{
 			Act(() =>
@@ -129,13 +129,6 @@ namespace StandIn
 					lv.ClickRow(group);
 					return;
 				}
-				var sp = v as Spinner;
-				if (sp != null)
-				{
-					if (sp.Adapter == null || group < 0 || group >= sp.Adapter.Count) throw new ArgumentOutOfRangeException("group", idName + " has no item " + group);
-					sp.SetSelection(group);
-					return;
-				}
 				throw new InvalidOperationException(idName + " is a " + v.GetType().Name + ", not a list");
 			});
 		}
@@ -149,7 +142,7 @@ namespace StandIn
 				if (a == null) throw new InvalidOperationException("no activity");
 				if (a.OptionsMenu == null) Activities.CreateMenu(a);
 				int id = IdOf(idName);
-				IMenuItem item = id == Android.Resource.Id.Home ? new MenuItem { ItemId = id } : a.OptionsMenu.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible);
+				var item = id == Android.Resource.Id.Home ? new MenuItem { ItemId = id } : a.OptionsMenu.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible);
 				if (item == null) throw new InvalidOperationException("no menu item " + idName + " in " + a.GetType().Name + "'s menu");
 				if (!item.IsEnabled) throw new InvalidOperationException("menu item " + idName + " is disabled");
 				Activities.SelectMenuItem(a, item);

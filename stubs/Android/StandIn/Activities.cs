@@ -58,7 +58,7 @@ namespace StandIn
 			if (top != null && top.State == 3) Pause(top);
 			var act = (Activity)Activator.CreateInstance(type);
 			act.Intent = intent;
-			act.Title = attr != null && attr.Label != null ? attr.Label : type.Name;
+			act.Title = attr != null && attr.Label != null ? ResourceTable.Text(attr.Label) : type.Name;
 			if (requestCode >= 0) { act.Caller = caller; act.CallerFragment = fragment; act.RequestCode = requestCode; }
 			Stack.Add(act);
 			act.Creating = true;
@@ -106,7 +106,9 @@ namespace StandIn
 			foreach (var f in a.FragmentManager.Added.ToArray()) a.FragmentManager.Remove(f);
 			a.PerformDestroy();
 			a.State = 4;
-			foreach (var d in Device.Dialogs.Where(d => d.Context == a).ToArray()) d.Dismiss();
+			Dialog[] dialogs;
+			lock (Device.Dialogs) dialogs = Device.Dialogs.Where(d => d.Context == a).ToArray();
+			foreach (var d in dialogs) d.Dismiss();
 		}
 
 		static void Deliver(Activity caller, Fragment frag, int code, Result result, Intent data)

@@ -73,6 +73,7 @@ namespace StandIn
 			LocationManager.Instance.LastKnown = null;
 			SharedPrefs.Forget();
 			lock (toasts) toasts.Clear();
+			toastsShown = 0;
 			lock (errors) errors.Clear();
 			lock (notes) notes.Clear();
 		}
@@ -123,7 +124,6 @@ namespace StandIn
 		internal static void ShowToast(string text)
 		{
 			lock (toasts) toasts.Add(text);
-			Note("toast: " + text);
 		}
 
 		internal static void Crash(Exception e)

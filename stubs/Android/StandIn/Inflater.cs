@@ -21,20 +21,14 @@ namespace StandIn
 
 		internal static View Inflate(Context context, int layoutId, ViewGroup root, bool attach)
 		{
-			View view;
-			if (typeof(Android.Resource.Layout).GetFields().Any(f => (int)f.GetValue(null) == layoutId))
-				view = new TextView(context) { Id = Android.Resource.Id.Text1 };    // the platform's one-line row layouts
-			else
+			var el = XDocument.Load(ResourceTable.File("Layout", "layout", layoutId)).Root;
+			if (el.Name.LocalName == "merge")
 			{
-				var el = XDocument.Load(ResourceTable.File("Layout", "layout", layoutId)).Root;
-				if (el.Name.LocalName == "merge")
-				{
-					if (root == null || !attach) throw new InvalidOperationException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
-					AddChildren(context, el, root);
-					return root;
-				}
-				view = Create(context, el);
+				if (root == null || !attach) throw new InvalidOperationException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
+				AddChildren(context, el, root);
+				return root;
 			}
+			var view = Create(context, el);
 			if (root != null && attach)
 			{
 				root.AddView(view);
@@ -146,7 +140,7 @@ namespace StandIn
 				var mi = menu.Add(0, ResourceTable.Reference(Attr(item, "id")), int.TryParse(Attr(item, "orderInCategory"), out o) ? o : order++, ResourceTable.Text(Attr(item, "title")));
 				mi.SetIcon(ResourceTable.Reference(Attr(item, "icon")));
 				if (Attr(item, "visible") == "false") mi.SetVisible(false);
-				if (Attr(item, "enabled") == "false") mi.SetEnabled(false);
+				if (Attr(item, "enabled") == "false") ((MenuItem)mi).IsEnabled = false;
 			}
 		}
 

@@ -16,6 +16,8 @@ namespace StandIn
 {
 	public static partial class Device
 	{
+		static int toastsShown;
+
 		public const string Help = "commands: screen | tap ID | type ID TEXT | check ID | row ID GROUP [CHILD] | menu ID | button TEXT | back | maptap LAT LNG | maplongtap LAT LNG | info N | camera LAT LNG [ZOOM] | gps LAT LNG ACC | wait SECONDS | quit";
 
 		// Runs one command line and answers what to print: notes (toasts, errors), then the screen.
@@ -69,7 +71,7 @@ namespace StandIn
 		}
 
 		// The current screen as text: the activity, its views (id name, kind, text, state), list rows, map
-		// objects, the options menu, the open dialog and the last toast.
+		// objects, the options menu, the open dialog and the toasts shown since the last screen.
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
@@ -102,7 +104,11 @@ namespace StandIn
 				if (ad != null && ad.Buttons.Count > 0) sb.Append("  buttons: ").Append(string.Join(" ", ad.Buttons.Select(b => "[" + b.Item1 + "]"))).Append('\n');
 				if (d.ContentView != null) Write(sb, d.ContentView, 1);
 			}
-			if (LastToast != null) sb.Append("toast: ").Append(LastToast).Append('\n');
+			lock (toasts)
+			{
+				for (int i = toastsShown; i < toasts.Count; i++) sb.Append("toast: ").Append(toasts[i]).Append('\n');
+				toastsShown = toasts.Count;
+			}
 			return sb.ToString();
 		}
 
@@ -159,8 +165,6 @@ namespace StandIn
 			if (pb != null) s.Append(pb.Indeterminate ? " busy" : " " + pb.Progress + "/" + pb.Max);
 			if (v is DatePicker) s.Append(' ').Append(((DatePicker)v).DateTime.ToString("yyyy-MM-dd"));
 			if (v is TimePicker) s.Append(' ').Append((int)((TimePicker)v).CurrentHour).Append(':').Append(((int)((TimePicker)v).CurrentMinute).ToString("00"));
-			var sp = v as Spinner;
-			if (sp != null && sp.SelectedItem != null) s.Append(" = \"").Append(sp.SelectedItem).Append('"');
 			var vp = v as ViewPager;
 			if (vp != null) s.Append(" page ").Append(vp.CurrentItem);
 			if (!v.Enabled) s.Append(" disabled");
@@ -218,7 +222,7 @@ namespace StandIn
 		{
 			var c = map.CameraPosition;
 			string[] types = { "none", "normal", "satellite", "terrain", "hybrid" };
-			sb.Append(' ', depth * 2).Append("map ").Append(map.MapType >= 0 && map.MapType < types.Length ? types[map.MapType] : map.MapType.ToString())
+			sb.Append(' ', depth * 2).Append("type ").Append(map.MapType >= 0 && map.MapType < types.Length ? types[map.MapType] : map.MapType.ToString())
 				.Append(" camera ").Append(c.Target).Append(" zoom ").Append(c.Zoom.ToString("0.#", CultureInfo.InvariantCulture)).Append('\n');
 			List<Java.Lang.Object> objects;
 			lock (map.Objects) objects = map.Objects.ToList();

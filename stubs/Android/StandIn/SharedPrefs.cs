@@ -52,20 +52,17 @@ namespace StandIn
 		public string GetString(string key, string defValue) { return Read(key, defValue); }
 		public bool GetBoolean(string key, bool defValue) { return Read(key, defValue); }
 		public int GetInt(string key, int defValue) { return Read(key, defValue); }
-		public long GetLong(string key, long defValue) { return Read(key, defValue); }
-		public float GetFloat(string key, float defValue) { return Read(key, defValue); }
 		public ISharedPreferencesEditor Edit() { return new Editor(this); }
 
 		public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (listeners) if (!listeners.Contains(listener)) listeners.Add(listener); }
 		public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (listeners) listeners.Remove(listener); }
 
 		// Writes the changes to the file, then tells the listeners (on the UI thread) each key that changed.
-		void Apply(Dictionary<string, object> puts, bool clear)
+		void Apply(Dictionary<string, object> puts)
 		{
 			var changed = new List<string>();
 			lock (values)
 			{
-				if (clear) { changed.AddRange(values.Keys); values.Clear(); }
 				foreach (var kv in puts)
 				{
 					JsonElement old;
@@ -94,18 +91,14 @@ namespace StandIn
 		{
 			readonly SharedPrefs prefs;
 			readonly Dictionary<string, object> puts = new Dictionary<string, object>();
-			bool clear;
 
 			internal Editor(SharedPrefs prefs) { this.prefs = prefs; }
 
 			public ISharedPreferencesEditor PutString(string key, string value) { puts[key] = value; return this; }
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) { puts[key] = value; return this; }
 			public ISharedPreferencesEditor PutInt(string key, int value) { puts[key] = value; return this; }
-			public ISharedPreferencesEditor PutLong(string key, long value) { puts[key] = value; return this; }
-			public ISharedPreferencesEditor PutFloat(string key, float value) { puts[key] = value; return this; }
 			public ISharedPreferencesEditor Remove(string key) { puts[key] = null; return this; }
-			public ISharedPreferencesEditor Clear() { clear = true; return this; }
-			public bool Commit() { prefs.Apply(puts, clear); return true; }
+			public bool Commit() { prefs.Apply(puts); return true; }
 			public void Apply() { Commit(); }
 		}
 	}

@@ -9,8 +9,6 @@ namespace Android.Views.Animations
 		public long Duration { get; set; }
 		public bool FillAfter { get; set; }
 
-		public void SetAnimationListener(IAnimationListener listener) { }
-
 		public interface IAnimationListener
 		{
 			void OnAnimationStart(Animation animation);

@@ -18,12 +18,7 @@ namespace Android.Views
 	public interface IMenu
 	{
 		IMenuItem Add(int groupId, int itemId, int order, string title);
-		IMenuItem Add(string title);
 		IMenuItem FindItem(int id);
-		IMenuItem GetItem(int index);
-		int Size();
-		void RemoveItem(int id);
-		void Clear();
 	}
 
 	public interface IMenuItem
@@ -32,11 +27,8 @@ namespace Android.Views
 		string Title { get; }
 		View ActionView { get; }
 		bool IsVisible { get; }
-		bool IsEnabled { get; }
-		IMenuItem SetTitle(string title);
 		IMenuItem SetIcon(int iconRes);
 		IMenuItem SetVisible(bool visible);
-		IMenuItem SetEnabled(bool enabled);
 		IMenuItem SetActionView(View view);
 		void SetShowAsAction(ShowAsAction actionEnum);
 	}
@@ -63,10 +55,8 @@ namespace StandIn
 		public View ActionView { get; set; }
 		public bool IsVisible { get; set; } = true;
 		public bool IsEnabled { get; set; } = true;
-		public IMenuItem SetTitle(string title) { Title = title; return this; }
 		public IMenuItem SetIcon(int iconRes) { Icon = iconRes; return this; }
 		public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-		public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
 		public IMenuItem SetActionView(View view) { ActionView = view; return this; }
 		public void SetShowAsAction(ShowAsAction actionEnum) { }
 	}
@@ -82,11 +72,6 @@ namespace StandIn
 			Items.Insert(i + 1, item);
 			return item;
 		}
-		public IMenuItem Add(string title) { return Add(0, 0, 0, title); }
 		public IMenuItem FindItem(int id) { return Items.Find(x => x.ItemId == id); }
-		public IMenuItem GetItem(int index) { return Items[index]; }
-		public int Size() { return Items.Count; }
-		public void RemoveItem(int id) { Items.RemoveAll(x => x.ItemId == id); }
-		public void Clear() { Items.Clear(); }
 	}
 }

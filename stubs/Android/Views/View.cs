@@ -36,7 +36,6 @@ namespace Android.Views
 		public int Height { get { return 0; } }
 		public int MeasuredHeight { get; private set; }
 		public Animation Animation { get; private set; }
-		internal int BackgroundResource;
 
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
@@ -61,11 +60,8 @@ namespace Android.Views
 
 		public static View Inflate(Context context, int resource, ViewGroup root) { return LayoutInflater.From(context).Inflate(resource, root); }
 
-		public void SetBackgroundResource(int resId) { BackgroundResource = resId; }
-		public void SetBackgroundColor(Android.Graphics.Color color) { }
 		public void StartAnimation(Animation animation) { Animation = animation; }
 		public void ClearAnimation() { Animation = null; }
-		public void Invalidate() { }
 
 		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { SetMeasuredDimension(0, 0); }
 		protected void SetMeasuredDimension(int width, int height) { MeasuredHeight = height; }
@@ -138,7 +134,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -146,27 +141,17 @@ namespace Android.Views
 			public int Height { get; set; }
 		}
 
-		public class MarginLayoutParams : LayoutParams
-		{
-			public MarginLayoutParams(int width, int height) : base(width, height) { }
-		}
 	}
 
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0,
-		CenterHorizontal = 1,
-		Left = 3,
-		Right = 5,
-		CenterVertical = 16,
 		Center = 17,
 	}
 
 	public enum Keycode
 	{
 		Back = 4,
-		Menu = 82,
 		Search = 84,
 	}
 

@@ -5,12 +5,6 @@ using Android.Views;
 
 namespace Android.Widget
 {
-	public enum Orientation
-	{
-		Horizontal = 0,
-		Vertical = 1,
-	}
-
 	public class FrameLayout : ViewGroup
 	{
 		public FrameLayout(Context context) : base(context) { }
@@ -23,13 +17,6 @@ namespace Android.Widget
 		public LinearLayout(Context context) : base(context) { }
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public LinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-
-		public Orientation Orientation { get; set; }
-
-		public new class LayoutParams : MarginLayoutParams
-		{
-			public LayoutParams(int width, int height) : base(width, height) { }
-		}
 	}
 
 	public class RelativeLayout : ViewGroup
@@ -38,7 +25,7 @@ namespace Android.Widget
 		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public RelativeLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 
-		public new class LayoutParams : MarginLayoutParams
+		public new class LayoutParams : ViewGroup.LayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
 		}
@@ -48,12 +35,6 @@ namespace Android.Widget
 	{
 		public ScrollView(Context context) : base(context) { }
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
-	public class HorizontalScrollView : FrameLayout
-	{
-		public HorizontalScrollView(Context context) : base(context) { }
-		public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class TableLayout : LinearLayout

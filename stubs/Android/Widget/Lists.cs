@@ -1,4 +1,4 @@
-// Stand-in for the Android platform: AdapterView, ListView, Spinner, ExpandableListView (rows come from the adapter).
+// Stand-in for the Android platform: AdapterView, ListView, ExpandableListView (rows come from the adapter).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -36,11 +36,6 @@ namespace Android.Widget
 			public int Position { get; private set; }
 			public long Id { get; private set; }
 		}
-
-		public class ItemSelectedEventArgs : ItemClickEventArgs
-		{
-			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
-		}
 	}
 
 	public class ListView : AdapterView
@@ -73,29 +68,6 @@ namespace Android.Widget
 		{
 			var view = adapter.GetView(position, null, this);
 			if (ItemClick != null) ItemClick(this, new ItemClickEventArgs(this, view, position, adapter.GetItemId(position)));
-		}
-	}
-
-	public class Spinner : AdapterView
-	{
-		ISpinnerAdapter adapter;
-
-		public Spinner(Context context) : base(context) { }
-		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-		public ISpinnerAdapter Adapter { get { return adapter; } set { adapter = value; SelectedItemPosition = RowCount > 0 ? 0 : -1; } }
-		public int SelectedItemPosition { get; private set; } = -1;
-		public Java.Lang.Object SelectedItem { get { return SelectedItemPosition < 0 ? null : adapter.GetItem(SelectedItemPosition); } }
-
-		internal override int RowCount { get { return adapter == null ? 0 : adapter.Count; } }
-
-		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-
-		public void SetSelection(int position)
-		{
-			if (position == SelectedItemPosition) return;
-			SelectedItemPosition = position;
-			if (ItemSelected != null) ItemSelected(this, new ItemSelectedEventArgs(this, null, position, adapter.GetItemId(position)));
 		}
 	}
 

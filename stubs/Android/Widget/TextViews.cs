@@ -95,12 +95,6 @@ namespace Android.Widget
 		public CheckBox(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 	}
 
-	public class Switch : CompoundButton
-	{
-		public Switch(Context context) : base(context) { }
-		public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
 	public class RadioButton : CompoundButton
 	{
 		public RadioButton(Context context) : base(context) { }
