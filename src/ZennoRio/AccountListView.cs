@@ -8,10 +8,8 @@ using Android.Views;
 using Android.Widget;
 
 using DataModel;
-using ZennoRioLib.SQL;
 
 using ZennoRio.SetupTab;
-using ZennoRio.GeneralControls.Dialog;
 using Classes = ZennoRio.Classes;
 
 namespace ZennoRio

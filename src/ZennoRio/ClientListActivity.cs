@@ -10,7 +10,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using ZennoRio.GeneralControls.Dialog;
 using ZennoRio.SetupTab;
 
 using DataModel;

@@ -8,11 +8,9 @@ using Android.Widget;
 
 using ZennoRio.Helpers;
 
-using ZennoRio.GeneralControls.Dialog;
 using ZennoRio.SetupTab;
 
 using DataModel;
-using ZennoRioLib.SQL;
 
 namespace ZennoRio
 {

@@ -14,7 +14,6 @@ using ZennoRio.SetupTab;
 using ZennoRio.GeneralControls.Base;
 
 using DataModel;
-using ZennoRioLib.SQL;
 
 /// <summary>
 /// Class provide custom list

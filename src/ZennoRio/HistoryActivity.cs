@@ -9,14 +9,11 @@ using Android.OS;
 
 using Android.Support.V4.View;
 using Android.Graphics;
-using ZennoRio.Utility;
-using ZennoRio.Utility.AsyncTasks;
-using ZennoRio.DataModel;
+using DataModel;
+using JobStatus = DataModel.Job.JobStatus;
 using ZennoRio.GPS;
 using ZennoRio.Overlays;
 using ZennoRio.Overlays.Base;
-using ZennoRio.Shaders;
-using ZennoRio.Counters;
 using Android.Graphics.Drawables;
 
 namespace ZennoRio

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZennoRio.Classes;
 using ZennoRio.GeneralControls;
 using ZennoRio.SetupTab;
-using ZennoRio.SetupTab.Account;
 using ZennoRio.Overlays;
 
 using Android.App;
@@ -14,7 +13,6 @@ using Android.Views;
 using Android.Widget;
 
 using Java.Lang;
-using ZennoRio.OptionsMenus;
 
 namespace ZennoRio
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using SQLite; //SQLite
 using DataModel; //SQLite
-using ZennoRio.Helper;
 using System.ServiceModel;
 using System.Threading;
 

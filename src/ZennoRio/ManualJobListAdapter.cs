@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Util;
 using ZennoRio.GeneralControls.Base;
 using ZennoRio.Internationalization;
-using ServicesLib.ServiceReference;
 
 namespace ZennoRio
 {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.Util;
 using ZennoRio.GeneralControls.Base;
-using ServicesLib.ServiceReference;
 using SQLite;
 using DataModel;
 

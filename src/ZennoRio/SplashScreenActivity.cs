@@ -6,7 +6,6 @@ using Android.Graphics;
 using Android.Gms.Common;
 using Android.Content;
 
-using ZennoRio.GroundTruth;
 
 using ZennoRio.Helpers;
 using ZennoRio.Login;

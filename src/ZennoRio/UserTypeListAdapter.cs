@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 
 using ZennoRio.GeneralControls;
-using ZennoRio.GroundTruth;
 using ZennoRio.GeneralControls.Base;
 using ZennoRio.Helpers;
 

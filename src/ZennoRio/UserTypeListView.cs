@@ -12,7 +12,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using ZennoRio.GroundTruth;
 using ZennoRio.Helpers;
 using ZennoRio.GeneralControls;
 using SQLite;

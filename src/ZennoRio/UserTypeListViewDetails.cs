@@ -12,10 +12,8 @@ using Android.Widget;
 using Android.Content.Res;
 using Android.Hardware.Camera2;
 
-using ZennoRio.GroundTruth;
 using ZennoRio.Helpers;
 using ZennoRio.GeneralControls;
-using ZennoRio.LibHarvest;
 using ZennoRio.SetupTab;
 using DataModel;
 

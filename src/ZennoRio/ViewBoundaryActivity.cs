@@ -12,8 +12,6 @@ using Android.Views;
 using Android.Widget;
 
 using ZennoRio.Helpers;
-using ZennoRio.LibHarvest;
-using ZennoRio.GroundTruth;
 
 namespace ZennoRio
 {

@@ -10,7 +10,6 @@ using SQLite;
 using ZennoRio.Helpers;
 
 using DataModel;
-using ZennoRio.Tabs;
 
 namespace ZennoRio.Login
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Android.Content;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
-using ZennoRio.LocationHelper;
 using ZennoRio.Overlays.Base;
 using System;
 using System.Drawing;

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using ZennoRio.Overlays.Base;
-using ZennoRio.LocationHelper;
 
 namespace ZennoRio.Overlays
 {
