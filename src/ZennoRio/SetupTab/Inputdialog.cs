@@ -56,7 +56,7 @@ namespace ZennoRio.SetupTab
             alertDialog.SetView(view);
             alertDialog.SetCancelable(true);
             alertDialog.SetPositiveButton("Save", OnClick);
-            alertDialog.SetNegativeButton("Cancel", (sender, e) => { });
+            alertDialog.SetNegativeButton("Cancel", (sender, e) => ((Activity)context).OnBackPressed());
 
             SetupItem();
 
@@ -111,6 +111,12 @@ namespace ZennoRio.SetupTab
 
             switch (type)
             {
+                case "DataModel.Client":
+                    listViewDetails = new ClientListViewDetails<T>(view, Item);
+                    break;
+                case "DataModel.Farm":
+                    listViewDetails = new FarmListViewDetails<T>(view, Item);
+                    break;
                 case "DataModel.Vehicle":
                     listViewDetails = new VehicleListViewDetails<T>(view, Item);
                     break;
