@@ -42,7 +42,7 @@ namespace ZennoRio
     protected override void OnResume()
     {
       base.OnResume();
-      Refresh();
+      Refresh(null);
     }
 
     public override bool OnOptionsItemSelected(IMenuItem item)

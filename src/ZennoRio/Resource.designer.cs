@@ -825,6 +825,18 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0b0011
 			public const int ActivityList = 2131427345;
 			
+			// aapt resource value: 0x7f0b00eb
+			public const int btnTabHistory = 2131427563;
+			
+			// aapt resource value: 0x7f0b00ec
+			public const int btnTabInbox = 2131427564;
+			
+			// aapt resource value: 0x7f0b00e9
+			public const int btnTabMap = 2131427561;
+			
+			// aapt resource value: 0x7f0b00ea
+			public const int btnTabSetup = 2131427562;
+			
 			// aapt resource value: 0x7f0b0023
 			public const int BuildingList = 2131427363;
 			

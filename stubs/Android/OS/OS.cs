@@ -34,4 +34,16 @@ namespace Android.OS
 		public bool PostDelayed(Action action, long delayMillis) { StandIn.UiThread.Post(action, delayMillis); return true; }
 		public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { return PostDelayed(r.Run, delayMillis); }
 	}
+
+	// The stand-in device describes itself.
+	public static class Build
+	{
+		public static readonly string Model = "Device stand-in";
+		public static readonly string Manufacturer = "ZennoRio";
+
+		public static class VERSION
+		{
+			public static readonly string Release = System.Environment.OSVersion.VersionString;
+		}
+	}
 }
