@@ -1,6 +1,8 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
+using ZennoRio.MapTab;
+using ZennoRio.MapTab.ManualJob;
 
 namespace ZennoRio
 {

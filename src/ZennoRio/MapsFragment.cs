@@ -8,6 +8,8 @@ using Android.Widget;
 using ZennoRio.Overlays;
 using ZennoRio.Overlays.Base;
 using ZennoRio.GeneralControls;
+using ZennoRio.MapTab.ManualJob;
+using ZennoRio.MapTab;
 using System.Linq;
 using Android.Locations;
 using Android.Gms.Maps.Model;

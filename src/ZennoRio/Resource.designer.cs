@@ -1585,6 +1585,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f03005d
 			public const int ListItem = 2130903133;
 			
+			// aapt resource value: 0x7f03007d
+			public const int ListSelectActivity = 2130903165;
+			
 			// aapt resource value: 0x7f03005e
 			public const int ListViewActivityDetails = 2130903134;
 			
@@ -1977,6 +1980,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f0700f3
 			public const int Farms = 2131165427;
 			
+			// aapt resource value: 0x7f070133
+			public const int Field = 2131165491;
+			
 			// aapt resource value: 0x7f0700f4
 			public const int Fields = 2131165428;
 			
@@ -2031,6 +2037,9 @@ namespace ZennoRio {
 			// aapt resource value: 0x7f070105
 			public const int No_Vehicles = 2131165445;
 			
+			// aapt resource value: 0x7f070134
+			public const int Operator = 2131165492;
+			
 			// aapt resource value: 0x7f070106
 			public const int RateCannotBeEmpty = 2131165446;
 			
@@ -2048,6 +2057,9 @@ namespace ZennoRio {
 			
 			// aapt resource value: 0x7f07010a
 			public const int Severity_None = 2131165450;
+			
+			// aapt resource value: 0x7f070135
+			public const int Type = 2131165493;
 			
 			// aapt resource value: 0x7f07010b
 			public const int ValidationHeader = 2131165451;

@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Gms.Maps.Model;
 using Android.Gms.Maps;
+using ZennoRio.MapTab;
 using ZennoRio.Overlays;
 using System.Collections.Generic;
 

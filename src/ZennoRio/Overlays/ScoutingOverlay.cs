@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
+using ZennoRio.MapTab;
 using ZennoRio.Overlays.Base;
 
 namespace ZennoRio.Overlays

@@ -20,6 +20,7 @@ namespace Android.Content
 		public const string ActionSend = "android.intent.action.SEND";
 		public const string ExtraEmail = "android.intent.extra.EMAIL";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 
 		readonly Bundle extras = new Bundle();
 
@@ -36,6 +37,8 @@ namespace Android.Content
 
 		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
+		public Intent SetAction(string action) { Action = action; return this; }
+		public Bundle Extras { get { return extras; } }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
 		public static Intent CreateChooser(Intent target, string title)

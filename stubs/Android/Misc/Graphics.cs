@@ -1,4 +1,5 @@
 // Stand-in for the Android platform: Android.Graphics (colors; bitmaps as sized byte holders, nothing is drawn).
+using System.Linq;
 using System.IO;
 
 namespace Android.Graphics
@@ -48,6 +49,11 @@ namespace Android.Graphics
 		public static Bitmap DecodeFile(string pathName)
 		{
 			return File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName)) : null;
+		}
+
+		public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
+		{
+			return Decode(data.Skip(offset).Take(length).ToArray());
 		}
 
 		public static Bitmap DecodeStream(Stream stream)

@@ -8,7 +8,7 @@ namespace Android.OS
 	{
 		internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
-		internal object Get(string key) { object v; return Values.TryGetValue(key, out v) ? v : null; }
+		public object Get(string key) { object v; return Values.TryGetValue(key, out v) ? v : null; }
 
 		// Typed read: a missing key or a value of another type gives the default, as on the device.
 		internal T Get<T>(string key, T defaultValue)
