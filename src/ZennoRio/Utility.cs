@@ -65,7 +65,7 @@ namespace ZennoRio
 
 		public static void Log(string message)
 		{
-			Console.WriteLine("ZennoRio " + DateTime.Now.ToString("HH:mm:ss") + ": " + message);
+			Android.Util.Log.Debug("ZennoRio", message);
 		}
 
 		#region Image files

@@ -21,8 +21,12 @@ namespace AndroidHost
 			Console.Write(Device.Execute("screen"));
 			Console.WriteLine(Device.Help);
 			string line;
+			Console.Write("> ");
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+			{
 				Console.Write(Device.Execute(line));
+				Console.Write("> ");
+			}
 		}
 	}
 }
