@@ -51,7 +51,7 @@ namespace ZennoRio
             UserInfo usr = null;
             lock (SqliteDatabaseMgr.Instance.Conn)
             {
-                usr = SqliteDatabaseMgr.Instance.Conn.Table<UserInfo>().Where(u => u.usr_email == username && u.password == password).FirstOrDefault();
+                usr = SqliteDatabaseMgr.Instance.Conn.Table<UserInfo>().Where(u => u.usr_email == username.ToUpper() && u.password == password).FirstOrDefault();
             }
 
             if (usr == null)
@@ -107,7 +107,7 @@ namespace ZennoRio
             if (userData != null)
             {
                 UserInfo usr = userData.User;
-                ProcessUserData(userData);
+                AccountMgr.Instance.ProcessUserData(userData);
                 LoginLocally(username, password);
                 return true;
             }

@@ -27,6 +27,8 @@ namespace AndroidHost
 				Console.Write(Device.Execute(line));
 				Console.Write("> ");
 			}
+			// The device closes the app: its own foreground threads (sync, GPS status) end with the process.
+			Environment.Exit(0);
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Android.App
 		internal int ContainerId;
 		internal ViewGroup Container;
 		internal bool HasMenu;
+		internal bool MenuVisible = true;  // false for a pager's pages other than the current one
 
 		public Activity Activity { get; internal set; }
 		public View View { get; internal set; }

@@ -65,7 +65,8 @@ namespace Android.Content
 
 		public override string ToString()
 		{
-			return "Intent { " + (Action != null ? "act=" + Action + " " : "") + (ComponentType != null ? "cmp=" + ComponentType.Name + " " : "") + (Data != null ? "dat=" + Data + " " : "") + "}";
+			return "Intent { " + (Action != null ? "act=" + Action + " " : "") + (ComponentType != null ? "cmp=" + ComponentType.Name + " " : "") + (Data != null ? "dat=" + Data + " " : "") + (Type != null ? "typ=" + Type + " " : "")
+				+ string.Concat(System.Linq.Enumerable.Select(extras.Values, e => e.Key + "=" + (e.Value is string[] ? string.Join(",", (string[])e.Value) : e.Value) + " ")) + "}";
 		}
 	}
 

@@ -181,7 +181,7 @@ namespace StandIn
 			var menu = new Menu();
 			a.OptionsMenu = menu;
 			a.OnCreateOptionsMenu(menu);
-			foreach (var f in a.Fragments.Where(f => f.HasMenu)) f.OnCreateOptionsMenu(menu, a.MenuInflater);
+			foreach (var f in a.Fragments.Where(f => f.HasMenu && f.MenuVisible)) f.OnCreateOptionsMenu(menu, a.MenuInflater);
 			a.OnPrepareOptionsMenu(menu);
 		}
 
@@ -189,7 +189,7 @@ namespace StandIn
 		internal static void SelectMenuItem(Activity a, Android.Views.IMenuItem item)
 		{
 			if (a.OnOptionsItemSelected(item)) return;
-			foreach (var f in a.Fragments.Where(f => f.HasMenu))
+			foreach (var f in a.Fragments.Where(f => f.HasMenu && f.MenuVisible))
 				if (f.OnOptionsItemSelected(item)) return;
 		}
 

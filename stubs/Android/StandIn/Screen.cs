@@ -65,6 +65,9 @@ namespace StandIn
 			catch (Exception e)
 			{
 				error = e.GetType().Name + ": " + e.Message;
+				// The app's own faults go to the device log with their stack, as on the device.
+				if (e.TargetSite == null || e.TargetSite.DeclaringType == null || e.TargetSite.DeclaringType.Namespace != "StandIn")
+					Console.Error.WriteLine("StandIn: exception from \"" + line + "\": " + e);
 			}
 			var notesText = TakeNotes();
 			return notesText + (error != null ? "error: " + error + "\n" : "") + Screen();
@@ -90,7 +93,7 @@ namespace StandIn
 				if (pa != null && pa.PreferenceScreen != null) WritePrefs(sb, pa.PreferenceScreen, 1);
 				Write(sb, a.Content, 0);
 				if (a.OptionsMenu != null && a.OptionsMenu.Items.Any(i => i.IsVisible))
-					sb.Append("menu: ").Append(string.Join(", ", a.OptionsMenu.Items.Where(i => i.IsVisible).Select(i => (ResourceTable.Name("Id", i.ItemId) ?? i.ItemId.ToString()) + (string.IsNullOrEmpty(i.Title) ? "" : " \"" + i.Title + "\"") + (i.IsEnabled ? "" : " disabled")))).Append('\n');
+					sb.Append("menu: ").Append(string.Join(", ", a.OptionsMenu.Items.Where(i => i.IsVisible).Select(i => (ResourceTable.Name("Id", i.ItemId) ?? i.ItemId.ToString()) + (string.IsNullOrEmpty(i.Title) ? "" : " \"" + i.Title + "\"") + (i.Icon == 0 ? "" : " <" + (ResourceTable.Name("Drawable", i.Icon) ?? i.Icon.ToString()) + ">") + (i.IsEnabled ? "" : " disabled")))).Append('\n');
 			}
 			Dialog[] dialogs;
 			lock (Dialogs) dialogs = Dialogs.ToArray();

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform: the support library's ViewPager and pager adapters.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Util;
 using Android.Views;
@@ -63,6 +64,10 @@ namespace Android.Support.V4.View
 			var page = pages[current];
 			foreach (var child in Children.ToArray())
 				child.Visibility = adapter.IsViewFromObject(child, page) ? ViewStates.Visible : ViewStates.Gone;
+			// As the platform's FragmentPagerAdapter: only the current page's fragment shows its menu items.
+			var host = Context as Android.App.Activity;
+			foreach (var f in pages.Values.OfType<Android.App.Fragment>()) f.MenuVisible = f == page;
+			if (host != null && host.OptionsMenu != null) host.InvalidateOptionsMenu();
 		}
 
 		public class PageSelectedEventArgs : EventArgs
@@ -90,8 +95,8 @@ namespace Android.Support.V13.App
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
 			var f = GetItem(position);
-			fm.Add(f, container.Id, 0, container, "android:switcher:" + container.Id + ":" + position);
-			if (f.View != null) container.AddView(f.View);
+			// The view is in the pager before the fragment resumes (fragments look their views up from the activity).
+			fm.Add(f, container.Id, container.Id, container, "android:switcher:" + container.Id + ":" + position);
 			return f;
 		}
 
