@@ -11,13 +11,17 @@ namespace ZennoRio.Tests
 
 		public Cloud()
 		{
-			server = CloudService.Server.Start("http://127.0.0.1:0", Path.Combine(TestHome.NewFolder("cloud"), "cloud.db"));
+			DbPath = Path.Combine(TestHome.NewFolder("cloud"), "cloud.db");
+			server = CloudService.Server.Start("http://127.0.0.1:0", DbPath);
 			Url = server.Url;
 			// The app in this process (rule tests) reaches the same server.
 			Environment.SetEnvironmentVariable("ZENNORIO_SERVICE_URL", Url);
 		}
 
 		public string Url { get; private set; }
+
+		/// <summary>The server's store, for tests that check what reached it.</summary>
+		public string DbPath { get; private set; }
 
 		public void Dispose() { server.Dispose(); }
 	}
