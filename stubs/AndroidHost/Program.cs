@@ -10,22 +10,25 @@ namespace AndroidHost
 	{
 		static void Main()
 		{
+			// The screens go to standard output; what the app writes to the console goes to the device log.
+			var screen = Console.Out;
+			Console.SetOut(Console.Error);
 			try
 			{
 				Device.Start(typeof(ZennoRio.Resource).Assembly);
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("error: the app stopped while starting: " + e);
+				screen.WriteLine("error: the app stopped while starting: " + e);
 			}
-			Console.Write(Device.Execute("screen"));
-			Console.WriteLine(Device.Help);
+			screen.Write(Device.Execute("screen"));
+			screen.WriteLine(Device.Help);
 			string line;
-			Console.Write("> ");
+			screen.Write("> ");
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 			{
-				Console.Write(Device.Execute(line));
-				Console.Write("> ");
+				screen.Write(Device.Execute(line));
+				screen.Write("> ");
 			}
 			// The device closes the app: its own foreground threads (sync, GPS status) end with the process.
 			Environment.Exit(0);
