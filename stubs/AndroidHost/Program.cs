@@ -27,6 +27,8 @@ namespace AndroidHost
 				Console.Write(Device.Execute(line));
 				Console.Write("> ");
 			}
+			// Leaving ends the process, as the system ends an app's, with its worker threads (GPS status, sync).
+			Environment.Exit(0);
 		}
 	}
 }

@@ -65,6 +65,7 @@ namespace StandIn
 			catch (Exception e)
 			{
 				error = e.GetType().Name + ": " + e.Message;
+				Console.Error.WriteLine("StandIn: " + line + ": " + e);
 			}
 			var notesText = TakeNotes();
 			return notesText + (error != null ? "error: " + error + "\n" : "") + Screen();
