@@ -373,14 +373,14 @@ namespace ZennoRio
             {
                 // With no bars, follow mode is turned off and the position hidden. One to three
                 // bars draw it.
-                case Resource.Drawable.location_searching: // 0 bars
+                case Resource.Drawable.location_invalid: // 0 bars
                     InFollowMode = false;
                     SetFollowMode();
                     HidePosition();
                     break;
 
-                case Resource.Drawable.location_found_three: // 3 bars
-                case Resource.Drawable.location_found_two: // 2 bars
+                case Resource.Drawable.location_valid: // 3 bars
+                case Resource.Drawable.location_weak: // 2 bars
                 case Resource.Drawable.location_found_one: // 1 bar
                     DrawPosition();
                     break;

@@ -70,6 +70,7 @@ namespace ZennoRio
                 // every resume.
                 OverlayMgr.Instance.Context = Activity;
                 OverlayMgr.Instance.Map = map;
+                OverlayMgr.Instance.Initialize();
 
                 // Remove before add so repeated resumes never attach the same handler twice.
                 OverlayMgr.Instance.OnOverlaySelected -= Overlay_OnOverlaySelected;
@@ -435,7 +436,7 @@ namespace ZennoRio
             switch (e.Icon)
             {
                 // GPS off also ends follow mode, because there is no position to follow.
-                case Resource.Drawable.stats_reading_off: //GPS disabled
+                case Resource.Drawable.location_invalid: //GPS disabled
                     //Hide position
                     InFollowMode = false;
                     SetFollowMode();
@@ -444,8 +445,8 @@ namespace ZennoRio
 
                     break;
 
-                case Resource.Drawable.stats_reading_bad:
-                case Resource.Drawable.stats_reading_ok:
+                case Resource.Drawable.location_weak:
+                case Resource.Drawable.location_valid:
                     DrawPosition();
 
                     break;

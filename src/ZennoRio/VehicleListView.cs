@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Util;
 using DorteTro;
@@ -32,6 +34,15 @@ namespace ZennoRio
             Types = types;
             var items = GetDatabaseInfo();
             SetMyAdapter(new VehicleListAdapter(context, items, Resource.Layout.ListViewRowLayout));
+        }
+
+        protected override List<DataModel.Vehicle> GetDatabaseInfo()
+        {
+            lock (SqliteDatabaseMgr.Instance.Conn)
+            {
+                string accountId = AccountMgr.Instance.CurrentAccountId;
+                return SqliteDatabaseMgr.Instance.Conn.Table<DataModel.Vehicle>().Where(z => z.is_deleted == false && z.account_id == accountId).OrderBy(x => x.description).ToList();
+            }
         }
 
         public override void AddComplete(DataModel.Vehicle ide)

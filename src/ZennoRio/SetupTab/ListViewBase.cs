@@ -209,6 +209,7 @@ namespace ZennoRio.SetupTab
         {
             adapter.items.Add(item);
             adapter.Refresh();
+            ExpandAll();
         }
 
         public virtual void RemoveComplete(T item)
@@ -234,6 +235,7 @@ namespace ZennoRio.SetupTab
             int index = adapter.items.IndexOf(oldItem);
             adapter.items[index] = item;
             adapter.Refresh();
+            ExpandAll();
         }
 
         /// <summary>
