@@ -400,11 +400,9 @@ namespace ZennoRio
                 defFarm = SqliteDatabaseMgr.Instance.Conn.Table<Farm>().Where(u => u.account_id == this.CurrentAccountId && u.client_id == this.CurrentAccountSettings.SelectedClientId && u.is_deleted == false).OrderBy(o => o.name).FirstOrDefault();
             }
 
-            if (defFarm != null)
-            {
-                this.CurrentFarm = defFarm;
-                this.CurrentAccountSettings.SelectedFarmId = defFarm.id;
-            }
+            // A client without farms leaves no farm selected (not the previous client's).
+            this.CurrentFarm = defFarm;
+            this.CurrentAccountSettings.SelectedFarmId = defFarm == null ? null : defFarm.id;
 
             lock (SqliteDatabaseMgr.Instance.Conn)
             {
