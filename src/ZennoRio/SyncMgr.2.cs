@@ -615,6 +615,15 @@ namespace ZennoRio
 					}
 				}
 			}
+
+			// Clients and farms store their sync times too (ParseClientsFromServer, ParseFarmsFromServer).
+			foreach (var name in new[] { "Client", "Farm" })
+				lock (sqliteMgr.Conn)
+				{
+					var dso = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == name).FirstOrDefault();
+					if (dso != null)
+						lock (lastSyncTimeDict) lastSyncTimeDict[name] = dso.sync_time;
+				}
         }
         #endregion
     }
