@@ -70,6 +70,7 @@ namespace ZennoRio
                 // every resume.
                 OverlayMgr.Instance.Context = Activity;
                 OverlayMgr.Instance.Map = map;
+                OverlayMgr.Instance.Initialize();
 
                 // Remove before add so repeated resumes never attach the same handler twice.
                 OverlayMgr.Instance.OnOverlaySelected -= Overlay_OnOverlaySelected;

@@ -461,7 +461,7 @@ namespace ZennoRio
             {
                 IZennoRioDataCloudService serv = result.AsyncState2 as IZennoRioDataCloudService;
 
-                PctLayer[] layers = result.AsyncState as PctLayer[];
+                PctLayer[] layers = ((List<PctLayer>)result.AsyncState).ToArray();
 
                 ParseNewPCTLayers(layers);
             }

@@ -242,6 +242,7 @@ namespace ZennoRio
                                     , SqliteDatabaseMgr.Database, scoutingInfoDet).Success)
                 {
                     scoutingInfo.sync_status = 1;
+                    scoutingInfo.added_to_server = true;
                     lock (sqliteMgr.Conn)
                     {
                         sqliteMgr.Conn.Update(scoutingInfo);
@@ -321,6 +322,7 @@ namespace ZennoRio
                                                 , SqliteDatabaseMgr.Database, Site.ZennoRio, g).Success)
                 {
                     g.sync_status = 1;
+                    g.added_to_server = true;
                     lock (sqliteMgr.Conn)
                     {
                         sqliteMgr.Conn.Update(g);

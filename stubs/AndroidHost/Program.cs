@@ -27,6 +27,8 @@ namespace AndroidHost
 				Console.Write(Device.Execute(line));
 				Console.Write("> ");
 			}
+			// The app's worker threads (sync, GPS) end with the device.
+			Environment.Exit(0);
 		}
 	}
 }

@@ -168,7 +168,7 @@ namespace CloudService
 			{
 				var prof = Find<AccountProfile>(accInvite.account_profile_id);
 				Put(new ArchivableMessage {
-					account_id = invitee.account_id, user_id = invitee.usr_email, tag_id = accInvite.id, message_type = (int)type,
+					account_id = invitee.account_id, user_id = invitee.id, tag_id = accInvite.id, message_type = (int)type,
 					message_text = (Caller.first_name + " " + Caller.last_name).Trim() + " invites you to " + (prof == null ? "an account" : prof.account_name) });
 			}
 			return st;
@@ -427,6 +427,9 @@ namespace CloudService
 			return ByDate<PctLayer>(last_sync, account_id).Where(l => (grower_id == null || l.grower_id == grower_id)
 				&& (farm_id == null || l.farm_id == farm_id) && (field_id == null || l.field_id == field_id)).ToList();
 		}
+
+		// PCT layers are made on the web site, not in the app.
+		public bool SavePctLayer(Site site, PctLayer u) { return Put(u).Success; }
 		#endregion
 
 		#region Scouting and grain tracking

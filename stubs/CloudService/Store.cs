@@ -96,7 +96,7 @@ namespace CloudService
 			return stamps[typeof(T)] = now;
 		}
 
-		// Insert or replace the rows, all with one new stamp; the reply names the first row.
+		// Insert or replace the rows, all with one new stamp, as rows that are on the server; the reply names the first row.
 		InsertStatus Put<T>(params T[] rows) where T : BaseEntity, new()
 		{
 			if (rows == null || rows.Length == 0 || rows.Any(r => r == null))
@@ -106,6 +106,7 @@ namespace CloudService
 			{
 				row.id = NewId(row.id);
 				row.last_modified = stamp;
+				row.added_to_server = true;
 				if (row.date_added == default(DateTime))
 					row.date_added = stamp;
 				db.InsertOrReplace(row, typeof(T));

@@ -38,8 +38,11 @@ namespace Android.Content.PM
 			return new PackageInfo { PackageName = packageName, VersionName = v.ToString(3) };
 		}
 
-		// No other apps (camera, mail) are installed on the stand-in device.
-		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) { return new List<ResolveInfo>(); }
+		// The only other app on the stand-in device is its camera (the host's photo command answers it).
+		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
+		{
+			return intent.Action == Android.Provider.MediaStore.ActionImageCapture ? new List<ResolveInfo> { new ResolveInfo() } : new List<ResolveInfo>();
+		}
 	}
 }
 
@@ -48,10 +51,27 @@ namespace Android.Content
 	public class ContentResolver : Java.Lang.Object
 	{
 		internal static readonly ContentResolver Instance = new ContentResolver();
+		// The gallery's pictures: content Uris naming image files (StandIn.Device.Photo adds them).
+		readonly Dictionary<string, string> pictures = new Dictionary<string, string>();
+
+		internal Android.Net.Uri AddPicture(string path)
+		{
+			lock (pictures)
+			{
+				var uri = "content://media/external/images/media/" + (pictures.Count + 1);
+				pictures[uri] = path;
+				return Android.Net.Uri.Parse(uri);
+			}
+		}
 
 		// No content provider answers on the stand-in device: a null cursor.
 		public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) { return null; }
-		public Stream OpenInputStream(Android.Net.Uri uri) { return File.OpenRead(uri.Path); }
+		public Stream OpenInputStream(Android.Net.Uri uri)
+		{
+			string path;
+			lock (pictures) pictures.TryGetValue(uri.ToString(), out path);
+			return File.OpenRead(path ?? uri.Path);
+		}
 	}
 }
 

@@ -17,10 +17,14 @@ namespace StandIn
 	public static partial class Device
 	{
 		// The view with that id name in the open dialog, else in the current activity (null when none).
+		// A view without an id is named by its kind, as the screen shows it ("- FieldListView").
 		public static T Find<T>(string idName) where T : View
 		{
-			int id = IdOf(idName);
 			var d = Dialog;
+			var kind = idName == "home" || ResourceTable.Id("Id", idName) != 0 ? null
+				: Views(d != null && d.ContentView != null ? d.ContentView : Current == null ? null : Current.Content).FirstOrDefault(x => x.Id == 0 && x.GetType().Name == idName);
+			if (kind != null) return kind as T;
+			int id = IdOf(idName);
 			var v = d != null && d.ContentView != null ? d.ContentView.FindViewById(id) : null;
 			if (v == null && Current != null) v = Current.FindViewById(id);
 			if (v == null && Current != null && Current.ActionBar.CustomView != null) v = Current.ActionBar.CustomView.FindViewById(id);
@@ -176,6 +180,7 @@ namespace StandIn
 		{
 			Act(() =>
 			{
+				if (Activities.PictureRequest != null) { Activities.PictureAnswer(Result.Canceled, null); return; }
 				var d = Dialog;
 				if (d != null)
 				{

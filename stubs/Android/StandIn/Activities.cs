@@ -12,6 +12,9 @@ namespace StandIn
 	{
 		internal static readonly List<Activity> Stack = new List<Activity>();
 		internal static readonly List<string> External = new List<string>();
+		// A camera or gallery request waiting for the host's photo command: its intent and how to answer it.
+		internal static Intent PictureRequest;
+		internal static Action<Result, Intent> PictureAnswer;
 		static bool settling;
 
 		internal static Activity Top { get { return Stack.Count == 0 ? null : Stack[Stack.Count - 1]; } }
@@ -27,10 +30,21 @@ namespace StandIn
 			var type = intent.ComponentType;
 			if (type == null)
 			{
-				// Nothing on the stand-in device answers an intent for another app: it is noted, and a
-				// caller waiting for a result gets Canceled.
+				// An intent for another app is noted; a camera or gallery request waits for the host's photo
+				// command (back cancels it); any other caller waiting for a result gets Canceled.
 				External.Add(intent.ToString());
 				Device.Note("intent for another app: " + intent);
+				if (caller != null && requestCode >= 0 && Device.IsPictureRequest(intent))
+				{
+					PictureRequest = intent;
+					PictureAnswer = (result, data) =>
+					{
+						PictureRequest = null;
+						caller.PendingResults.Add(() => Deliver(caller, fragment, requestCode, result, data));
+						Settle();
+					};
+					return;
+				}
 				if (caller != null && requestCode >= 0)
 					caller.PendingResults.Add(() => Deliver(caller, fragment, requestCode, Result.Canceled, null));
 				Settle();
@@ -202,6 +216,7 @@ namespace StandIn
 			}
 			Stack.Clear();
 			External.Clear();
+			PictureRequest = null;
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace StandIn
 	{
 		static int toastsShown;
 
-		public const string Help = "commands: screen | tap ID | type ID TEXT | check ID | row ID GROUP [CHILD] | menu ID | button TEXT | back | maptap LAT LNG | maplongtap LAT LNG | info N | camera LAT LNG [ZOOM] | gps LAT LNG ACC | wait SECONDS | quit";
+		public const string Help = "commands: screen | tap ID | type ID TEXT | check ID | row ID GROUP [CHILD] | menu ID | button TEXT | back | maptap LAT LNG | maplongtap LAT LNG | info N | camera LAT LNG [ZOOM] | gps LAT LNG ACC | photo PATH | wait SECONDS | quit";
 
 		// Runs one command line and answers what to print: notes (toasts, errors), then the screen.
 		public static string Execute(string commandLine)
@@ -53,6 +53,7 @@ namespace StandIn
 					case "menu": Menu(arg(1)); break;
 					case "button": Button(line.Substring(cmd.Length).Trim()); break;
 					case "back": Back(); break;
+					case "photo": Photo(line.Substring(cmd.Length).Trim()); break;
 					case "maptap": MapTap(num(1), num(2)); break;
 					case "maplongtap": MapLongTap(num(1), num(2)); break;
 					case "info": InfoWindow((int)num(1)); break;
@@ -104,6 +105,7 @@ namespace StandIn
 				if (ad != null && ad.Buttons.Count > 0) sb.Append("  buttons: ").Append(string.Join(" ", ad.Buttons.Select(b => "[" + b.Item1 + "]"))).Append('\n');
 				if (d.ContentView != null) Write(sb, d.ContentView, 1);
 			}
+			if (Activities.PictureRequest != null) sb.Append("waiting for a picture (photo PATH, or back): ").Append(Activities.PictureRequest).Append('\n');
 			lock (toasts)
 			{
 				for (int i = toastsShown; i < toasts.Count; i++) sb.Append("toast: ").Append(toasts[i]).Append('\n');

@@ -90,8 +90,8 @@ namespace Android.Support.V13.App
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
 			var f = GetItem(position);
-			fm.Add(f, container.Id, 0, container, "android:switcher:" + container.Id + ":" + position);
-			if (f.View != null) container.AddView(f.View);
+			// The page's view is in the pager before the fragment starts and resumes, as on the device.
+			fm.Add(f, container.Id, container.Id, container, "android:switcher:" + container.Id + ":" + position);
 			return f;
 		}
 
