@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Android.App;
 using Android.Content;
@@ -126,6 +127,15 @@ namespace ZennoRio
 		{
 			var items = GetDatabaseInfo ();
 			SetMyAdapter(new BuildingListAdapter (context, items, Resource.Layout.BuildingRow));
+		}
+
+		protected override List<Building> GetDatabaseInfo()
+		{
+			lock (SqliteDatabaseMgr.Instance.Conn)
+			{
+				string accountId = AccountMgr.Instance.CurrentAccountId;
+				return SqliteDatabaseMgr.Instance.Conn.Table<Building>().Where(z => z.is_deleted == false && z.account_id == accountId).OrderBy(x => x.name).ToList();
+			}
 		}
 
 		public override void Add()

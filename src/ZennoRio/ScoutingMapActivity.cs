@@ -282,19 +282,18 @@ namespace ZennoRio
                 return;
             }
 
-            // GPS64_3 ends follow mode and hides the position, GPS64_2g leaves things as they are,
-            // and GPS64_2nav and GPS64_2 draw the position. Any other icon changes nothing here.
+            // No fix ends follow mode and hides the position, a weak fix leaves things as they are,
+            // and a valid fix draws the position (GpsMgr sets these icons).
             switch (e.Icon)
             {
-                case Resource.Drawable.GPS64_3:
+                case Resource.Drawable.location_invalid:
                     InFollowMode = false;
                     SetFollowMode();
                     HidePosition();
                     break;
-                case Resource.Drawable.GPS64_2g:
+                case Resource.Drawable.location_weak:
                     break;
-                case Resource.Drawable.GPS64_2nav:
-                case Resource.Drawable.GPS64_2:
+                case Resource.Drawable.location_valid:
                     DrawPosition();
                     break;
             }

@@ -94,10 +94,11 @@ namespace ZennoRio.Tests
 				phone.Send("tap btnLiveView");
 				Assert.Contains("waiting for a picture", phone.Screen);
 				Assert.Contains("image=bitmap 4x3", phone.Send("photo " + PngFile()));
-				Assert.Contains("marker 1 49.995,-99.995 \"Weeds\"", phone.Send("menu mnuSave"));
+				phone.Send("menu mnuSave");
+				var pin = System.Text.RegularExpressions.Regex.Match(phone.WaitFor("49.995,-99.995 \"Weeds\""), @"marker (\d+) 49.995,-99.995 ""Weeds""").Groups[1].Value;
 
 				// The pin's info window opens the record for editing.
-				var screen = phone.Send("info 1");
+				var screen = phone.Send("info " + pin);
 				Assert.StartsWith("== ScoutingActivity", screen);
 				Assert.Contains("Type | Wild Oats", screen);
 				Assert.Contains("mnuDelete", screen);

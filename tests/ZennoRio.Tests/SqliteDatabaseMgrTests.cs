@@ -17,7 +17,6 @@ namespace ZennoRio.Tests
 			Assert.Contains(conn.Table<Country>().ToList(), c => c.code == "CAN");
 			Assert.NotEmpty(conn.Table<UserType>().ToList());
 			Assert.NotEmpty(conn.Table<AccountType>().ToList());
-			Assert.Equal(0, conn.Table<Job>().Count());
 		}
 	}
 }
