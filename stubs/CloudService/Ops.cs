@@ -428,8 +428,6 @@ namespace CloudService
 				&& (farm_id == null || l.farm_id == farm_id) && (field_id == null || l.field_id == field_id)).ToList();
 		}
 
-		// PCT layers are made on the web site, not in the app.
-		public bool SavePctLayer(Site site, PctLayer u) { return Put(u).Success; }
 		#endregion
 
 		#region Scouting and grain tracking

@@ -58,7 +58,12 @@ namespace ZennoRio.Tests
 			}
 
 			// The web site adds a PCT layer; the other device signs in and receives the job, its session and the layer.
-			Assert.True(Web.Service.SavePctLayer(user.usr_email, Password, 0, Site.ZennoRio, new PctLayer { account_id = user.account_id, field_id = field.id, name = "Yield" }));
+			using (var store = new SQLiteConnection(cloud.DbPath))
+			{
+				var now = DateTime.UtcNow;
+				store.CreateTable<PctLayer>();
+				store.Insert(new PctLayer { id = Guid.NewGuid().ToString(), account_id = user.account_id, field_id = field.id, name = "Yield", date_added = now, last_modified = now, added_to_server = true });
+			}
 			using (var other = SignIn(user))
 			{
 				other.Send("tap btnTabHistory");
