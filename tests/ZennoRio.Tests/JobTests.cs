@@ -178,6 +178,33 @@ namespace ZennoRio.Tests
 		}
 
 		[Fact]
+		public void AtTheTransactionLimitANewJobStaysOnThePhone()
+		{
+			var user = Web.Register("limit@example.com", "Lin");
+			var field = Web.AddField(user);
+			for (int i = 0; i < 15; i++)
+				Web.Service.AddJob(user.usr_email, Password, 0, new Job { id = Guid.NewGuid().ToString(), account_id = user.account_id, field_id = field.id, job_type = (int)Job.JobType.Manual, date_added = DateTime.UtcNow }, DateTime.UtcNow);
+			using (var phone = SignIn(user))
+			{
+				phone.Send("tap btnTabHistory");
+				phone.Send("row listview_history 0 0");
+				phone.WaitFor("row 0.14:");
+				phone.Send("back");
+				phone.Send("tap btnTabMap");
+				phone.Send("tap btnStart");
+				phone.Send("tap btnManual");
+				Pick(phone, "lstJob 0 0", "FieldListView 0 0");
+				Pick(phone, "lstJob 0 2", "ActivityListView 0 1");
+				phone.Send("menu mnuSave");
+				// The job sync looks for a job to upload every 5 seconds.
+				phone.Send("wait 12");
+				Assert.Equal(15, Web.Service.GetJobsByDate(user.usr_email, Password, 0, DateTime.MinValue, user.account_id).Length);
+				using (var db = new SQLiteConnection(Path.Combine(phone.Home, "ZENNORIO_DB")))
+					Assert.Equal(1, db.Table<Job>().Count(j => j.sync_status == 0 && !j.added_to_server));
+			}
+		}
+
+		[Fact]
 		public void AnAccountWithNoPurchaseReachesItsTransactionLimitAtFifteenRecordsOnTheServer()
 		{
 			// The job sync uploads no new job while the limit is reached (SyncMgr.JobBackGroundSync).
