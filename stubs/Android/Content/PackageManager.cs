@@ -31,11 +31,10 @@ namespace Android.Content.PM
 	{
 		internal static readonly PackageManager Instance = new PackageManager();
 
-		// The app's version comes from the app assembly's version.
+		// The app's version comes from its manifest.
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			var v = StandIn.Device.AppVersion;
-			return new PackageInfo { PackageName = packageName, VersionName = v.ToString(3) };
+			return new PackageInfo { PackageName = packageName, VersionName = StandIn.Device.VersionName };
 		}
 
 		// The only other app on the stand-in device is its camera (the host's photo command answers it).

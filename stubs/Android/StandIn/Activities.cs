@@ -72,7 +72,7 @@ namespace StandIn
 			if (top != null && top.State == 3) Pause(top);
 			var act = (Activity)Activator.CreateInstance(type);
 			act.Intent = intent;
-			act.Title = attr != null && attr.Label != null ? ResourceTable.Text(attr.Label) : type.Name;
+			act.Title = attr != null && attr.Label != null ? ResourceTable.Text(attr.Label) : Device.AppLabel != null ? ResourceTable.Text(Device.AppLabel) : type.Name;
 			if (requestCode >= 0) { act.Caller = caller; act.CallerFragment = fragment; act.RequestCode = requestCode; }
 			Stack.Add(act);
 			act.Creating = true;

@@ -29,7 +29,10 @@ namespace StandIn
 
 		public static Assembly App { get; private set; }
 		public static string PackageName { get; private set; } = "app";
-		internal static Version AppVersion { get { return App == null ? new Version(1, 0, 0) : App.GetName().Version; } }
+		// The package and version the app's AndroidManifest.xml names (else the app assembly's).
+		internal static string VersionName { get; private set; } = "1.0.0";
+		// The manifest's application label: the title of an activity that has none of its own.
+		internal static string AppLabel { get; private set; }
 
 		// The activity on top of the back stack (null when none is open).
 		public static Activity Current { get { return Activities.Top; } }
@@ -56,6 +59,17 @@ namespace StandIn
 			var resource = app.GetType(root + "Resource") ?? app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Id") != null);
 			App = app;
 			PackageName = app.GetName().Name.ToLowerInvariant();
+			VersionName = app.GetName().Version.ToString(3);
+			var manifest = new[] { AppContext.BaseDirectory, System.IO.Path.GetDirectoryName(app.Location) ?? "" }
+				.Select(d => System.IO.Path.Combine(d, "AndroidManifest.xml")).FirstOrDefault(System.IO.File.Exists);
+			if (manifest != null)
+			{
+				var m = System.Xml.Linq.XDocument.Load(manifest).Root;
+				PackageName = (string)m.Attribute("package") ?? PackageName;
+				System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+				VersionName = (string)m.Attribute(android + "versionName") ?? VersionName;
+				AppLabel = (string)m.Element("application")?.Attribute(android + "label");
+			}
 			ResourceTable.Load(app, resource);
 			Activities.Start(Application.Context, new Intent(Application.Context, main).AddFlags(ActivityFlags.NewTask), null, -1);
 			Settle();
