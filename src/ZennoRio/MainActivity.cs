@@ -128,7 +128,14 @@ namespace ZennoRio
 		public override void ThreadRunSync()
 		{
 			SyncMgr.Instance.SyncAllSynchronous();
-			RunOnUiThread(AnimateRefreshEnd);
+			RunOnUiThread(() =>
+			{
+				AnimateRefreshEnd();
+				// The Setup tab's counts show what the sync pulled, as the list screens reload after theirs.
+				var setup = FragmentManager.FindFragmentByTag("android:switcher:" + pager.Id + ":" + (int)enumMainTabs.Setup) as SetupFragment;
+				if (setup != null)
+					setup.SetupDisplayInformation();
+			});
 		}
 
 		private void ShowSignIn()

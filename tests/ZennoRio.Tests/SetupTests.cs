@@ -225,6 +225,17 @@ namespace ZennoRio.Tests
 				first.Send("wait 1");
 				second.Send("menu tb_Refresh");
 				second.WaitFor("Bravo");
+
+				// A vehicle from the first phone shows in the second's Setup tab after the main screen's Refresh.
+				first.Send("back");
+				first.Send("row lstDashboard 1 2");
+				Add(first, "txtVehicleName Tractor");
+				Refresh(first);
+				for (int i = 0; i < 50 && Rows<Vehicle>(first).Single().sync_status == 0; i++)
+					first.Send("wait 0.2");
+				Assert.Contains("Vehicles | No vehicles", second.Send("back"));
+				second.Send("menu mnuRefresh");
+				second.WaitFor("Vehicles | 1");
 			}
 		}
 
