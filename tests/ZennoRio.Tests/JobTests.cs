@@ -55,6 +55,10 @@ namespace ZennoRio.Tests
 				Assert.Equal("Seeded the north half", job.comments);
 				Assert.Single(job.crop_inputs);
 				Until(() => Web.Service.GetJobSessions(user.usr_email, Password, 0, job.id, DateTime.MinValue, 0).Count == 1 ? job : null, phone);
+
+				// History files the job under the month it was worked, as on the account's other devices.
+				phone.Send("tap btnTabHistory");
+				Assert.Contains("group 0: " + DateTime.UtcNow.ToString("yyyy MMM"), phone.Send("row listview_history 0 0"));
 			}
 
 			// The web site adds a PCT layer; the other device signs in and receives the job, its session and the layer.
@@ -160,6 +164,27 @@ namespace ZennoRio.Tests
 				Assert.Equal(field.id, ticket.field_id);
 				Assert.Equal(12500, ticket.weight);
 				Assert.Equal("T-1001", ticket.ticket_number);
+
+				// The ticket opens from History with what was saved; an edit saved there updates its row on the server.
+				phone.Send("tap btnTabHistory");
+				phone.Send("row listview_history 0 2");
+				var screen = phone.Send("row GrainTrackingList 0 0");
+				Assert.StartsWith("== GrainTrackingActivity", screen);
+				Assert.Contains("Field | North 40", screen);
+				Assert.Contains("Weight | 12500", screen);
+				Assert.Contains("Ticket number | T-1001", screen);
+				Assert.Contains("image=bitmap 4x3", screen);
+				phone.Send("row lstGrainTracking 0 8");
+				phone.Send("type txtValue T-1002");
+				phone.Send("button OK");
+				phone.Send("menu mnuSave");
+				phone.Send("back");
+				phone.Send("menu mnuRefresh");
+				using (var store = new SQLiteConnection(cloud.DbPath))
+				{
+					Until(() => store.Table<GrainTracking>().FirstOrDefault(g => g.ticket_number == "T-1002"), phone);
+					Assert.Equal(1, store.Table<GrainTracking>().Count(g => g.account_id == user.account_id));
+				}
 			}
 		}
 
@@ -174,6 +199,13 @@ namespace ZennoRio.Tests
 			{
 				phone.Send("tap btnTabInbox");
 				phone.WaitFor("Ann Field invites you to Ann Field");
+
+				// An invite that reaches the server later shows after Refresh on the Inbox tab.
+				var cat = Web.Register("inviter2@example.com", "Cat");
+				profile = Web.Service.GetAccountProfileFromOwnerId(cat.usr_email, Password, 0, DateTime.MinValue, cat.id);
+				Assert.True(Web.Service.AddAccountInvite(cat.usr_email, Password, 0, new AccountInvite { account_id = cat.account_id, account_profile_id = profile.id, invitee_id = bob.id }).Success);
+				phone.Send("menu mnuRefresh");
+				phone.WaitFor("Cat Field invites you to Cat Field");
 			}
 		}
 

@@ -22,7 +22,7 @@ namespace ZennoRio.InboxTab
 {
     /// <summary>
     /// Lists the signed-in user's non-deleted messages. The list is rebuilt from the database each
-    /// time the fragment resumes.
+    /// time the fragment resumes and after each inbox pull while it is resumed.
     /// </summary>
     public class InboxFragment : Fragment
     {
@@ -43,6 +43,20 @@ namespace ZennoRio.InboxTab
             // Running the query here rather than in OnCreateView means the list is re-read every
             // time the fragment becomes visible.
             SetupDisplayInformation();
+            SyncMgr.Instance.OnInboxRefresehed += SyncMgr_OnInboxRefresehed;
+        }
+
+        public override void OnPause()
+        {
+            SyncMgr.Instance.OnInboxRefresehed -= SyncMgr_OnInboxRefresehed;
+            base.OnPause();
+        }
+
+        // Raised on a sync thread after every inbox pull, so the list also shows messages pulled
+        // while the tab is open.
+        void SyncMgr_OnInboxRefresehed(InboxRefreshedArgs args)
+        {
+            Activity.RunOnUiThread(SetupDisplayInformation);
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)

@@ -6,10 +6,11 @@ using Android.OS;
 namespace ZennoRio.MapTab
 {
     /// <summary>
-    /// Grain tracking ticket at the position the map passes ("Lat", "Lng"), starting from the
-    /// account's default field, crop, operator and vehicle ("field_id" / "field_name" ... extras).
-    /// Save writes a GrainTracking row with sync_status 0, its photo to the applied image path, and
-    /// keeps the four choices as the new defaults ("id~name").
+    /// Grain tracking ticket: the ticket of the "Id" extra (the history list), or a new one at the
+    /// position the map passes ("Lat", "Lng"), starting from the account's default field, crop,
+    /// operator and vehicle ("field_id" / "field_name" ... extras). Save writes the GrainTracking row
+    /// with sync_status 0, its photo to the applied image path, and keeps the four choices as the new
+    /// defaults ("id~name").
     /// </summary>
     [Activity(Label = "Grain Tracking")]
     public class GrainTrackingActivity : RecordActivityBase
@@ -32,6 +33,30 @@ namespace ZennoRio.MapTab
             AddRow(list, enumGrainTrackingButtons.Vehicle, Resource.String.vehicle, nameof(VehicleListView));
             AddRow(list, enumGrainTrackingButtons.TicketNumber, Resource.String.ticket_number);
             SetPhotoView(Resource.Id.imgTicket, enumGrainTrackingButtons.PhotoMenu, enumGrainTrackingButtons.PhotoCamera, enumGrainTrackingButtons.PhotoGallery);
+
+            string id = Intent.GetStringExtra("Id");
+            if (!string.IsNullOrEmpty(id))
+            {
+                lock (SqliteDatabaseMgr.Instance.Conn)
+                {
+                    ticket = SqliteDatabaseMgr.Instance.Conn.Table<DataModel.GrainTracking>().Where(x => x.id == id).FirstOrDefault();
+                }
+            }
+
+            if (ticket != null)
+            {
+                SetId(enumGrainTrackingButtons.Field, ticket.field_id);
+                SetId(enumGrainTrackingButtons.Crop, ticket.crop_id);
+                SetId(enumGrainTrackingButtons.Building, ticket.building_id);
+                SetValue(enumGrainTrackingButtons.Weight, ticket.weight.ToString());
+                SetId(enumGrainTrackingButtons.UnitsOfMeasure, ticket.weight_uom_id);
+                SetId(enumGrainTrackingButtons.EstimatedWeight, ticket.weight_estimation_enum_id == null ? null : ticket.weight_estimation_enum_id.ToString());
+                SetId(enumGrainTrackingButtons.Operator, ticket.operator_id);
+                SetId(enumGrainTrackingButtons.Vehicle, ticket.vehicle_id);
+                SetValue(enumGrainTrackingButtons.TicketNumber, ticket.ticket_number);
+                LoadPhoto(Utility.GetAppliedImagePath(ticket.id));
+                return;
+            }
 
             ticket = new DataModel.GrainTracking
             {
@@ -107,7 +132,7 @@ namespace ZennoRio.MapTab
 
             lock (SqliteDatabaseMgr.Instance.Conn)
             {
-                SqliteDatabaseMgr.Instance.Conn.Insert(ticket);
+                SqliteDatabaseMgr.Instance.Conn.InsertOrReplace(ticket);
                 SqliteDatabaseMgr.Instance.Conn.Update(settings);
             }
             SavePhoto(Utility.GetAppliedImagePath(ticket.id));

@@ -152,6 +152,9 @@ namespace ZennoRio.MapTab.ManualJob
             session.worked_area = job.area_worked;
             session.end_date = job.due_date;
             job.last_modified = session.last_modified = now;
+            // As the job sync does for a downloaded session: the job was last worked on its newest session's date.
+            if (job.last_worked_date == null || job.last_worked_date < session.date_added)
+                job.last_worked_date = session.date_added;
             job.sync_status = session.sync_status = 0;
 
             string inputId = IdOf(enumManualJobButtons.Crop_Input);
