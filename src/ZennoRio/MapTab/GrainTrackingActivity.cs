@@ -50,7 +50,7 @@ namespace ZennoRio.MapTab
                 SetId(enumGrainTrackingButtons.Building, ticket.building_id);
                 SetValue(enumGrainTrackingButtons.Weight, ticket.weight.ToString());
                 SetId(enumGrainTrackingButtons.UnitsOfMeasure, ticket.weight_uom_id);
-                SetId(enumGrainTrackingButtons.EstimatedWeight, ticket.weight_estimation_enum_id == null ? null : ticket.weight_estimation_enum_id.ToString());
+                SetId(enumGrainTrackingButtons.EstimatedWeight, ticket.weight_estimation_enum_id.ToString());
                 SetId(enumGrainTrackingButtons.Operator, ticket.operator_id);
                 SetId(enumGrainTrackingButtons.Vehicle, ticket.vehicle_id);
                 SetValue(enumGrainTrackingButtons.TicketNumber, ticket.ticket_number);
