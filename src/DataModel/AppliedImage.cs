@@ -93,7 +93,7 @@ namespace DataModel
 			this.min_lon = drow["min_lon"].ToFloat();
 			this.max_lon = drow["max_lon"].ToFloat();
 			this.layertype_id = drow["layertype_id"].ToString();
-			this.area = drow["area"].ToFloat();
+			this.area = drow["area"] == System.DBNull.Value ? (float?)null : drow["area"].ToFloat();
 
 			return true;
 
