@@ -849,7 +849,9 @@ namespace DataModel
 		/// rest. New members need new numbers, and existing numbers must not be reused, because
 		/// records kept in step between app and server may still hold them.
 		/// </summary>
+		[global::System.Runtime.Serialization.EnumMemberAttribute()]
 		originator = 0,
+		[global::System.Runtime.Serialization.EnumMemberAttribute()]
 		recipient = 1,
 	}
 
@@ -860,7 +862,9 @@ namespace DataModel
 	[global::System.Runtime.Serialization.DataContractAttribute(Name="MessageType", Namespace="https://zennorio.example/v1/MessageType")]
 	public enum MessageType
 	{
+		[global::System.Runtime.Serialization.EnumMemberAttribute()]
 		AccountMessage = 0,
+		[global::System.Runtime.Serialization.EnumMemberAttribute()]
 		AccountPermissionsChanged = 1,
 	}
 }
