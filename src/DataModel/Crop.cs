@@ -26,6 +26,8 @@ namespace DataModel
 			id = drow["id"].ToString();
 			account_id = drow["account_id"].ToString();
 			name = drow["name"].ToString();
+			color_hex = drow["color_hex"] == DBNull.Value ? null : drow["color_hex"].ToString();
+			pounds_per_bushel = drow["pounds_per_bushel"] == DBNull.Value ? (double?)null : Convert.ToDouble(drow["pounds_per_bushel"]);
 			date_added = DateTime.Parse(drow["date_added"].ToString());			
 			is_deleted = bool.Parse(drow["is_deleted"].ToString());	
 			last_modified = DateTime.Parse(drow["last_modified"].ToString());	
