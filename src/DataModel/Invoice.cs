@@ -88,6 +88,7 @@ namespace DataModel
 			user_id = drow["user_id"].ToGuidString();
 			partner_id = drow["partner_id"].ToGuidString();
 			amount = drow["amount"].ToFloat();
+			date_paid = drow["date_paid"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(drow["date_paid"]);
 			description = drow["description"].ToString();
 			transaction_number = drow["transaction_number"].ToString();
 
