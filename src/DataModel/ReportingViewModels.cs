@@ -54,9 +54,9 @@ namespace DataModel
 		public decimal WorkedHours { get; set; }
 		public decimal WorkedArea { get; set; }
 		/// <summary>
-		/// Computed on each read, not stored: a CropInputRate of 2.5 and WorkedHours of 4 give 10.
+		/// Computed on each read, not stored: a CropInputRate of 2.5 and WorkedArea of 4 give 10.
 		/// </summary>
-		public decimal TotalApplied { get { return CropInputRate * WorkedHours; } }
+		public decimal TotalApplied { get { return CropInputRate * WorkedArea; } }
 		public decimal lat { get; set; }
 		public decimal lon { get; set; }
 		public DateTime DateAdded { get; set; }
