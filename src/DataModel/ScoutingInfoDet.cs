@@ -28,6 +28,7 @@ namespace DataModel
             this.category_id = scout.category_id;
             this.type_id = scout.type_id;
             this.comment = scout.comment;
+            this.photo = scout.photo;
             this.latitude = scout.latitude;
             this.longitude = scout.longitude;
             this.severity = scout.severity;
