@@ -138,9 +138,9 @@ namespace ZennoRio
                 lock (this.sqliteMgr.Conn)
                 {
                     var prof = this.sqliteMgr.Conn.Table<AccountProfile>().First(u => u.account_id == this.CurrentAccountId);
-                    if (this.sqliteMgr.Conn.Table<AccountAccess>().Any(u => u.id == this.User.id && u.accountProfile_id == prof.id))
+                    if (this.sqliteMgr.Conn.Table<AccountAccess>().Any(u => u.userInfo_id == this.User.id && u.accountProfile_id == prof.id))
                     {
-                        access = this.sqliteMgr.Conn.Table<AccountAccess>().First(u => u.id == this.User.id && u.accountProfile_id == prof.id);
+                        access = this.sqliteMgr.Conn.Table<AccountAccess>().First(u => u.userInfo_id == this.User.id && u.accountProfile_id == prof.id);
                     }
                 }
 
