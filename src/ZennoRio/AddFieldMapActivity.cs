@@ -68,6 +68,9 @@ namespace ZennoRio
         {
             base.OnResume();
 
+            OverlayMgr.Instance.RemoveAllOverlay(enumOverlayType.CreateField);
+            OverlayMgr.Instance.AddOverlay(overlay);
+
             // The map may not be ready yet, and all map setup waits until it is.
             if (MapIsSetup())
             {
@@ -99,6 +102,7 @@ namespace ZennoRio
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            GpsMgr.Instance.OnLocationChange -= GpsMgr_OnLocationChange;
             Finish();
         }
 
