@@ -141,7 +141,8 @@ namespace ZennoRio
                 return false;
             }
             // The rate must be above zero, so "0" and "-1" are both rejected.
-            if (Double.Parse((txtCropInputRate.Text)) <= 0)
+            double parsedRate;
+            if (!Double.TryParse(txtCropInputRate.Text, out parsedRate) || parsedRate <= 0)
             {
                 messageBox.Info(Resource.String.InformationHeader, Resource.String.RateCannotBeZero);
                 return false;
