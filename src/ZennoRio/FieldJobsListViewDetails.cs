@@ -48,6 +48,7 @@ namespace ZennoRio
 
 			string displayArea;
 			string displayAreaUnits;
+			string title2 = job.Title2;
 			// Area is converted to the user's display units. Only job and prescription rows show
 			// it.
 			Internationalization.Area.ToDisplayUnits (job.Area, out displayArea, out displayAreaUnits);
@@ -59,7 +60,7 @@ namespace ZennoRio
 				imgIcon2.SetImageResource (Utility.GetJobStatusIcon (job.Status));
 				// Appends the area to the crop name, for example "Wheat" with "12.5" "ha" gives
 				// "Wheat - 12.5 ha".
-				job.Title2 = string.Format ("{0} - {1} {2}", job.Title2, displayArea, displayAreaUnits);
+				title2 = string.Format ("{0} - {1} {2}", job.Title2, displayArea, displayAreaUnits);
 				break;
 			case 2://scouting
 				imgIcon1.SetImageResource (Resource.Drawable.iconType_scout);
@@ -69,11 +70,11 @@ namespace ZennoRio
 			case 1://prescription
 				imgIcon1.SetImageResource (Resource.Drawable.iconType_prescription);
 				imgIcon2.SetImageResource (Utility.GetJobStatusIcon (job.Status));
-				job.Title2 = string.Format ("{0} - {1} {2}", job.Title2, displayArea, displayAreaUnits);
+				title2 = string.Format ("{0} - {1} {2}", job.Title2, displayArea, displayAreaUnits);
 				break;
 			}
 			lblTitle1.Text = job.Title1;
-			lblTitle2.Text = job.Title2;
+			lblTitle2.Text = title2;
 			lblTitle3.Text = job.Title3;
 			lblTitle4.Text = job.Title4;
 		}
