@@ -174,7 +174,8 @@ namespace ZennoRio
                 var provider = LocationManager.GetBestProvider(CriteriaCoarse, true);
                 // Seeds the location with the last known fix, so status has something before the
                 // first update. This seed does not raise UpdateCount.
-                CurrentOnLocationChangeArg.Location = LocationManager.GetLastKnownLocation(provider);
+                if (provider != null)
+                    CurrentOnLocationChangeArg.Location = LocationManager.GetLastKnownLocation(provider);
 
                 listenerCoarse = new MainLocationListener(this);
                 listenerFine = new MainLocationListener(this);
@@ -198,11 +199,13 @@ namespace ZennoRio
         {
             // Each call re-requests updates from the provider that is currently best and enabled.
             // Runs at start and on every provider change.
-            if (listenerCoarse != null)
-                LocationManager.RequestLocationUpdates(LocationManager.GetBestProvider(CriteriaCoarse, true), MIN_TIME_BW_UPDATES, MIN_DISTANCE_CHANGE_FOR_UPDATES, listenerCoarse);
+            var coarseProvider = LocationManager.GetBestProvider(CriteriaCoarse, true);
+            if (listenerCoarse != null && coarseProvider != null)
+                LocationManager.RequestLocationUpdates(coarseProvider, MIN_TIME_BW_UPDATES, MIN_DISTANCE_CHANGE_FOR_UPDATES, listenerCoarse);
 
-            if (listenerFine != null)
-                LocationManager.RequestLocationUpdates(LocationManager.GetBestProvider(CriteriaFine, true), MIN_TIME_BW_UPDATES, MIN_DISTANCE_CHANGE_FOR_UPDATES, listenerFine);
+            var fineProvider = LocationManager.GetBestProvider(CriteriaFine, true);
+            if (listenerFine != null && fineProvider != null)
+                LocationManager.RequestLocationUpdates(fineProvider, MIN_TIME_BW_UPDATES, MIN_DISTANCE_CHANGE_FOR_UPDATES, listenerFine);
         }
 
         /// <summary>
