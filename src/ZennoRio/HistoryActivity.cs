@@ -366,7 +366,7 @@ namespace ZennoRio
                     // The entry is re-added under its new timestamp so it moves to its new place
                     // in the sorted order.
                     fieldHistory.Add(new FieldEntryTimestamp(entry.ID, entry.LastMod), entry);                    
-                    FieldEntryLookup.Add(entry.ID, entry);
+                    FieldEntryLookup[entry.ID] = entry;
                 }
             }
 
@@ -412,7 +412,7 @@ namespace ZennoRio
                         FieldEntryLookup.Remove(entry.ID);
                     }                    
                     fieldHistory.Add(new FieldEntryTimestamp(entry.ID, entry.LastMod), entry);                    
-                    FieldEntryLookup.Add(entry.ID, entry);
+                    FieldEntryLookup[entry.ID] = entry;
                 }
             }
 
@@ -440,10 +440,13 @@ namespace ZennoRio
 
         public void RemoveFieldHistoryEntry(Job removeJob)
         {            
-            // The SortedList finds the key by CompareTo, so removal only happens when
-            // last_modified in local time equals the stored LastMod. Throws if field_id has no
+            // The key is found by ID with a linear scan, because the stored time is the date
+            // added or due date. Throws if field_id has no
             // history list.
-            this.FieldHistoryLookup[removeJob.field_id].Remove( new FieldEntryTimestamp(removeJob.id, removeJob.last_modified.ToLocalTime()));
+            SortedList<FieldEntryTimestamp, FieldHistoryEntry> fieldHistory = this.FieldHistoryLookup[removeJob.field_id];
+            FieldEntryTimestamp ts = FindFieldEntryTimestamp(fieldHistory, removeJob.id);
+            if (ts != null)
+                fieldHistory.Remove(ts);
             this.FieldEntryLookup.Remove(removeJob.id);
         }
 
