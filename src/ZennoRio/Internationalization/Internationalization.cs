@@ -582,7 +582,7 @@ namespace ZennoRio.Internationalization
         {
             // Formatting to whole seconds drops sub-second precision and the original Kind.
             // AssumeUniversal then reads the digits as UTC and yields device local time.
-            return DateTime.ParseExact(serverTime.ToString("yyyy-MM-dd HH:mm:ss"), "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal).ToLocalTime();
+            return DateTime.ParseExact(serverTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal).ToLocalTime();
         }
 
         public static DateTime ToServerTime(DateTime displayTime)
