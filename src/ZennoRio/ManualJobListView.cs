@@ -37,8 +37,9 @@ namespace ZennoRio
 		
                 // Keeps only jobs that are not deleted, have job_type 1 and belong to this
                 // account. Left joins keep jobs with no session, field, crop or input; those names
-                // come back null. Each live session and crop input link adds its own row for the
-                // job. SQLite sorts NULL below any value, so jobs with no due date come last.
+                // come back null. Each job comes back once; with several live sessions or crop
+                // input links, the names come from one of them. SQLite sorts NULL below any value,
+                // so jobs with no due date come last.
                 string qry = @"
                     SELECT j.*
 		                ,f.field_name as FieldName
@@ -61,6 +62,7 @@ namespace ZennoRio
                     WHERE j.is_deleted = 0
 	                    AND j.job_type = 1
 	                    AND j.account_id = ?
+                    GROUP BY j.id
                     ORDER BY j.due_date DESC
                 ";
 
