@@ -102,6 +102,7 @@ namespace ZennoRio
 
 		public override void OnDestroyView()
 		{
+			GpsMgr.Instance.OnLocationChange -= GpsMgr_OnLocationChange;
 			base.OnDestroyView ();
 		}
 
