@@ -187,6 +187,7 @@ namespace ZennoRio.Overlays
                 catch(Exception x)
                 {
                     Utility.Log("Error 1 in FieldOverlay.UpdateInfo. " + x.Message);
+                    return;
                 }
 
                 Info value = temp.FirstOrDefault();
