@@ -645,8 +645,7 @@ namespace ZennoRio.Overlays
                 {
                     return;
                 }
-                newPos.Latitude = e.Location.Latitude;
-                newPos.Longitude = e.Location.Longitude;
+                newPos = new LatLng(e.Location.Latitude, e.Location.Longitude);
 
                 foreach (OverlayBase o in this.OverlayList)
                 {
