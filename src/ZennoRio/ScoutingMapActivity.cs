@@ -84,6 +84,7 @@ namespace ZennoRio
 
         protected override void OnDestroy()
         {
+            GpsMgr.Instance.OnLocationChange -= GpsMgr_OnLocationChange;
             base.OnDestroy();
             Finish();
         }
