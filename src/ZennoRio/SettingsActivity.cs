@@ -125,12 +125,17 @@ namespace ZennoRio
 			lstUnits.SetDefaultValue (lstId);
 			lstUnits.SetValueIndex (lstId);
 			lstMapType.SetDefaultValue (settings.map_type);
+			lstMapType.Value = settings.map_type.ToString ();
 
 			chkScreenPower.SetDefaultValue (settings.screen_power);
+			chkScreenPower.Checked = settings.screen_power;
 
 			chkPins.SetDefaultValue (settings.display_pins);
+			chkPins.Checked = settings.display_pins;
 			chkFacebook.SetDefaultValue (settings.post_facebook);
+			chkFacebook.Checked = settings.post_facebook;
 			chkWorldView.SetDefaultValue (settings.world_view_public);
+			chkWorldView.Checked = settings.world_view_public;
 
 			preBuild.Summary = string.Format ("{0}: v{1}", this.Resources.GetString (Resource.String.preBuildNumber), version);
 			preLevel.Summary = string.Format ("{0}: {1}", this.Resources.GetString (Resource.String.preLevelNumber), mgr.SubscriptionDetails.Name);
