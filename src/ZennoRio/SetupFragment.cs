@@ -86,7 +86,7 @@ namespace ZennoRio
 
             // With no client selected, the first non-deleted client for this account, by name, is
             // picked. The farm lookup below filters on its id.
-            if (AccountMgr.Instance.CurrentClient == null)
+            if (AccountMgr.Instance.CurrentClient == null && account != null)
             {
                 lock (SqliteDatabaseMgr.Instance.Conn)
                 {
@@ -106,7 +106,7 @@ namespace ZennoRio
             var client = AccountMgr.Instance.CurrentClient ?? new Client();
 
             // Same rule for the farm, limited to the client chosen above.
-            if (AccountMgr.Instance.CurrentFarm == null)
+            if (AccountMgr.Instance.CurrentFarm == null && account != null)
             {
                 lock (SqliteDatabaseMgr.Instance.Conn)
                 {
@@ -161,7 +161,7 @@ namespace ZennoRio
             // Rows must be added in enumSetupList order (Account, Farms, Fields, Vehicles,
             // Implements, CropInputs, Client), because the click handler turns the row index into
             // that enum.
-            AddItem(account.account_id, Resource.String.My_Account, account != null ? account.account_name : "", accountText);
+            AddItem(account != null ? account.account_id : string.Empty, Resource.String.My_Account, account != null ? account.account_name : "", accountText);
             // Shows the count with the current farm name, e.g. 3 farms with "North" selected gives
             // "3 (North)".
             AddItem(farm.id, Resource.String.Farms, totals.FarmCount == 0 ? Resources.GetString(Resource.String.No_Farms) : string.Format("{0} ({1})", totals.FarmCount, farm.name), updateTime);
