@@ -124,7 +124,7 @@ namespace ZennoRio
                 {
                     foreach (var row in rows)
                     {
-                        if (!DataCacheMgr.Countries.Contains(row.country))
+                        if (!row.is_deleted && !DataCacheMgr.Countries.Contains(row.country))
                         {
                             DataCacheMgr.Countries.Add(row.country);
                         }
@@ -178,6 +178,7 @@ namespace ZennoRio
                         {
                             //not in our table.
                             sqliteMgr.Conn.Insert(country);
+                            if (!country.is_deleted)
                             lock (DataCacheMgr.Countries)
                             {
                                 DataCacheMgr.Countries.Add(country.country);
@@ -207,7 +208,7 @@ namespace ZennoRio
                 {
                     foreach (var row in rows)
                     {
-                        if (!DataCacheMgr.BizCats.Contains(row.business_cat))
+                        if (!row.is_deleted && !DataCacheMgr.BizCats.Contains(row.business_cat))
                         {
                             DataCacheMgr.BizCats.Add(row.business_cat);
                         }
@@ -252,6 +253,7 @@ namespace ZennoRio
                         {
                             //not in our table.
                             sqliteMgr.Conn.Insert(bizCat);
+                            if (!bizCat.is_deleted)
                             lock (DataCacheMgr.BizCats)
                             {
                                 DataCacheMgr.BizCats.Add(bizCat.business_cat);
@@ -282,7 +284,7 @@ namespace ZennoRio
                 {
                     foreach (var row in rows)
                     {
-                        if (!DataCacheMgr.UserTypes.Contains(row.user_type))
+                        if (!row.is_deleted && !DataCacheMgr.UserTypes.Contains(row.user_type))
                         {
                             DataCacheMgr.UserTypes.Add(row.user_type);
                         }
@@ -322,6 +324,7 @@ namespace ZennoRio
                         {
                             //not in our table.
                             sqliteMgr.Conn.Insert(usrType);
+                            if (!usrType.is_deleted)
                             lock (DataCacheMgr.UserTypes)
                             {
                                 DataCacheMgr.UserTypes.Add(usrType.user_type);
@@ -613,10 +616,10 @@ namespace ZennoRio
         {
             LoginSyncStatus status = LoginSyncStatus.SUCCESS;
             // The cache is flushed and state re-initialised before the new user's data is pulled.
-            Flush(false);
-            ReInit();
             try
             {
+                Flush(false);
+                ReInit();
                 // Steps run in this order; the first exception skips the rest and sets the status.
                 // SendLoginSync is always called.
                 StartScoutingSyncFromServer();
