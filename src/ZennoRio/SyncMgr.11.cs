@@ -91,6 +91,12 @@ namespace ZennoRio
                                     if (sqliteMgr.Conn.Table<Job>().First(u => u.id == jobID).is_deleted)
                                         oldestUnsyncedJob = null;
                                 }
+
+                                if (oldestUnsyncedJob == null)
+                                {
+                                    oldestUnsyncedSession = null;
+                                    oldestUnsyncedSessionWork = null;
+                                }
                             }
 
                             // The job row is uploaded only once none of its sessions is still
