@@ -63,6 +63,8 @@ namespace ZennoRio {
         }
         #endregion
         #region Field to Server
+        // Positions sent in the latest boundary upload of each field, keyed by field id.
+        private readonly Dictionary<string, List<FieldPosition>> sentBoundaryPositions = new Dictionary<string, List<FieldPosition>>();
         public void SyncBoundaryToServer(Field fld, bool asynchronous, DorteTro.IZennoRioDataCloudService serv = null) {
             // When no service is passed, the class-level service is used.
             if(serv == null) serv = service;
@@ -75,6 +77,7 @@ namespace ZennoRio {
                     // Only positions not yet sent go into the boundary. Ordering by series_id
                     // keeps the points in their series order on the server.
                     list = sqliteMgr.Conn.Table<FieldPosition>().Where(u => u.field_id == fld.id && u.sync_status == 0).OrderBy(pos => pos.series_id).ToList();
+                    sentBoundaryPositions[fld.id] = list;
                 }
                 bound.fieldPositions = list.ToArray();
 
@@ -105,12 +108,12 @@ namespace ZennoRio {
                         fld = sqliteMgr.Conn.Table<Field>().Where(u => u.id == insertStat.Id).First();
                         fld.sync_status = 1;
                         sqliteMgr.Conn.Update(fld);
-                        IEnumerable<FieldPosition> list = null;
+                        List<FieldPosition> list = null;
                         lock (sqliteMgr.Conn) { 
                             // The inner lock re-enters the monitor this thread already holds, so
-                            // it never blocks. The query is not copied into a list, so it runs
-                            // when the foreach below reads it.
-                            list = sqliteMgr.Conn.Table<FieldPosition>().Where(u => u.field_id == fld.id && u.sync_status == 0).OrderBy(pos => pos.series_id);
+                            // it never blocks. Only the positions that were sent are marked.
+                            if(!sentBoundaryPositions.TryGetValue(fld.id, out list)) list = new List<FieldPosition>();
+                            sentBoundaryPositions.Remove(fld.id);
                         }
                         foreach(FieldPosition pos in list) {
                             pos.sync_status = 1;
@@ -232,7 +235,8 @@ namespace ZennoRio {
         #region AccepInviteAccountInvite to Server
 
         /// <summary>
-        /// Any failure here is swallowed, and OnAccountInviteAccepted is not raised on either path.
+        /// A failure while calling the server raises OnAccountInviteAccepted with false; a failure in
+        /// the completion callback is swallowed, and success raises no event.
         /// </summary>
         public void SyncAcceptedAccountInviteToServer(AccountInvite ai, bool asynchronous, DorteTro.IZennoRioDataCloudService serv = null) {
             try {
@@ -244,6 +248,7 @@ namespace ZennoRio {
                     ProcessInviteAccepted(data);
                 }
             } catch(Exception) {
+                SendAccountInviteAccepted(false);
             }
         }
         public void OnInviteAccepted(IAsyncResult mar) {
