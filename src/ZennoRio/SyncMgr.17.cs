@@ -367,6 +367,7 @@ namespace ZennoRio
 			}
 			catch (NetworkUnavailableException) {
 				SyncingUserData = false;
+				return false;
 			}
 			catch (Exception ex) {
 				SyncingUserData = false;
