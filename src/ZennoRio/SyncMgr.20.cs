@@ -24,6 +24,8 @@ namespace ZennoRio
                     // Conn is held for the whole transaction so no other thread's statements land
                     // inside it.
                     sqliteMgr.Conn.BeginTransaction();
+                    try
+                    {
 
                     //From Server means the boundary is already synced to the server
                     bound.field.sync_status = (int)SyncStatus.DONE;
@@ -53,6 +55,12 @@ namespace ZennoRio
                     }
 
                     sqliteMgr.Conn.Commit();
+                    }
+                    catch
+                    {
+                        sqliteMgr.Conn.Rollback();
+                        throw;
+                    }
                 }
             }
             // An empty boundary batch still notifies listeners, with the empty array, but leaves
