@@ -170,12 +170,16 @@ namespace ZennoRio
 						Utility.GetResult(() => service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), 100), OnGetJobSessionsByDate, jwa);
 					} else {
 						DataModel.JobSessionQueryStatus res = null;
+						DateTime since = DateTime.UtcNow.AddYears(-7);
 						do {
 							if (Reachability.IsHostReachable()) {
-								res = serv.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), 100);
+								res = serv.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, since, 100);
 								if (res.Success == true) {
 									lock (sqliteMgr.Conn) {
 										foreach (DataModel.JobSession session in res.jobSessions) {
+											if (session.last_modified > since) {
+												since = session.last_modified;
+											}
 											if (sqliteMgr.Conn.Table<DataModel.JobSession>().Where(u => u.id == session.id).Any() == false) {
 												sqliteMgr.Conn.Insert(session);
 												var theJobId = res.JobId;
