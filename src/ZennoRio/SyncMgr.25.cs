@@ -251,7 +251,9 @@ namespace ZennoRio
                     // the lock on the history cache is released.
                     DataCacheMgr.FieldHistMgr.Clear();
 
-                    DataCacheMgr.DictHistoryDetails = new Dictionary<string, int>(tempDictHistoryIndex);
+                    DataCacheMgr.DictHistoryDetails.Clear();
+                    foreach (var entry in tempDictHistoryIndex)
+                        DataCacheMgr.DictHistoryDetails.Add(entry.Key, entry.Value);
 
                     /////////////Man and Gps History Lists
                     if (DataCacheMgr.GpsHistoryDetails == null)
@@ -270,6 +272,9 @@ namespace ZennoRio
                     // counts as DateTime.MinValue, so those jobs go last. List.Sort is not stable,
                     // so jobs with equal due dates may lose their last-worked order.
                     tempManHistory.Sort((x, y) => DateTime.Compare(y.dueDate.GetValueOrDefault(), x.dueDate.GetValueOrDefault()));
+                    tempDictManHistoryIndex.Clear();
+                    for (int i = 0; i < tempManHistory.Count; i++)
+                        tempDictManHistoryIndex[tempManHistory[i]._id] = i;
                     DataCacheMgr.ManHistoryDetails.AddRange(tempManHistory);
 
 
