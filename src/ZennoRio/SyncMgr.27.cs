@@ -209,7 +209,7 @@ namespace ZennoRio
 						// if max returned, query again
 						if (qs.jobSessions.Count() == JobSyncStatus.MaxItemsToSync)
 						{
-							jobcloudStatus.sessionLastModified = jobcloudStatus.jobSessionList.Last().last_modified;
+							jobcloudStatus.sessionLastModified = qs.jobSessions.Last().last_modified;
 							Utility.GetResult(() =>
 								jst.service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password,
 									SqliteDatabaseMgr.Database, jobcloudStatus.job.id,  jobcloudStatus.sessionLastModified, JobSyncStatus.MaxItemsToSync),
@@ -314,6 +314,7 @@ namespace ZennoRio
 						// no session works, go save
 						if (jobcloudStatus.jobSessionWorkList.Count == 0) {                                                
 							CommitSession (jobcloudStatus, jst);
+							return;
 						}
 						// if max returned, query again
 						jobcloudStatus.jobSessionWorkSeriesCount += qs.Count;
@@ -482,7 +483,7 @@ namespace ZennoRio
 			private void CommitSession(JobSyncFromCloudStatus jobcloudStatus, JobSyncTransport jobSyncTransport)
 			{
 				bool bMoreWork = false;
-				new Thread(() =>
+				Thread commitThread = new Thread(() =>
 				{
 					// now that we have all the snapshots and all the session works, save them to the DB !
 					lock (sqliteMgr.Conn)
@@ -585,9 +586,12 @@ namespace ZennoRio
 							}
 						}
 						// Remove the status so we don't confuse ourselves with job sync recursive table object pointers
-		                jobMgr.jobFromCloudDict.Remove(jobSyncTransport.jobSyncStatusId);
+						if (!bMoreWork)
+		                	jobMgr.jobFromCloudDict.Remove(jobSyncTransport.jobSyncStatusId);
 					}
-				}).Start();
+				});
+				commitThread.Start();
+				commitThread.Join();
 
 				// Exceptions from starting the next request or from the change notification are
 				// swallowed here.
@@ -598,7 +602,7 @@ namespace ZennoRio
 						Utility.GetResult(() =>
 							jobSyncTransport.service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password,
 								SqliteDatabaseMgr.Database, jobcloudStatus.job.id, jobcloudStatus.sessionLastModified, JobSyncStatus.MaxItemsToSync),
-							OnGetJobSessionWorks, jobSyncTransport);
+							OnGetJobSessions, jobSyncTransport);
 					}
 					else
 					{					
@@ -643,8 +647,9 @@ namespace ZennoRio
 						JobSyncStatus jobSyncStatus = jobMgr.jobSyncDict[jobSyncTrans.jobSyncStatusId];
 						// take the last_modified date of the most recently added session in this job:
 						JobSession sess = sqliteMgr.Conn.Table<JobSession>().Where(u => u.job_id == job.id)
-							.OrderBy(s => s.date_added).Last();
-						jobSyncStatus.sessionLastModified = sess.last_modified;
+							.OrderBy(s => s.date_added).LastOrDefault();
+						if (sess != null)
+							jobSyncStatus.sessionLastModified = sess.last_modified;
 
 						SendJobToCloud(job, jobSyncTrans);
 					}
