@@ -66,7 +66,7 @@ namespace ZennoRio
 			lock(sqliteMgr.Conn)
 			{
 				// Snapshots are sent in batches of at most MaxItemsToSync. When no unsynced
-				// snapshot is left for this work, nothing is sent from here and the chain stops.
+				// snapshot is left for this work, the work itself is sent.
 				if (sqliteMgr.Conn.Table<DataModel.AssetSnapshot>().Where(u => u.sessionWork_id == sessWork.id && u.sync_status == DataModel.BaseEntity.SyncType.NotSynced).Any())
 				{
 					DataModel.AssetSnapshot[]	snaps = sqliteMgr.Conn.Table<DataModel.AssetSnapshot>().Where(u => u.sessionWork_id == sessWork.id && u.sync_status == DataModel.BaseEntity.SyncType.NotSynced).Take(JobSyncStatus.MaxItemsToSync).ToArray();
@@ -76,6 +76,10 @@ namespace ZennoRio
 					jobSyncStatus.CountCurrentlySyncing = Math.Min(JobSyncStatus.MaxItemsToSync, snaps.Count() );
 
 					Utility.GetResult(() => jobSyncTran.service.AddAssetSnapshots( accountMgr.User.usr_email , accountMgr.User.password , SqliteDatabaseMgr.Database , snaps), OnAddAssetSnapShots, jobSyncTran);
+				}
+				else
+				{
+					SendSessionWorkToCloud( sessWork , jobSyncTran);
 				}
 			}
 		}
@@ -99,10 +103,18 @@ namespace ZennoRio
 
 				if (!SyncMgr._jobSyncCancelled && success)
 				{
-					// The write runs on its own thread under the connection lock, so this callback
-					// does not wait for it. Its order relative to the next batch query is not
-					// fixed.
-					new Thread( () => { lock(sqliteMgr.Conn) { sqliteMgr.Conn.Update(jobSyncStatus.sessionWork); } } ).Start();
+					// The batch just sent is marked Synced under the connection lock before the
+					// next batch is queried.
+					lock(sqliteMgr.Conn)
+					{
+						DataModel.SessionWork		sessWork = jobSyncStatus.sessionWork;
+						foreach (DataModel.AssetSnapshot snap in sqliteMgr.Conn.Table<DataModel.AssetSnapshot>().Where(u => u.sessionWork_id == sessWork.id && u.sync_status == DataModel.BaseEntity.SyncType.NotSynced).Take(jobSyncStatus.CountCurrentlySyncing).ToArray())
+						{
+							snap.sync_status = DataModel.BaseEntity.SyncType.Synced;
+							sqliteMgr.Conn.Update(snap);
+						}
+						sqliteMgr.Conn.Update(sessWork);
+					}
 
 					// any more ??
 					SyncSessionWorkToCloud( jobSyncStatus.sessionWork , jobSyncTransport);
@@ -217,15 +229,11 @@ namespace ZennoRio
 					jobMgr.BumpJobSyncProgress();
 
 					// set to synced
-					new Thread( () =>
-							{ 
 								lock(sqliteMgr.Conn) 
 								{ 
 									jobSyncStatus.sessionWork.sync_status = DataModel.BaseEntity.SyncType.Synced; 
 									sqliteMgr.Conn.Update(jobSyncStatus.sessionWork); 
 								} 
-							}
-					).Start();
 
 					// sync the jobsession details if necessary
 					if ( !SyncJobSessionDetailsToCloud( jobSyncStatus.session) )
