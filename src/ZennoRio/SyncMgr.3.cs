@@ -432,7 +432,8 @@ namespace ZennoRio
                         else
                         {
                             DataModel.Job localJob = sqliteMgr.Conn.Table<DataModel.Job>().Where(u => u.id == job.id).First();
-                            // Rows with sync_status 0 or 2 are always replaced by the server copy.
+                            // Rows with sync_status 0 or 2 are replaced by the server copy, unless a
+                            // row with sync_status 0 holds unsent edits newer than that copy.
                             // For other statuses, when the server is newer, only is_deleted is
                             // taken and the row is marked 3, so local fields are kept.
                             if(localJob.sync_status != 0 && localJob.sync_status != 2)
@@ -453,7 +454,7 @@ namespace ZennoRio
                                 }
                             }
                             localJob.is_deleted = job.is_deleted;
-                            sqliteMgr.Conn.Update(job);
+                            sqliteMgr.Conn.Update((localJob.sync_status == 0 && localJob.last_modified > job.last_modified) ? localJob : job);
                             if (maxDate < job.last_modified)
                             {
                                 maxDate = job.last_modified;
