@@ -76,6 +76,11 @@ namespace ZennoRio
 						jobCount--;
 					}
 				}
+				else
+				{
+					//Query failed. Resync next time.
+					jobCount--;
+				}
 			}
 			catch (Exception)
 			{
@@ -361,7 +366,9 @@ namespace ZennoRio
                 DataCacheMgr.FieldHistMgr.Clear();
 
 				//Update Work History Dictionary.
-				DataCacheMgr.DictHistoryDetails = new Dictionary<string, int>(tempContainer);
+				DataCacheMgr.DictHistoryDetails.Clear();
+				foreach (var entry in tempContainer)
+					DataCacheMgr.DictHistoryDetails.Add(entry.Key, entry.Value);
 				
 				//Update GPSHistoryCache.
 				
