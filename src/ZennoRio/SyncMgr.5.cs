@@ -119,6 +119,8 @@ namespace ZennoRio
         #region Messaging Sync
         public event InboxRefreshed OnInboxRefresehed;
 
+        private readonly object inboxReloadLock = new object();
+
         public void SyncInboxFromCloud()
         {
             try
@@ -341,7 +343,7 @@ namespace ZennoRio
                     {
                         if (msgArch.message_type == (int)DataModel.Message.MessageType.AccountInvite)
                         {
-                            invite = sqliteMgr.Conn.Table<AccountInvite>().Where(u => u.is_deleted == false && u.id == msgArch.tag_id).First();
+                            invite = sqliteMgr.Conn.Table<AccountInvite>().Where(u => u.is_deleted == false && u.id == msgArch.tag_id).FirstOrDefault();
                         }
                         _tempDictMessages.Add(msgArch.id, new InboxMsg(invite, msgArch));
                     }
@@ -349,7 +351,7 @@ namespace ZennoRio
                     {
                         if (msgArch.message_type == (int)DataModel.Message.MessageType.AccountInvite)
                         {
-                            invite = sqliteMgr.Conn.Table<AccountInvite>().Where(u => u.is_deleted == false && u.id == msgArch.tag_id).First();
+                            invite = sqliteMgr.Conn.Table<AccountInvite>().Where(u => u.is_deleted == false && u.id == msgArch.tag_id).FirstOrDefault();
                         }
                         _tempDictArchivedMessages.Add(msgArch.id, new InboxMsg(invite, msgArch));
                     }
@@ -357,6 +359,8 @@ namespace ZennoRio
             }
 
             (new Thread(() =>
+            {
+            lock (inboxReloadLock)
             {
             accountMgr.CurrentAccountInboxMessages.Clear();
             foreach (var tempMessage in _tempDictMessages.ToList())
@@ -376,6 +380,7 @@ namespace ZennoRio
 
             if (OnInboxRefresehed != null)
                 OnInboxRefresehed(new InboxRefreshedArgs(accountMgr.CurrentAccountInboxMessages, accountMgr.CurrentAccountInboxArchivedMessages));
+            }
             })).Start();
         }
         #endregion
