@@ -15,7 +15,7 @@ namespace ZennoRio
         /// <summary>
         /// Pulls each kind of setup data in a fixed order: vehicles, implements, fields, crop
         /// inputs, buildings, units of measure, operators, then account invites. Nothing here
-        /// catches exceptions, so a failing service call or write ends the method; kinds already
+        /// swallows exceptions, so a failing service call or write ends the method; kinds already
         /// saved stay saved and later kinds wait for the next run.
         /// </summary>
         public void SyncSetupItems()
@@ -159,6 +159,8 @@ namespace ZennoRio
                     // boundary points are committed together and no other lock holder's writes
                     // land inside it.
                     sqliteMgr.Conn.BeginTransaction();
+                    try
+                    {
 
                     bnd.field.sync_status = 1;
 
@@ -188,6 +190,12 @@ namespace ZennoRio
                     }
 
                     sqliteMgr.Conn.Commit();
+                    }
+                    catch
+                    {
+                        sqliteMgr.Conn.Rollback();
+                        throw;
+                    }
                 }
             }
 
