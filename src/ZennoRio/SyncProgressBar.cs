@@ -9,7 +9,7 @@ using ZennoRio.Helpers;
 
 namespace ZennoRio
 {
-	public class SyncProgressBar : View, Android.Views.Animations.Animation.IAnimationListener
+	public class SyncProgressBar : FrameLayout, Android.Views.Animations.Animation.IAnimationListener
 	{
 		#region Contructors
 		public SyncProgressBar(Context context, IAttributeSet attrs)
@@ -26,7 +26,7 @@ namespace ZennoRio
 
 		private void Initialize(Context context)
 		{
-			Inflate(context, Resource.Layout.progress_bar_sync, null);
+			Inflate(context, Resource.Layout.progress_bar_sync, this);
 		}
 		#endregion
 
