@@ -67,7 +67,7 @@ namespace ZennoRio
             {
                 progressMessage = "Error: " + ex.Message;
             }
-            Raise(100, "End");
+            Raise(100, string.IsNullOrEmpty(progressMessage) ? "End" : progressMessage);
         }
 
         private void GetData()
@@ -201,12 +201,13 @@ namespace ZennoRio
 
         void BackgroundData()
         {
-            while (EndSync)
+            while (!EndSync)
             {
                 foreach (var item in threadInfo)
                 {
                     Thread th = new Thread(new ThreadStart(item.SyncMethod));
                     th.Name = item.Name;
+                    item.IsComplete = false;
                     th.Start();
                     Thread.Sleep(100);
                 }
