@@ -105,6 +105,7 @@ namespace ZennoRio {
                         // The field flag and all its position flags are written in one
                         // transaction, so they commit together.
                         sqliteMgr.Conn.BeginTransaction();
+                        try {
                         fld = sqliteMgr.Conn.Table<Field>().Where(u => u.id == insertStat.Id).First();
                         fld.sync_status = 1;
                         sqliteMgr.Conn.Update(fld);
@@ -120,6 +121,10 @@ namespace ZennoRio {
                             sqliteMgr.Conn.Update(pos);
                         }
                         sqliteMgr.Conn.Commit();
+                        } catch {
+                            sqliteMgr.Conn.Rollback();
+                            throw;
+                        }
                     }
                 }
                 if(fld != null)

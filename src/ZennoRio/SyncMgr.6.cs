@@ -113,6 +113,8 @@ namespace ZennoRio
                         // The field and all of its sent positions are marked synced in a single
                         // transaction, so locally they are either all synced or all still pending.
                         sqliteMgr.Conn.BeginTransaction();
+                        try
+                        {
 
                         b.field.sync_status = 1;
                         sqliteMgr.Conn.Update(b.field);
@@ -124,6 +126,12 @@ namespace ZennoRio
                         }
 
                         sqliteMgr.Conn.Commit();
+                        }
+                        catch
+                        {
+                            sqliteMgr.Conn.Rollback();
+                            throw;
+                        }
                     }
 
                 }
