@@ -191,7 +191,7 @@ namespace DataModel
 			SourceURL = drow["SourceURL"].ToString();
 			TimeStamp = drow["TimeStamp"].ToDateTime();
 			layertype_id = drow["layertype_id"].ToString();
-			area = drow["area"].ToFloat();
+			area = drow["area"] == System.DBNull.Value ? (float?)null : drow["area"].ToFloat();
 			return true;
 		}
 	}
