@@ -80,6 +80,17 @@ namespace ZennoRio.Tests
 					Until(() => db.Table<PctLayer>().FirstOrDefault(l => l.name == "Yield"), other);
 				}
 			}
+
+			// Another device records a second session of the job: the manual job list still shows the job once.
+			var uploaded = Web.Service.GetJobsByDate(user.usr_email, Password, 0, DateTime.MinValue, user.account_id).Single();
+			Web.Service.AddJobSession(user.usr_email, Password, 0, new JobSession { id = Guid.NewGuid().ToString(), job_id = uploaded.id, account_id = user.account_id, date_added = DateTime.UtcNow });
+			using (var third = SignIn(user))
+			{
+				third.Send("tap btnTabHistory");
+				third.Send("row listview_history 0 0");
+				third.WaitFor("<ic_activity_planting> | Seeding");
+				Assert.DoesNotContain("row 0.1:", third.Screen);
+			}
 		}
 
 		[Fact]
