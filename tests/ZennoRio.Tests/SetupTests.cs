@@ -163,6 +163,10 @@ namespace ZennoRio.Tests
 				phone.Send("row lstDashboard 1 4");
 				Add(phone, "cropInputName_value Urea", "cropInputRate_value 100");
 				Add(phone, "cropInputName_value Potash", "cropInputRate_value 50");
+				// A mistyped rate gets the rate message.
+				Assert.Contains("The rate must be greater than zero.", Add(phone, "cropInputName_value Lime", "cropInputRate_value 1..5"));
+				phone.Send("button OK");
+				phone.Send("back");
 				Refresh(phone);
 				phone.Send("row listView 1 0");
 				phone.Send("type cropInputRate_value 120");
