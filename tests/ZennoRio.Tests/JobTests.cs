@@ -59,6 +59,16 @@ namespace ZennoRio.Tests
 				// History files the job under the month it was worked, as on the account's other devices.
 				phone.Send("tap btnTabHistory");
 				Assert.Contains("group 0: " + DateTime.UtcNow.ToString("yyyy MMM"), phone.Send("row listview_history 0 0"));
+
+				// The field dashboard shows the job's worked area once, however often the list is drawn.
+				phone.Send("back");
+				phone.Send("tap btnTabSetup");
+				phone.Send("tap btnTabMap");
+				phone.Send("tap btnView");
+				phone.Send("tap btn_boundary_viewBoundary");
+				phone.Send("maptap 49.992 -99.998");
+				phone.Send("tap btnLabel");
+				Assert.Contains("| Seeding |  - 0.00 acr | <ic_complete>", phone.Send("screen"));
 			}
 
 			// The web site adds a PCT layer; the other device signs in and receives the job, its session and the layer.
