@@ -127,6 +127,11 @@ namespace ZennoRio.Tests
 				phone.Send("menu mnuHelp");
 				Assert.Contains("dat=http://help.vendor.example", phone.Send("tap btnSupport"));
 				Assert.DoesNotContain("dialog:", phone.Screen);
+
+				// The next account signed in on this phone sees its own settings, not the last account's.
+				phone.Send("menu mnuSignOut");
+				Accounts.Create(phone, "main2@example.com", "secret1");
+				Assert.Contains("chkPins CheckBoxPreference \"Pins\" [ ]", phone.Send("menu mnuSettings"));
 			}
 		}
 
