@@ -118,7 +118,8 @@ namespace ZennoRio
             }
 
             // Width has to be above 0.
-            if (float.Parse(this.txtImplementWidth.Text) <= 0)
+            float parsedWidth;
+            if (!float.TryParse(this.txtImplementWidth.Text, out parsedWidth) || parsedWidth <= 0)
             {
                 messageBox.Info(Resource.String.error, Resource.String.implement_default_width_must_be_positive);
                 return (false);

@@ -150,6 +150,10 @@ namespace ZennoRio.Tests
 				phone.Send("row lstDashboard 1 3");
 				Add(phone, "txtImplementName Seeder", "txtImplementWidth 12");
 				Add(phone, "txtImplementName Disc", "txtImplementWidth 20");
+				// A mistyped width gets the width message.
+				Assert.Contains("The implement width must be greater than zero.", Add(phone, "txtImplementName Roller", "txtImplementWidth 1..5"));
+				phone.Send("button OK");
+				phone.Send("back");
 				Refresh(phone);
 				phone.Send("row ImplementList 1 0");
 				phone.Send("type txtImplementWidth 15");
