@@ -17,12 +17,12 @@ namespace DataModel
 		/// <summary>A row as it first comes from the server.</summary>
 		public const int INITIAL = Synced;
 
-		/// <summary>A job that came from the server and is not to be sent back (SyncMgr.3 wrote 2).</summary>
+		/// <summary>A job that came from the server and is not to be sent back (SyncMgr.CloudPull writes 2).</summary>
 		public const int AddedAttemptedSync = 2;
-		/// <summary>A local job that a newer server copy overwrote (SyncMgr.3 wrote 3).</summary>
+		/// <summary>A local job that a newer server copy overwrote (SyncMgr.CloudPull writes 3).</summary>
 		public const int Modified = 3;
 
-		/// <summary>A job whose sessions are being downloaded (SyncMgr.27).</summary>
+		/// <summary>A job whose sessions are being downloaded (SyncMgr.JobFromCloud).</summary>
 		public const int PulledFromCloud = 4;
 		/// <summary>A job whose download failed: the server has no copy to give.</summary>
 		public const int DeletedFromCloud = 5;

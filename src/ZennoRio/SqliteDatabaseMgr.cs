@@ -53,7 +53,7 @@ namespace ZennoRio
         /// </summary>
         public static int Database { get { return (int)dbFlag; } }
 
-        /// <summary>The sync_status values under the name SyncMgr.19 gives them.</summary>
+        /// <summary>The sync_status values under the name SyncMgr.OperatorsInputs gives them.</summary>
         public class SyncStatus : DataModel.SyncStatus {}
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace ZennoRio
 			public const int NEW = 0;
 		}
 
-		/// <summary>While set, incoming inbox messages are queued instead of stored (SyncMgr.5).</summary>
+		/// <summary>While set, incoming inbox messages are queued instead of stored (SyncMgr.Inbox).</summary>
 		public static volatile bool DeletingMessages;
 
 		/// <summary>Scouting category and type names by id; filled by LoadLocalData and the syncs.</summary>

@@ -34,7 +34,7 @@ namespace ZennoRio.AccountManagement
 
 		/// <summary>
 		/// True when the current account has as many transactions as its subscription allows. New
-		/// jobs are then not uploaded (SyncMgr.11). A subscription with no transaction count (a
+		/// jobs are then not uploaded (SyncMgr.JobUploader). A subscription with no transaction count (a
 		/// purchased product whose specs name none) sets no limit.
 		/// </summary>
 		public bool ReachedTransactionLimit

@@ -16,7 +16,7 @@ namespace ZennoRio
     public partial class SyncMgr
     {
         /// <summary>
-        /// Shared by the four login and sync delegates of SyncMgr.13, so a handler can tell a
+        /// Shared by the four login and sync delegates of SyncMgr.ScoutingGrain, so a handler can tell a
         /// network failure apart from any other failure.
         /// </summary>
         public enum LoginSyncStatus{FAILURE, SUCCESS, NETWORK_FAILURE};
