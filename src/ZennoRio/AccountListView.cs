@@ -47,7 +47,7 @@ namespace ZennoRio
     public void Initialize() 
     {
       List<Classes.LinkedAccount> _list = GetDatabaseInfo();
-      SetMyAdapter(new AccountListAdapter(context, _list, 2130903040));    
+      SetMyAdapter(new AccountListAdapter(context, _list, Resource.Layout.AccountRowView));    
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace ZennoRio
     public void Initialize() 
     {
       List<Client> _list = GetDatabaseInfo();
-      SetMyAdapter(new ClientListAdapter(context, _list, 2130903055));    
+      SetMyAdapter(new ClientListAdapter(context, _list, Resource.Layout.ClientRowView));    
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ namespace ZennoRio
       this.onlyJobCrops = onlyJobCrops;
 
       List<Crop> _list = GetDatabaseInfo();
-      SetMyAdapter(new CropListAdapter(context, _list, 2130903061));    
+      SetMyAdapter(new CropListAdapter(context, _list, Resource.Layout.CropRowView));    
     }
 
     /// <summary>

@@ -57,9 +57,9 @@ namespace ZennoRio
             base.OnActivityResult(requestCode, resultCode, data);
             
             // Any result other than OK, such as backing out, is ignored before data is read.
-            if ((int)resultCode != (int)Result.Ok) return;
+            if (resultCode != Result.Ok) return;
             
-            // Request code 1 comes from CreateScoutingIntent and equals Scouting.
+            // The Scouting request code comes from CreateScoutingIntent.
             switch ((enumHistoryList)requestCode)
             {
                 case enumHistoryList.Scouting:
@@ -141,9 +141,8 @@ namespace ZennoRio
             var intent = new Intent(this.Activity, typeof(ScoutingCategorySelectActivity));
             intent.AddFlags(ActivityFlags.SingleTop);
 			intent.PutExtra("ShowAll", true);
-            // Started from the fragment so the result reaches this OnActivityResult. Code 1 must
-            // stay equal to enumHistoryList.Scouting.
-            this.StartActivityForResult(intent, 1);
+            // Started from the fragment so the result reaches this OnActivityResult.
+            this.StartActivityForResult(intent, (int)enumHistoryList.Scouting);
         }
 
         private int GetSubscriptionTotal()

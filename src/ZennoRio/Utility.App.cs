@@ -123,9 +123,9 @@ namespace ZennoRio
 		{
 			switch (severity)
 			{
-				case 1:
+				case (int)Severity.Low:
 					return Resource.Drawable.ic_scouting_orange;
-				case 2:
+				case (int)Severity.High:
 					return Resource.Drawable.ic_scouting_red;
 				default:
 					return Resource.Drawable.ic_scouting_green;

@@ -71,7 +71,7 @@ namespace ZennoRio.Overlays
                 MarkerOptions m = new MarkerOptions();
                 m.SetPosition(Points[i]);
                 m.Visible(true);
-                m.InvokeIcon(BitmapDescriptorFactory.FromResource(2130837602));
+                m.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_pin));
                 // The anchor values are fractions of the icon's width and height, and that spot of
                 // the icon lands on the point.
                 m.Anchor(0.23f, 0.9f);

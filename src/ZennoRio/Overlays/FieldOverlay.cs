@@ -58,7 +58,7 @@ namespace ZennoRio.Overlays
                 MarkerOptions m = new MarkerOptions();
                 m.SetPosition(Points[i]);
                 m.Visible(true);
-                m.InvokeIcon(BitmapDescriptorFactory.FromResource(2130837602));
+                m.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_pin));
                 m.Anchor(0.23f, 0.9f); // specific for this rounded pin
                 ItemMarkers.Add(Map.AddMarker(m));
             }

@@ -32,7 +32,7 @@ namespace ZennoRio.SetupTab
         #region Implement Fake Virtual
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            this.MenuInflater.Inflate(2131361792, menu);
+            this.MenuInflater.Inflate(Resource.Menu.FarmDetailActionBar, menu);
             return true;
         }
         #endregion

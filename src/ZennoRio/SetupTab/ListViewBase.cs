@@ -109,10 +109,10 @@ namespace ZennoRio.SetupTab
             if (arg.intent.Action != "ACTIVITY_CLOSED")
                 return;
 
-            int result = arg.intent.GetIntExtra("Result", -1);
-            // Only -1 (Android's RESULT_OK) goes on. A missing Result extra also reads as -1, so
-            // it goes on too.
-            if (result != -1)
+            int result = arg.intent.GetIntExtra("Result", (int)Result.Ok);
+            // Only Result.Ok goes on. A missing Result extra also reads as Result.Ok, so it goes
+            // on too.
+            if (result != (int)Result.Ok)
                 return;
 
             if (listviewDetails == null)
@@ -176,8 +176,8 @@ namespace ZennoRio.SetupTab
             RegisterBroadcast();
 
             Intent intent = new Intent(context, typeof(InputActivity));
-            intent.PutExtra("Title", context.Resources.GetString(2131165216));
-            intent.PutExtra("Type", 0);
+            intent.PutExtra("Title", context.Resources.GetString(Resource.String.@add));
+            intent.PutExtra("Type", (int)enumInputDialogType.Add);
             intent.PutExtra("Layout", InputLayout);
             intent.PutExtra("ClassType", typeof(T).ToString());
             context.StartActivity(intent);
@@ -189,8 +189,8 @@ namespace ZennoRio.SetupTab
             RegisterBroadcast();
 
             Intent intent = new Intent(this.Context, typeof(InputActivity));
-            intent.PutExtra("Title", this.Context.Resources.GetString(2131165359));
-            intent.PutExtra("Type", 1);
+            intent.PutExtra("Title", this.Context.Resources.GetString(Resource.String.edit));
+            intent.PutExtra("Type", (int)enumInputDialogType.Edit);
             intent.PutExtra("Layout", InputLayout);
             intent.PutExtra("ClassType", typeof(T).ToString());
             listviewDetails.ItemToIntent(item, ref intent);
@@ -249,7 +249,7 @@ namespace ZennoRio.SetupTab
 
         public void SetEmptyView(IViewParent parent)
         {
-            SetEmptyView(parent, 2131165316);
+            SetEmptyView(parent, Resource.String.there_are_no_records);
         }
 
         public void SetEmptyView(IViewParent parent, int text)
