@@ -33,7 +33,7 @@ namespace ZennoRio
             base.UpdateItem(type);
 
             var permission = (AccountType)(object)Item;
-            permission.name = ((EditText)txtAccountTypeName).Text;
+            permission.name = txtAccountTypeName.Text;
             permission.last_modified = DateTime.UtcNow;
 
             if (type == enumInputDialogType.Delete)
@@ -54,7 +54,7 @@ namespace ZennoRio
             }
             else
             {
-                ((EditText)txtAccountTypeName).Text = permission.name;
+                txtAccountTypeName.Text = permission.name;
                 txtAccountTypeName.SetSelection(permission.name.Length);
             }
         }

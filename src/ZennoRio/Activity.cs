@@ -98,7 +98,7 @@ namespace ZennoRio
 			base.UpdateItem (type);
 			Activity activity = (Activity)(object)Item;
 
-			activity.name = (string)txtActivityName.Text;
+			activity.name = txtActivityName.Text;
 			activity.last_modified = DateTime.UtcNow;
 			activity.sync_status = 0;
 

@@ -24,31 +24,31 @@ namespace ZennoRio
         private void SetupButtons()
         {
             var btnManual = FindViewById<Button>(Resource.Id.btnManual);
-            ((View)btnManual).Click += delegate
+            btnManual.Click += delegate
             {
                 CreateIntent(enumAddJobMenuButtons.ManualRecord);
             };
 
             var btnGps = FindViewById<Button>(Resource.Id.btnGps);
-            ((View)btnGps).Click += delegate
+            btnGps.Click += delegate
             {
                 CreateIntent(enumAddJobMenuButtons.GpsRecord);
             };
 
             var btnScouting = FindViewById<Button>(Resource.Id.btnScouting);
-            ((View)btnScouting).Click += delegate
+            btnScouting.Click += delegate
             {
                 CreateIntent(enumAddJobMenuButtons.ScoutingRecord);
             };
 
             var btnGrainTracking = FindViewById<Button>(Resource.Id.btnGrainTracking);
-            ((View)btnGrainTracking).Click += delegate
+            btnGrainTracking.Click += delegate
             {
                 CreateIntent(enumAddJobMenuButtons.GrainTrackingRecord);
             };
 
             var btnCancel = FindViewById<Button>(Resource.Id.btnCancel);
-            ((View)btnCancel).Click += delegate
+            btnCancel.Click += delegate
             {
                 CreateIntent(enumAddJobMenuButtons.Cancel);
             };

@@ -45,7 +45,7 @@ namespace ZennoRio
 			base.UpdateItem (type);
 			Country country = (Country)(object)Item;
 
-			country.country = (string)txtCountryName.Text;
+			country.country = txtCountryName.Text;
 			country.last_modified = DateTime.UtcNow;
 
 			if (type == enumInputDialogType.Delete)

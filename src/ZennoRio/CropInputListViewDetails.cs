@@ -121,8 +121,8 @@ namespace ZennoRio
                 txtCropInputName.Text = tmp.description;
                 txtCropInputName.SetSelection(tmp.description.Length, tmp.description.Length);
                 txtCropInputRate.Text = value;
-                if (tmp.type == 0) { ((RadioButton)rdoCropInputPKG).Checked = true; }
-                else { ((RadioButton)rdoCropInputPL).Checked = true; }
+                if (tmp.type == 0) { rdoCropInputPKG.Checked = true; }
+                else { rdoCropInputPL.Checked = true; }
             }
         }
 

@@ -48,7 +48,7 @@ namespace ZennoRio
 			base.UpdateItem (type);
 			Crop crop = (Crop)(object)Item;
 
-			crop.name = (string)txtCropName.Text;
+			crop.name = txtCropName.Text;
 			crop.last_modified = DateTime.UtcNow;
 			crop.sync_status = 0;
 

@@ -46,10 +46,10 @@ namespace ZennoRio
             switch (selectionType)
             {
                 case 0: // Date only.
-                    ((View)tipTime).Visibility = ViewStates.Gone;
+                    tipTime.Visibility = ViewStates.Gone;
                     break;
                 case 1: // Time only
-                    ((View)dapDate).Visibility = ViewStates.Gone;
+                    dapDate.Visibility = ViewStates.Gone;
                     break;
             }
 
@@ -59,7 +59,7 @@ namespace ZennoRio
             tipTime.CurrentMinute = (Java.Lang.Integer)dt.Minute;
 
             var btnOk = FindViewById<Button>(Resource.Id.btnOk);
-            ((View)btnOk).Click += delegate
+            btnOk.Click += delegate
             {
                 // Hour and minute are not zero-padded, so 9:05 is written as "9:5" after the date.
                 CreateIntent($"{dapDate.DateTime.ToString("yyyy-MM-dd")} {tipTime.CurrentHour.ToString()}:{tipTime.CurrentMinute.ToString()}");

@@ -163,7 +163,7 @@ namespace ZennoRio
                 intentFilter.AddAction("android.location.PROVIDERS_CHANGED");
                 intentFilter.AddCategory("android.intent.category.DEFAULT");
                 if (receiver != null)
-                    Android.App.Application.Context.RegisterReceiver((BroadcastReceiver)receiver, intentFilter);
+                    Android.App.Application.Context.RegisterReceiver(receiver, intentFilter);
 
                 LocationManager = Context.GetSystemService(Context.LocationService) as LocationManager;
 

@@ -25,7 +25,7 @@ namespace ZennoRio
         public ImplementListViewDetails(View view, T item = default(T)) : base(view, item) {
             // Without an item, the form starts from a new Implement: a fresh id, the current
             // account, UTC timestamps, an empty name and width 0.
-            if ((object)item == null) {
+            if (item == null) {
                 Implement newItem = new Implement()
                 {
                     id = Guid.NewGuid().ToString(),

@@ -260,7 +260,7 @@ namespace ZennoRio
         public LoginArgs(enumLoginTypes t)
         {
             this.Type = t;
-            IsLoggedIn = t == enumLoginTypes.LoginFailed || t == enumLoginTypes.RegisterFailed ? false : true;
+            IsLoggedIn = t != enumLoginTypes.LoginFailed && t != enumLoginTypes.RegisterFailed;
         }
     }
 }

@@ -24,19 +24,19 @@ namespace ZennoRio
         private void SetupButtons()
         {
             var btnLiveView = FindViewById<Button>(Resource.Id.btnLiveView);
-            ((View)btnLiveView).Click += delegate
+            btnLiveView.Click += delegate
             {
                 CreateIntent(enumScoutingImageMenuButtons.Camera);
             };
 
             var btnGallery = FindViewById<Button>(Resource.Id.btnGallery);
-            ((View)btnGallery).Click += delegate
+            btnGallery.Click += delegate
             {
                 CreateIntent(enumScoutingImageMenuButtons.Gallery);
             };
 
             var btnCancel = FindViewById<Button>(Resource.Id.btnCancel);
-            ((View)btnCancel).Click += delegate
+            btnCancel.Click += delegate
             {
                 CreateIntent(enumScoutingImageMenuButtons.Cancel);
             };

@@ -76,7 +76,7 @@ namespace ZennoRio
 			AccountSettings entity = AccountMgr.Instance.CurrentAccountSettings;
 			if (requestCode == 0)
 			{
-				if ((int)resultCode == (int)Result.Ok)
+				if (resultCode == Result.Ok)
 				{
 					string token = data.GetStringExtra ("AccessToken");
 					string id = data.GetStringExtra ("UserId");
@@ -166,7 +166,7 @@ namespace ZennoRio
 			switch (pref.Key)
 			{
 			case "lstUnits":
-				entity.metric_units = ((value == "1") ? true : false);
+				entity.metric_units = value == "1";
 				// The same choice sets the web units: "1" gives "M", anything else gives "U".
 				info.web_units = (value == "1" ? "M" : "U");
 				break;

@@ -172,7 +172,7 @@ namespace ZennoRio
                             recent_time = msg.last_modified;
                         }
                         {
-                            SortedList<DateTime, object> messageUpdateList = (SortedList<DateTime, object>)pendingUpdatesDict["ArchivableMessage"];
+                            SortedList<DateTime, object> messageUpdateList = pendingUpdatesDict["ArchivableMessage"];
 
                             if (sqliteMgr.Conn.Table<ArchivableMessage>().Where(u => u.id == msg.id).Any() == false)
                             {
@@ -273,7 +273,7 @@ namespace ZennoRio
                             // message at 10:00:00 stores 10:00:01. This is written only when the
                             // response is non-empty, so an empty reply leaves the last sync time
                             // unchanged.
-                            data_sync_obj.sync_time = (DateTime)recent_time.AddSeconds(1);
+                            data_sync_obj.sync_time = recent_time.AddSeconds(1);
                             lock (lastSyncTimeDict)
                             {
                                 lastSyncTimeDict[data_sync_obj.obj_name] = data_sync_obj.sync_time;
@@ -285,7 +285,7 @@ namespace ZennoRio
                             var data_sync_obj = new DataSyncObj();
                             data_sync_obj.id = Guid.NewGuid().ToString();
                             data_sync_obj.account_id = accountMgr.CurrentAccountId;
-                            data_sync_obj.sync_time = (DateTime)recent_time.AddSeconds(1);
+                            data_sync_obj.sync_time = recent_time.AddSeconds(1);
                             lock (lastSyncTimeDict)
                             {
                                 lastSyncTimeDict["Message"] = data_sync_obj.sync_time;

@@ -63,7 +63,7 @@ namespace ZennoRio
 			UserType userType = (UserType)(object)Item;
 
 			//Manual fill
-			userType.user_type = (txtUserTypeName as TextView).Text;
+			userType.user_type = txtUserTypeName.Text;
 			// The timestamp is refreshed in UTC on every save, including deletes.
 			userType.last_modified = DateTime.UtcNow;
 
@@ -94,7 +94,7 @@ namespace ZennoRio
 			}
 			else
 			{
-				(txtUserTypeName as TextView).Text = userType.user_type;
+				txtUserTypeName.Text = userType.user_type;
 				// Puts the cursor after the last character, so "Grower" places it at 6.
 				txtUserTypeName.SetSelection(userType.user_type.Length);
 			}

@@ -75,7 +75,7 @@ namespace ZennoRio.Helpers
             // Keeps the aspect ratio and makes the longer side equal maxImageSize. For example,
             // 4000×3000 with a maximum of 1024 gives a ratio of 0.256 and a result of 1024×768. A
             // ratio above 1 enlarges smaller images.
-            float ratio = Math.Min((float)maxImageSize / originalImage.Width, (float)maxImageSize / originalImage.Height);
+            float ratio = Math.Min(maxImageSize / originalImage.Width, maxImageSize / originalImage.Height);
             int width = (int)Math.Round((double)(ratio * originalImage.Width));
             int height = (int)Math.Round((double)(ratio * originalImage.Height));
 

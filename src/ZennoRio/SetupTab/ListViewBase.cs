@@ -338,9 +338,9 @@ namespace ZennoRio.SetupTab
 
             // Setting OnClick replaces the default action of opening the edit screen.
             if (OnClick != null) //child click event set
-                OnClick(this, new ListViewArgs<T>((int)eventArg.Id, eventArg.GroupPosition, eventArg.ChildPosition, (T)item));
+                OnClick(this, new ListViewArgs<T>((int)eventArg.Id, eventArg.GroupPosition, eventArg.ChildPosition, item));
             else
-                Edit((T)item);
+                Edit(item);
         }
 
         //dialog event protocol
