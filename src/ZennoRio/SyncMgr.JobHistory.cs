@@ -31,11 +31,11 @@ namespace ZennoRio
             //
             var accountId = accountMgr.CurrentAccountId;
 
-            var dirtyObjects = new List<tempVar>();
+            var jobs = new List<JobWithLastSession>();
             lock (sqliteMgr.Conn)
             {
                 // The local variable must be used within the LINQ statement.
-                dirtyObjects = (from u in sqliteMgr.Conn.Table<Job>()
+                jobs = (from u in sqliteMgr.Conn.Table<Job>()
                                 where u.is_deleted == false
                                       && (u.account_id == accountId)
                                       && (u.partner_id == null || u.partner_id == "")
@@ -44,7 +44,7 @@ namespace ZennoRio
 
                 // The array has exactly one slot per selected job. The loop fills each index once,
                 // in query order.
-                tempHistoryDetails = new HistoryDetails[dirtyObjects.Count()];
+                tempHistoryDetails = new HistoryDetails[jobs.Count()];
             }
 
             // Create the HistoryDetail
@@ -52,7 +52,7 @@ namespace ZennoRio
             int gpsJobCount = 0;
             int manJobCount = 0;
 
-            foreach (tempVar jobObj in dirtyObjects)
+            foreach (JobWithLastSession jobObj in jobs)
             {
                 tempHistoryDetails[jobCount] = new HistoryDetails();
 

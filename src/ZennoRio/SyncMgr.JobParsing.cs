@@ -183,12 +183,12 @@ namespace ZennoRio
 											if (sqliteMgr.Conn.Table<DataModel.JobSession>().Where(u => u.id == session.id).Any() == false) {
 												sqliteMgr.Conn.Insert(session);
 												var theJobId = res.JobId;
-												var js = sqliteMgr.Conn.Table<DataModel.Job>().Where(u => u.id == theJobId).First();
+												var job = sqliteMgr.Conn.Table<DataModel.Job>().Where(u => u.id == theJobId).First();
 												// A newly stored session moves its job's last worked
 												// date forward when it is later.
-												if (js.last_worked_date == null || js.last_worked_date < session.date_added) {
-													js.last_worked_date = session.date_added;
-													sqliteMgr.Conn.Update(js);
+												if (job.last_worked_date == null || job.last_worked_date < session.date_added) {
+													job.last_worked_date = session.date_added;
+													sqliteMgr.Conn.Update(job);
 												}
 											}
 										}

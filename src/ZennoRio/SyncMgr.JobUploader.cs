@@ -254,13 +254,13 @@ namespace ZennoRio
                                         // Snapshots are marked one at a time. Any left at
                                         // sync_status 0 after an exception are selected and sent
                                         // again on a later pass.
-                                        foreach (AssetSnapshot ass in arrayAssetSnapShots)
+                                        foreach (AssetSnapshot snapshot in arrayAssetSnapShots)
                                         {
-                                            ass.sync_status = 1;
+                                            snapshot.sync_status = 1;
 
                                             lock (sqliteMgr.Conn)
                                             {
-                                                sqliteMgr.Conn.Update(ass);
+                                                sqliteMgr.Conn.Update(snapshot);
                                             }
                                         }
                                     }

@@ -426,9 +426,9 @@ namespace ZennoRio
 		}
 		#endregion
 
-		private tempVar GetJobWithLastSession( DataModel.Job job )
+		private JobWithLastSession GetJobWithLastSession( DataModel.Job job )
 		{
-			tempVar		result = new tempVar();
+			JobWithLastSession		result = new JobWithLastSession();
 			result.Job = job;
 			// Sessions are ordered by date_added. LastSession is null when the job has no
 			// sessions.
@@ -436,9 +436,9 @@ namespace ZennoRio
 			return result;
 		}
 
-		private tempVar GetJobWithLatestSession( DataModel.Job job )
+		private JobWithLastSession GetJobWithLatestSession( DataModel.Job job )
 		{
-			tempVar		result = new tempVar();
+			JobWithLastSession		result = new JobWithLastSession();
 			result.Job = job;
 			result.LastSession = sqliteMgr.Conn.Table<DataModel.JobSession>().Where(s => s.job_id == job.id).OrderBy(s => s.date_added).LastOrDefault();
 			return result;
@@ -450,7 +450,7 @@ namespace ZennoRio
 			public IZennoRioDataCloudService	serv;
 		}
 
-		public class tempVar
+		public class JobWithLastSession
 		{
 			public DataModel.Job			Job;
 			public DataModel.JobSession		LastSession;

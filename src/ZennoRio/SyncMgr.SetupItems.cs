@@ -70,17 +70,17 @@ namespace ZennoRio
                     // updated.
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Vehicle").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Vehicle").First();
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Vehicle").First();
                         // The next window starts one second after the newest item seen. For
                         // example, a newest item at 08:00:05.250 gives a sync time of
                         // 08:00:06.250.
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         // Both the database row and the in-memory dictionary get the same value.
                         // The dictionary lock is taken inside the connection lock; code taking
                         // these two locks in the opposite order could deadlock.
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["Vehicle"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["Vehicle"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -124,11 +124,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Implement").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Implement").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Implement").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["Implement"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["Implement"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -207,11 +207,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Field").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Field").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Field").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["Field"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["Field"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -253,11 +253,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "CropInput").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "CropInput").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "CropInput").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["CropInput"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["CropInput"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -300,11 +300,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Building").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Building").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Building").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["Building"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["Building"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -347,11 +347,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "UnitOfMeasure").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "UnitOfMeasure").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "UnitOfMeasure").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["UnitOfMeasure"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["UnitOfMeasure"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -393,11 +393,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Operator").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Operator").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "Operator").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["Operator"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["Operator"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {
@@ -440,11 +440,11 @@ namespace ZennoRio
                 {
                     if (sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "AccountInvite").Any())
                     {
-                        DataSyncObj zz = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "AccountInvite").First();
-                        zz.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
+                        DataSyncObj syncObj = sqliteMgr.Conn.Table<DataSyncObj>().Where(u => u.account_id == accountId && u.obj_name == "AccountInvite").First();
+                        syncObj.sync_time = latestTime.AddSeconds(1);        // switching to seconds from ms (causing some frequent resyncing of some items)
                         lock (lastSyncTimeDict)
-                            lastSyncTimeDict["AccountInvite"] = zz.sync_time;
-                        sqliteMgr.Conn.Update(zz);
+                            lastSyncTimeDict["AccountInvite"] = syncObj.sync_time;
+                        sqliteMgr.Conn.Update(syncObj);
                     }
                     else
                     {

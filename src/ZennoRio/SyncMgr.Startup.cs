@@ -300,8 +300,8 @@ namespace ZennoRio
             var service = (DorteTro.IZennoRioDataCloudService)mas.AsyncState2;
             try
             {
-                DataModel.UserType[] Categories = mas.AsyncState as DataModel.UserType[];
-                foreach (UserType usrType in Categories)
+                DataModel.UserType[] userTypes = mas.AsyncState as DataModel.UserType[];
+                foreach (UserType usrType in userTypes)
                 {
                     lock (sqliteMgr.Conn)
                     {

@@ -111,12 +111,12 @@ namespace ZennoRio
 
 		private void OnGetUpdatedUserData (IAsyncResult mar)
 		{
-			MyAsyncResult var = mar as MyAsyncResult;
+			MyAsyncResult asyncResult = mar as MyAsyncResult;
 			try {
-				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) var.AsyncState2;
+				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) asyncResult.AsyncState2;
 				// A result of any other type becomes null here, and ParseUserData then returns
 				// without writing.
-				DataModel.RegisteredUserData m = var.AsyncState as DataModel.RegisteredUserData;
+				DataModel.RegisteredUserData m = asyncResult.AsyncState as DataModel.RegisteredUserData;
 				ParseUserData (m);
 			} catch (Exception amdEx) {
 				Console.WriteLine ("Exception getting account access from server\n" + amdEx.ToString ());
@@ -156,12 +156,12 @@ namespace ZennoRio
 						sqliteMgr.Conn.Insert (user);
 				}
 
-				foreach (AccountAccess aa in userData.AccountAccess) {
-					string actId = aa.id;
-					if (sqliteMgr.Conn.Table<AccountAccess> ().Where (u => u.id == actId).Any ())
-						sqliteMgr.Conn.Update (aa);
+				foreach (AccountAccess access in userData.AccountAccess) {
+					string accessId = access.id;
+					if (sqliteMgr.Conn.Table<AccountAccess> ().Where (u => u.id == accessId).Any ())
+						sqliteMgr.Conn.Update (access);
 					else
-						sqliteMgr.Conn.Insert (aa);
+						sqliteMgr.Conn.Insert (access);
 				}
 
 				foreach (AccountProfile prof in userData.AccountProfiles) {
@@ -210,11 +210,11 @@ namespace ZennoRio
 
 		public void OnGetUsers (IAsyncResult mar)
 		{
-			MyAsyncResult var = mar as MyAsyncResult;
-			DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) var.AsyncState2;
+			MyAsyncResult asyncResult = mar as MyAsyncResult;
+			DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) asyncResult.AsyncState2;
 			try {
 				// A result that is not a UserInfo[] reaches listeners as null.
-				UserInfo[] info = var.AsyncState as UserInfo[];
+				UserInfo[] info = asyncResult.AsyncState as UserInfo[];
 				SendAvailableUsers (info);
 			} catch (System.Exception e) {
 				SendAvailableUsers (new UserInfo[0]);
@@ -266,10 +266,10 @@ namespace ZennoRio
 
 		private void OnGetAccountAccess (IAsyncResult mar)
 		{
-			MyAsyncResult var = mar as MyAsyncResult;
+			MyAsyncResult asyncResult = mar as MyAsyncResult;
 			try {
-				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) var.AsyncState2;
-				AccountManagementData[] amds = var.AsyncState as AccountManagementData[];
+				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) asyncResult.AsyncState2;
+				AccountManagementData[] amds = asyncResult.AsyncState as AccountManagementData[];
 				ParseAccountAccess (amds);
 			} catch (Exception amdEx) {
 				Console.WriteLine ("Exception getting account access from server\n" + amdEx.ToString ());
@@ -352,10 +352,10 @@ namespace ZennoRio
 
 		private void OnGetPurchasedProducts (IAsyncResult mar)
 		{
-			MyAsyncResult var = mar as MyAsyncResult;
+			MyAsyncResult asyncResult = mar as MyAsyncResult;
 			try {
-				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) var.AsyncState2;
-				PurchasedProduct[] prods = var.AsyncState as PurchasedProduct[];
+				DorteTro.IZennoRioDataCloudService service = (DorteTro.IZennoRioDataCloudService) asyncResult.AsyncState2;
+				PurchasedProduct[] prods = asyncResult.AsyncState as PurchasedProduct[];
 				ParsePurchasedProducts (prods);
 			} catch (Exception gpEx) {
 				Console.WriteLine ("Exception getting purchased products from server\n" + gpEx.ToString ());

@@ -344,10 +344,10 @@ namespace ZennoRio
                 }
                 else
                 {
-                    var bzs = serv.GetBuildingsApp(accountMgr.User.usr_email, accountMgr.User.password,
+                    var buildings = serv.GetBuildingsApp(accountMgr.User.usr_email, accountMgr.User.password,
                              SqliteDatabaseMgr.Database, GetLastSyncTime("Building"),
                              accountMgr.CurrentAccountId);
-                    ParseBuildingsFromServer(bzs);
+                    ParseBuildingsFromServer(buildings);
                 }
             }
             catch (Exception ex)
@@ -366,8 +366,8 @@ namespace ZennoRio
                 var serv = (IZennoRioDataCloudService)ar.AsyncState2;
                 // The asynchronous result is expected as a List<Building>, the same type the
                 // synchronous path passes to ParseBuildingsFromServer.
-                var bzs = (ar.AsyncState as List<Building>);
-                ParseBuildingsFromServer(bzs);
+                var buildings = (ar.AsyncState as List<Building>);
+                ParseBuildingsFromServer(buildings);
             }
             catch (Exception ex)
             {

@@ -26,15 +26,15 @@ namespace ZennoRio
 					// for it happen together.
 					lock (sqliteMgr.Conn)
 					{					
-						foreach (JobSession job in jobSessionQuery.jobSessions)
+						foreach (JobSession session in jobSessionQuery.jobSessions)
 						{
 							// Sessions already stored are skipped, so a re-downloaded page neither
 							// duplicates rows nor changes last_worked_date again.
-							if (sqliteMgr.Conn.Table<JobSession>().Where(u => (u.id == job.id)).Any<JobSession>() == true)
+							if (sqliteMgr.Conn.Table<JobSession>().Where(u => (u.id == session.id)).Any<JobSession>() == true)
 								continue;
 
 							//Add the job session to the database.
-							sqliteMgr.Conn.Insert(job);
+							sqliteMgr.Conn.Insert(session);
 
 							//Update last update info for this job.
 							string jobId = jobSessionQuery.JobId;							
@@ -42,13 +42,13 @@ namespace ZennoRio
                             var record = dataTable.Where(u => (u.id == jobId)).First();
 
 							//Only update when the newly added job session date_added is later than the last_worked_date.
-							if (record.last_worked_date != null && !(record.last_worked_date < job.date_added))
+							if (record.last_worked_date != null && !(record.last_worked_date < session.date_added))
 								continue;
 
 							// A null last_worked_date always takes the session date. Otherwise it
 							// only moves forward: with last_worked 5 May and a session from 3 May,
 							// 5 May is kept.
-							record.last_worked_date = job.date_added;
+							record.last_worked_date = session.date_added;
 
 							//Update.
 							sqliteMgr.Conn.Update(record);
@@ -198,16 +198,16 @@ namespace ZennoRio
 			int gpsIndex = 0;
 			int manIndex = 0;
 
-            List<tempVar> result = new List<tempVar>();
+            List<JobWithLastSession> result = new List<JobWithLastSession>();
 
             lock (sqliteMgr.Conn)
             {
-                // The filter is applied to the Job table before ToTempVar maps each row. The
-                // ordering then puts the most recently worked job at index 0, and jobs with a null
-                // last_worked_date go last.
+                // The filter is applied to the Job table before GetJobWithLastSession maps each row.
+                // The ordering then puts the most recently worked job at index 0, and jobs with a
+                // null last_worked_date go last.
                 result = sqliteMgr.Conn.Table<Job>()
                     .Where(u => u.is_deleted == false && u.account_id == accountId)
-                    .Select<Job, tempVar>(GetJobWithLastSession)
+                    .Select<Job, JobWithLastSession>(GetJobWithLastSession)
                     .OrderByDescending(a => a.Job.last_worked_date)
                     .ToList();
 
@@ -222,7 +222,7 @@ namespace ZennoRio
 				Activity activity = null;
 				Field field = null;
                 Crop crop = null;
-                double lastSessionArea = 0d;
+                double jobArea = 0d;
 
 				lock (sqliteMgr.Conn)
 				{
@@ -259,7 +259,7 @@ namespace ZennoRio
 					{ 
 						// Area is the sum over all sessions of the job, so the session order does
 						// not change it. For example, 2.5 + 1.5 gives 4.0.
-						lastSessionArea = lastSessionArea + session.worked_area;
+						jobArea = jobArea + session.worked_area;
 					}
 
 					// ToLocalTime treats a DateTime of unspecified kind as UTC.
@@ -274,7 +274,7 @@ namespace ZennoRio
 				if (jobObj.Job.job_type == (int)Job.JobType.Manual)
 				{
 					histories[index]._jobType = Job.JobType.Manual;
-					manHistories.Add(histories[index]);//manHistories are actually GPS.
+					manHistories.Add(histories[index]);
 
 					// Removing first keeps Add from throwing if a job id repeats, and the later
 					// index wins.
@@ -324,7 +324,7 @@ namespace ZennoRio
 					histories[index]._crop = "Unknown Crop";
 				}
 
-				histories[index]._area = lastSessionArea;
+				histories[index]._area = jobArea;
 				
 					//There is no history for job session, so manually add them to the job table result.
 					
@@ -349,8 +349,7 @@ namespace ZennoRio
 			}
 			
 			//Lock DataCache
-			var syncMgr = DataCacheMgr.DictHistoryDetails;
-			lock (syncMgr)
+			lock (DataCacheMgr.DictHistoryDetails)
 			{ 
 				//Update HistoryCache.
 				if (DataCacheMgr.HistoryDetails == null)
@@ -392,7 +391,7 @@ namespace ZennoRio
                     return DateTime.Compare(y.dueDate.GetValueOrDefault(), x.dueDate.GetValueOrDefault());
 				});
 
-                DataCacheMgr.ManHistoryDetails.AddRange(manHistories); //manHistories are actually GPS.
+                DataCacheMgr.ManHistoryDetails.AddRange(manHistories);
                 
                 //Update All the work histories dictionaries.
                 DataCacheMgr.DictGpsHistoryDetails = new Dictionary<string, int>(tempGpsContainer);

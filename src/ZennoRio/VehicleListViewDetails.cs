@@ -49,27 +49,27 @@ namespace ZennoRio
         public override void UpdateItem(enumInputDialogType type)
         {
             base.UpdateItem(type);
-            Vehicle Ps = (Vehicle)(object)Item;
-            Ps.description = txtVehicleName.Text;
+            Vehicle vehicle = (Vehicle)(object)Item;
+            vehicle.description = txtVehicleName.Text;
 
-            Ps.last_modified = DateTime.UtcNow;
-            Ps.sync_status = 0;
+            vehicle.last_modified = DateTime.UtcNow;
+            vehicle.sync_status = 0;
 
             if (type == enumInputDialogType.Delete)
-                Ps.is_deleted = true;
+                vehicle.is_deleted = true;
         }
 
         public override void UpdateRow()
         {
             base.UpdateRow();
 
-            Vehicle acc = (Vehicle)(object)Item;
+            Vehicle vehicle = (Vehicle)(object)Item;
             if (lblVehicleName != null)
-                lblVehicleName.Text = acc.description;
+                lblVehicleName.Text = vehicle.description;
             else
             {
-                txtVehicleName.Text = acc.description;
-                txtVehicleName.SetSelection(acc.description.Length, acc.description.Length);
+                txtVehicleName.Text = vehicle.description;
+                txtVehicleName.SetSelection(vehicle.description.Length, vehicle.description.Length);
             }
         }
 
@@ -100,14 +100,14 @@ namespace ZennoRio
 
 	public override void ItemToIntent(T item, ref Android.Content.Intent intent)
 	{
-        Vehicle ps = (Vehicle)(object)item;
-        intent.PutExtra("id", ps.id);
-        intent.PutExtra("account_id", ps.account_id);
-        intent.PutExtra("date_added", ps.date_added.ToString("yyyy-MM-dd HH:mm:ss"));
-        intent.PutExtra("last_modified", ps.last_modified.ToString("yyyy-MM-dd HH:mm:ss"));
-        intent.PutExtra("sync_status", ps.sync_status);
-        intent.PutExtra("is_deleted", ps.is_deleted);
-        intent.PutExtra("description", ps.description);
+        Vehicle vehicle = (Vehicle)(object)item;
+        intent.PutExtra("id", vehicle.id);
+        intent.PutExtra("account_id", vehicle.account_id);
+        intent.PutExtra("date_added", vehicle.date_added.ToString("yyyy-MM-dd HH:mm:ss"));
+        intent.PutExtra("last_modified", vehicle.last_modified.ToString("yyyy-MM-dd HH:mm:ss"));
+        intent.PutExtra("sync_status", vehicle.sync_status);
+        intent.PutExtra("is_deleted", vehicle.is_deleted);
+        intent.PutExtra("description", vehicle.description);
     }
 
     public override T ItemFromIntent(Android.Content.Intent intent)
