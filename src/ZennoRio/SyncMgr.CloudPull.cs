@@ -514,7 +514,7 @@ namespace ZennoRio
                     {
                         // Each request fetches at most 100 sessions from the last seven years for
                         // one job. The job ID travels in jwa as the async state.
-                        return service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), 100);
+                        return service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), JobSyncStatus.MaxItemsToSync);
                     }, (a) =>
                     {
                         OnGetJobSessionsByDate(a);

@@ -167,13 +167,13 @@ namespace ZennoRio
 				jwa.serv = this.service;
 				try {
 					if (asynchronous) {
-						Utility.GetResult(() => service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), 100), OnGetJobSessionsByDate, jwa);
+						Utility.GetResult(() => service.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, DateTime.UtcNow.AddYears(-7), JobSyncStatus.MaxItemsToSync), OnGetJobSessionsByDate, jwa);
 					} else {
 						DataModel.JobSessionQueryStatus res = null;
 						DateTime since = DateTime.UtcNow.AddYears(-7);
 						do {
 							if (Reachability.IsHostReachable()) {
-								res = serv.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, since, 100);
+								res = serv.GetJobSessions(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database, jwa.jobID, since, JobSyncStatus.MaxItemsToSync);
 								if (res.Success == true) {
 									lock (sqliteMgr.Conn) {
 										foreach (DataModel.JobSession session in res.jobSessions) {
@@ -203,7 +203,7 @@ namespace ZennoRio
 									return;
 								}
 							}
-						} while (res.Success == true && res.jobSessions.Count() == 100);
+						} while (res.Success == true && res.jobSessions.Count() == JobSyncStatus.MaxItemsToSync);
 					}
 				} catch (Exception) {
 					// Only a synchronous forced reload stops on an error. In every other case the

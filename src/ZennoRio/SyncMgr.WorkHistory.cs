@@ -56,7 +56,7 @@ namespace ZennoRio
 					}
 
 					//Request next set of results.
-					if (jobSessionQuery.jobSessions.Count() == 100)
+					if (jobSessionQuery.jobSessions.Count() == JobSyncStatus.MaxItemsToSync)
 					{
 						// A full page of 100 means more sessions may remain, so the next page is
 						// requested from the last_modified of this page's final session. jwa is
@@ -67,7 +67,7 @@ namespace ZennoRio
                             SqliteDatabaseMgr.Database,
                             jwa.jobID,
                             jobSessionQuery.jobSessions.Last().last_modified,
-                            100),
+                            JobSyncStatus.MaxItemsToSync),
 							OnGetJobSessionsByDate, jwa);
 					}
 					else
