@@ -95,7 +95,6 @@ namespace ZennoRio
 
         private void lstSubscription_Click(object sender, ListViewArgs<ZennoRioListViewModel> e)
         {
-            int index = e.Index;
         }
         #endregion
         #region Private Members

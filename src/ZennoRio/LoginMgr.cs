@@ -106,7 +106,6 @@ namespace ZennoRio
 
             if (userData != null)
             {
-                UserInfo usr = userData.User;
                 AccountMgr.Instance.ProcessUserData(userData);
                 LoginLocally(username, password);
                 return true;

@@ -79,7 +79,6 @@ namespace ZennoRio
 				if (resultCode == Result.Ok)
 				{
 					string token = data.GetStringExtra ("AccessToken");
-					string id = data.GetStringExtra ("UserId");
 
 					entity.faceBookAccessToken = token;
 				} else {
