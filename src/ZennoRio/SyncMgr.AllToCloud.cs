@@ -112,8 +112,7 @@ namespace ZennoRio
                     {
                         // The field and all of its sent positions are marked synced in a single
                         // transaction, so locally they are either all synced or all still pending.
-                        sqliteMgr.Conn.BeginTransaction();
-                        try
+                        sqliteMgr.Conn.RunInTransaction(() =>
                         {
 
                         b.field.sync_status = 1;
@@ -125,13 +124,7 @@ namespace ZennoRio
                             sqliteMgr.Conn.Update(item);
                         }
 
-                        sqliteMgr.Conn.Commit();
-                        }
-                        catch
-                        {
-                            sqliteMgr.Conn.Rollback();
-                            throw;
-                        }
+                        });
                     }
 
                 }

@@ -23,8 +23,7 @@ namespace ZennoRio
                     // Each boundary commits its field and all its positions together. The lock on
                     // Conn is held for the whole transaction so no other thread's statements land
                     // inside it.
-                    sqliteMgr.Conn.BeginTransaction();
-                    try
+                    sqliteMgr.Conn.RunInTransaction(() =>
                     {
 
                     //From Server means the boundary is already synced to the server
@@ -54,13 +53,7 @@ namespace ZennoRio
                         }
                     }
 
-                    sqliteMgr.Conn.Commit();
-                    }
-                    catch
-                    {
-                        sqliteMgr.Conn.Rollback();
-                        throw;
-                    }
+                    });
                 }
             }
             // An empty boundary batch still notifies listeners, with the empty array, but leaves

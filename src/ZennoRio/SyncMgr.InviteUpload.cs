@@ -104,8 +104,7 @@ namespace ZennoRio {
                     if(sqliteMgr.Conn.Table<Field>().Where(u => u.id == insertStat.Id).Any()) {
                         // The field flag and all its position flags are written in one
                         // transaction, so they commit together.
-                        sqliteMgr.Conn.BeginTransaction();
-                        try {
+                        sqliteMgr.Conn.RunInTransaction(() => {
                         fld = sqliteMgr.Conn.Table<Field>().Where(u => u.id == insertStat.Id).First();
                         fld.sync_status = 1;
                         sqliteMgr.Conn.Update(fld);
@@ -120,11 +119,7 @@ namespace ZennoRio {
                             pos.sync_status = 1;
                             sqliteMgr.Conn.Update(pos);
                         }
-                        sqliteMgr.Conn.Commit();
-                        } catch {
-                            sqliteMgr.Conn.Rollback();
-                            throw;
-                        }
+                        });
                     }
                 }
                 if(fld != null)

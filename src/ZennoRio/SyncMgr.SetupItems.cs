@@ -158,8 +158,7 @@ namespace ZennoRio
                     // The lock is held across the whole transaction, so a field and all its
                     // boundary points are committed together and no other lock holder's writes
                     // land inside it.
-                    sqliteMgr.Conn.BeginTransaction();
-                    try
+                    sqliteMgr.Conn.RunInTransaction(() =>
                     {
 
                     bnd.field.sync_status = 1;
@@ -189,13 +188,7 @@ namespace ZennoRio
                         }
                     }
 
-                    sqliteMgr.Conn.Commit();
-                    }
-                    catch
-                    {
-                        sqliteMgr.Conn.Rollback();
-                        throw;
-                    }
+                    });
                 }
             }
 
