@@ -29,6 +29,7 @@ namespace DataModel
             this.category_id = scoutDet.category_id;
             this.type_id = scoutDet.type_id;
             this.comment = scoutDet.comment;
+            this.photo = scoutDet.photo;
             this.latitude = scoutDet.latitude;
             this.longitude = scoutDet.longitude;
             this.severity = scoutDet.severity;

@@ -287,7 +287,7 @@ namespace ZennoRio.Tests
 		{
 			var user = Web.Register("pull@example.com", "Pat");
 			for (int i = 0; i < 2; i++)
-				Assert.True(Web.Service.AddScoutingInfo(user.usr_email, Password, 0, new ScoutingInfoDet { account_id = user.account_id, comment = "pin " + i, imageData = Png }).Success);
+				Assert.True(Web.Service.AddScoutingInfo(user.usr_email, Password, 0, new ScoutingInfoDet { account_id = user.account_id, comment = "pin " + i, photo = "pin" + i + ".jpg", imageData = Png }).Success);
 			AccountMgr.Instance.User = user;
 			AccountMgr.Instance.CurrentAccountId = user.account_id;
 			AccountMgr.Instance.CurrentAccountSettings = null;
@@ -305,6 +305,7 @@ namespace ZennoRio.Tests
 				local = SqliteDatabaseMgr.Instance.Conn.Table<ScoutingInfo>().Where(x => x.account_id == user.account_id).OrderBy(x => x.comment).ToArray();
 			Assert.Equal(new[] { "pin 0", "pin 1" }, local.Select(x => x.comment));
 			Assert.All(local, x => Assert.Equal(1, x.sync_status));
+			Assert.Equal(new[] { "pin0.jpg", "pin1.jpg" }, local.Select(x => x.photo));
 			Assert.True(File.Exists(Utility.GetImagePath(local[1].id)));
 			Assert.Null(Web.Service.GetSingleScoutingInfo(user.usr_email, Password, 0, sync.GetLastSyncTime("ScoutingInfo"), user.account_id));
 		}
