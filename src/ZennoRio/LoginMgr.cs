@@ -107,8 +107,7 @@ namespace ZennoRio
             if (userData != null)
             {
                 AccountMgr.Instance.ProcessUserData(userData);
-                LoginLocally(username, password);
-                return true;
+                return LoginLocally(username, password);
             }
 
             return false;
