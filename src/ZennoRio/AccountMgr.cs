@@ -428,7 +428,9 @@ namespace ZennoRio
                 if (this.sqliteMgr.Conn.Table<UserInfo>().Any(u => u.id == userData.User.id))
                 {
                     UserInfo tmp = this.sqliteMgr.Conn.Table<UserInfo>().First(u => u.id == userData.User.id);
-                    if(!string.IsNullOrEmpty(tmp.password))
+                    // The stored password is kept only when the server sends none, so a password
+                    // changed on the web replaces the old one.
+                    if(!string.IsNullOrEmpty(tmp.password) && string.IsNullOrEmpty(userData.User.password))
                     {
                         userData.User.password = tmp.password;
                     }

@@ -73,6 +73,19 @@ namespace ZennoRio.Tests
 			// The saved login opens the main screen without the server too.
 			using (var phone = new Phone(null, home))
 				Assert.StartsWith("== MainActivity", phone.Screen);
+
+			// After the password is changed on the web site, the new one signs in on this phone.
+			using (var db = new SQLiteConnection(cloud.DbPath))
+				db.Execute("update UserInfo set password = ? where usr_email = ?", "secret2", "signin@example.com");
+			using (var phone = new Phone(cloud, home))
+			{
+				phone.Send("menu mnuSignOut");
+				phone.Send("tap btnSignIn");
+				phone.Send("type txtEmail signin@example.com");
+				phone.Send("type txtPassword secret2");
+				phone.Send("tap btnLogin");
+				phone.WaitFor("== MainActivity");
+			}
 		}
 
 		[Fact]
