@@ -553,8 +553,8 @@ namespace ZennoRio
             try
             {
                 ReInit();
-                // Exceptions from these steps are caught here, so status stays SUCCESS. It becomes
-                // NETWORK_FAILURE or FAILURE only when ReInit throws.
+                // A failed step ends the sync with NETWORK_FAILURE or FAILURE, as a failed ReInit
+                // does.
                 try
                 {
                     // Progress rises in steps of 16. Partner jobs and layers run after the 80 step
@@ -576,10 +576,11 @@ namespace ZennoRio
                 catch (NetworkUnavailableException)
                 {
                    // NO LOG - its is possible for the netowrk to become unavailable during the long process.
+                    status = LoginSyncStatus.NETWORK_FAILURE;
                 }
                 catch (Exception)
                 {
-
+                    status = LoginSyncStatus.FAILURE;
                 }
             }
             catch (NetworkUnavailableException)
