@@ -106,6 +106,7 @@ namespace ZennoRio
 		public List<SessionWork> jobSessionWorkList = new List<SessionWork>();
 		public List<AssetSnapshot> snapShotList = new List<AssetSnapshot>();
 		public int jobSessionWorkSeriesCount;
+		public int jobSessionIndex;
 		public int jobSessionWorkIndex;
 		public int assetSnapshotSeriesCount;
 	}

@@ -221,8 +221,9 @@ namespace ZennoRio
 							// Each session gets an equal share of the progress bar. For example, 4
 							// sessions gives 0.25 each.
 							jobMgr._jobSyncProgressPerSession = 1/(float)jobcloudStatus.jobSessionList.Count();
-							// Works are only requested for the first session in the list.
-							string sessionId = jobcloudStatus.jobSessionList.First().id;
+							// Works are requested one session at a time, from the first in the list.
+							jobcloudStatus.jobSessionIndex = 0;
+							string sessionId = jobcloudStatus.jobSessionList[jobcloudStatus.jobSessionIndex].id;
 							Utility.GetResult(() =>
 								jst.service.GetSessionWorks(accountMgr.User.usr_email, accountMgr.User.password,SqliteDatabaseMgr.Database,
 									sessionId, 0, JobSyncStatus.MaxItemsToSync),
@@ -311,6 +312,17 @@ namespace ZennoRio
 						{
 							jobcloudStatus.jobSessionWorkList.Add(sw);
 						}
+						// Once a session's works are all in, the next session's works are requested;
+						// the snapshots follow the last session's works.
+						if (qs.Count < JobSyncStatus.MaxItemsToSync && ++jobcloudStatus.jobSessionIndex < jobcloudStatus.jobSessionList.Count)
+						{
+							jobcloudStatus.jobSessionWorkSeriesCount = 0;
+							Utility.GetResult(() =>
+								jst.service.GetSessionWorks(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database,
+									jobcloudStatus.jobSessionList[jobcloudStatus.jobSessionIndex].id, 0, JobSyncStatus.MaxItemsToSync),
+								OnGetJobSessionWorks, jst);
+							return;
+						}
 						// no session works, go save
 						if (jobcloudStatus.jobSessionWorkList.Count == 0) {                                                
 							CommitSession (jobcloudStatus, jst);
@@ -322,7 +334,7 @@ namespace ZennoRio
 						{
 							Utility.GetResult(() =>
 								jst.service.GetSessionWorks(accountMgr.User.usr_email, accountMgr.User.password, SqliteDatabaseMgr.Database,
-									jobcloudStatus.jobSessionList.First().id, jobcloudStatus.jobSessionWorkSeriesCount, JobSyncStatus.MaxItemsToSync),
+									jobcloudStatus.jobSessionList[jobcloudStatus.jobSessionIndex].id, jobcloudStatus.jobSessionWorkSeriesCount, JobSyncStatus.MaxItemsToSync),
 								OnGetJobSessionWorks, jst);
 
 						}

@@ -311,6 +311,34 @@ namespace ZennoRio.Tests
 		}
 
 		[Fact]
+		public void AJobFetchedFromTheCloudGetsTheWorksOfEachOfItsSessions()
+		{
+			var user = Web.Register("fetch@example.com", "Fay");
+			var now = DateTime.UtcNow;
+			var job = new Job { id = Guid.NewGuid().ToString(), account_id = user.account_id, date_added = now, last_modified = now };
+			Web.Service.AddJob(user.usr_email, Password, 0, job, now);
+			for (int i = 0; i < 2; i++)
+			{
+				// Sessions and works as a phone sends them up (PulledFromCloud).
+				var session = new JobSession { id = Guid.NewGuid().ToString(), account_id = user.account_id, job_id = job.id, date_added = now, last_modified = now, sync_status = 4 };
+				Web.Service.AddJobSession(user.usr_email, Password, 0, session);
+				Web.Service.AddSessionWork(user.usr_email, Password, 0, new SessionWork { id = "work " + i, account_id = user.account_id, session_id = session.id, sync_status = 4 });
+			}
+			AccountMgr.Instance.User = user;
+			AccountMgr.Instance.CurrentAccountId = user.account_id;
+			job.last_modified = now.AddYears(-1);
+
+			var done = new ManualResetEventSlim();
+			Action<string> changed = id => { if (id == job.id) done.Set(); };
+			JobMgr.Instance.OnJobsChanged += changed;
+			SyncMgr.Instance.SyncJobFromCloud(job);
+			Assert.True(done.Wait(20000), "the job download never ended");
+			JobMgr.Instance.OnJobsChanged -= changed;
+			lock (SqliteDatabaseMgr.Instance.Conn)
+				Assert.Equal(new[] { "work 0", "work 1" }, SqliteDatabaseMgr.Instance.Conn.Table<SessionWork>().Where(w => w.account_id == user.account_id).ToList().Select(w => w.id).OrderBy(x => x));
+		}
+
+		[Fact]
 		public void JobStatusNames()
 		{
 			Assert.Equal("Completed", new Classes.JobViewModel { status = (int)Job.JobStatus.Completed }.StatusName);
