@@ -319,7 +319,7 @@ namespace ZennoRio.Tests
 			Web.Service.AddJob(user.usr_email, Password, 0, job, now);
 			for (int i = 0; i < 2; i++)
 			{
-				// Sessions and works as a phone sends them up (PulledFromCloud).
+				// Sessions and works stored as PulledFromCloud, which the second session round updates in place.
 				var session = new JobSession { id = Guid.NewGuid().ToString(), account_id = user.account_id, job_id = job.id, date_added = now, last_modified = now, sync_status = 4 };
 				Web.Service.AddJobSession(user.usr_email, Password, 0, session);
 				Web.Service.AddSessionWork(user.usr_email, Password, 0, new SessionWork { id = "work " + i, account_id = user.account_id, session_id = session.id, sync_status = 4 });
