@@ -320,9 +320,9 @@ namespace ZennoRio.Tests
 			for (int i = 0; i < 2; i++)
 			{
 				// Sessions and works stored as PulledFromCloud, which the second session round updates in place.
-				var session = new JobSession { id = Guid.NewGuid().ToString(), account_id = user.account_id, job_id = job.id, date_added = now, last_modified = now, sync_status = 4 };
+				var session = new JobSession { id = Guid.NewGuid().ToString(), account_id = user.account_id, job_id = job.id, date_added = now, last_modified = now, sync_status = SyncStatus.PulledFromCloud };
 				Web.Service.AddJobSession(user.usr_email, Password, 0, session);
-				Web.Service.AddSessionWork(user.usr_email, Password, 0, new SessionWork { id = "work " + i, account_id = user.account_id, session_id = session.id, sync_status = 4 });
+				Web.Service.AddSessionWork(user.usr_email, Password, 0, new SessionWork { id = "work " + i, account_id = user.account_id, session_id = session.id, sync_status = SyncStatus.PulledFromCloud });
 			}
 			AccountMgr.Instance.User = user;
 			AccountMgr.Instance.CurrentAccountId = user.account_id;
